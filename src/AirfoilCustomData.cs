@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty BaseData subclass for airfoil-specific serialized data.
+/// </summary>
+public class AirfoilCustomData : SerializedData.BaseData
+{
+
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class BayDoors : MonoBehaviour {
+	
+	public bool open = false;
+	
+	public Transform leftDoor;
+	public Transform rightDoor;
+	
+	public float openSpeed = 10;
+	
+	public float limit = 100.0f;
+
+	/// <summary>
+	/// Doors rotate in opposite directions; with limit 100 open means left z at or below 260 and
+	/// right z at or above 100.
+	/// </summary>
+	public bool isOpened {
+		get {
+			return leftDoor.rotation.eulerAngles.z <= 360 - limit && rightDoor.rotation.eulerAngles.z >= limit;
+		}
+	}
+	
+	public bool isClosed {
+		get {
+			return leftDoor.rotation.eulerAngles.z >= 0 && rightDoor.rotation.eulerAngles.z <= 359;
+		}
+	}
+	
+	void Update () {
+	
+		if (open && !isOpened) {
+			// Rotation is per frame until the angle checks pass, so doors may overshoot by one
+			// step.
+			leftDoor.Rotate(0, 0, Time.deltaTime * - openSpeed);
+			rightDoor.Rotate(0, 0, Time.deltaTime * openSpeed);
+		}
+		else if (!open && !isClosed) {
+			leftDoor.Rotate(0, 0, Time.deltaTime * openSpeed);
+			rightDoor.Rotate(0, 0, Time.deltaTime * - openSpeed);
+		} 
+	}
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using SerializedData;
+using Surfaces;
+using UnityEngine;
+
+public class ReplacementSettings : BaseData
+{
+	private const string defaultFilename = "ReplacementSettings.cfg.json";
+
+	public ReplacementSettings() { }
+
+	public bool Save()
+	{
+		return SaveToFile(defaultFilename);
+	}
+
+	public static T Load<T>()
+	{
+		return LoadFromFile<T>(defaultFilename);
+	}
+
+	/// <summary>
+	/// Maps a stock aircraft name to a modded prefab; returns null when either name is not found.
+	/// </summary>
+	public GameObject GetPrefab(string aeroName) {
+		if (aeros.ContainsKey(aeroName)) {
+			string moddedName = aeros[aeroName];
+			var go = GameSettings.Instance.modAeros.Find(x => x.name == moddedName);
+			return go;
+		}
+		return null;
+	}
+
+	public Dictionary<string, string> aeros = new Dictionary<string, string>();
+
+}

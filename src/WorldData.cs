@@ -1,0 +1,10 @@
+[System.Serializable]
+public class WorldData {
+    /// <summary>
+    /// File names of the generated map images stored with each world.
+    /// </summary>
+    public const string heightMapFilename = "heightMap.png";
+    public const string temperatureMapFilename = "tempMap.png";
+    public const string moistureMapFilename = "moistMap.png";
+
+}
