@@ -599,6 +599,8 @@ public class Fighter : MonoBehaviour
 		return friendlies;
 	}
 
+	public List<Destroyable> GetDetected(GuidanceAspect aspect) { return GetDetected(aspect, radarRange); }
+
 	public List<Destroyable> GetDetected(GuidanceAspect aspect, float maxRange)
 	{
 		// None is treated as Both. maxRange is squared in place from here on.

@@ -3,6 +3,11 @@ using UnityEngine;
 
 public class GameLevel : MonoBehaviour
 {
+	/// <summary>
+	/// Build indices of the scenes loaded by number.
+	/// </summary>
+	public enum Type { TitleScreen = 2 }
+
 	private static GameLevel _instance;
 	public static GameLevel Instance
 	{ get { return _instance; }

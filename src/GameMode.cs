@@ -3,6 +3,7 @@
 /// </summary>
 public enum GameMode {
 	Default,
+	Campaign = Default,
 	Coop_Splitscreen,
 	PvP_Splitscreen,
 	CustomMission,

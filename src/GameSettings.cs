@@ -300,6 +300,7 @@ public class GameSettings : ScriptableObject {
 		//setup localization language
 		Localization.SetLanguage(options.language);
 
+		initialized = true;
 		if (gameInitCompleted != null) {
 			gameInitCompleted();
 		}

@@ -38,6 +38,16 @@ public class PlayerSettings : BaseData
         return SaveToFile(GetFilenameForPlayer(playerNumber));
     }
 
+    /// <summary>
+    /// PLAYER_STATS saves to this player's own file, the slot it holds in GameSettings.
+    /// </summary>
+    public enum SaveMode { PLAYER_STATS }
+
+    public bool Save(SaveMode mode)
+    {
+        return Save(System.Array.IndexOf(GameSettings.Instance.PlayerSettingsDatas, this) + 1);
+    }
+
     public static T Load<T>(int playerNumber = 1)
     {
         return LoadFromFile<T>(GetFilenameForPlayer(playerNumber));

@@ -6,5 +6,6 @@ using UnityEngine;
 public enum SpawnType
 {
 	Prefab,
+	ModPrefab = Prefab,
 	EnemyDescription
 }

@@ -11,7 +11,7 @@ public abstract class Upgrader : MonoBehaviour {
     public int level = 1;
 
     // Start is called before the first frame update
-    void Start() {
+    public void Start() {
         if (CanUpgrade()) {
             int levelToLoad = LoadUpgradeLevel();
             UpgradeToLevel(levelToLoad);

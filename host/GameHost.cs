@@ -1,0 +1,145 @@
+// The host's session: registers the game's assets and scenes, loads scene 0 and runs the typed
+// commands (wait, press, hold, release, axis, key, click, screen, scene, quit) against the engine stand-in.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameHost {
+	readonly string dir;
+	readonly TextWriter output;
+
+	public bool Quit { get; private set; }
+
+	public GameHost(string dir, TextWriter output) {
+		this.dir = Path.GetFullPath(dir);
+		this.output = output;
+	}
+
+	/// <summary>Points the data folder at the session's folder, registers assets and scenes, loads
+	/// scene 0 and runs the first second.</summary>
+	public void Boot() {
+		Directory.CreateDirectory(dir);
+		Engine.DataPath = Path.Combine(dir, "Data");
+		Assets.Register();
+		Scenes.Register();
+		Engine.LoadScene(0);
+		Engine.Run(1f);
+	}
+
+	public void Execute(string line) {
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) return;
+		string arg = words.Length > 1 ? words[1] : null;
+		switch (words[0]) {
+		case "wait":
+			Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+			break;
+		case "press":
+			Rewired.HostInput.Press(arg, Player(words, 2));
+			Engine.Step();
+			break;
+		case "hold":
+			Rewired.HostInput.Hold(arg, Player(words, 2));
+			Engine.Step();
+			break;
+		case "release":
+			Rewired.HostInput.Release(arg, Player(words, 2));
+			Engine.Step();
+			break;
+		case "axis":
+			Rewired.HostInput.SetAxis(arg, float.Parse(words[2], CultureInfo.InvariantCulture), Player(words, 3));
+			Engine.Step();
+			break;
+		case "key":
+			for (int i = 1; i < words.Length; i++) {
+				KeyCode key;
+				if (Enum.TryParse(words[i], true, out key)) Engine.PressKey(key);
+				else output.WriteLine("no script reads key " + words[i]);
+			}
+			Engine.Step();
+			break;
+		case "click":
+			Click(line.Trim().Substring(5).Trim());
+			break;
+		case "screen":
+			foreach (string text in Screen()) output.WriteLine(text);
+			break;
+		case "scene":
+			output.WriteLine("scene " + Application.loadedLevel + " " + Application.loadedLevelName);
+			break;
+		case "quit":
+			Quit = true;
+			break;
+		default:
+			output.WriteLine("unknown command: " + words[0]);
+			break;
+		}
+		if (Engine.QuitRequested) Quit = true;
+	}
+
+	static int Player(string[] words, int index) {
+		return words.Length > index ? int.Parse(words[index]) : 0;
+	}
+
+	/// <summary>Every active text with its object's path, then the texts the immediate-mode GUI drew.</summary>
+	public static List<string> Screen() {
+		List<string> lines = new List<string>();
+		foreach (GameObject go in Engine.AllGameObjects(false)) {
+			string text = TextOf(go);
+			if (!string.IsNullOrEmpty(text)) lines.Add(Engine.PathOf(go.transform) + ": " + text.Replace("\n", " | "));
+		}
+		foreach (string text in GUI.drawn) lines.Add("gui: " + text);
+		return lines;
+	}
+
+	static string TextOf(GameObject go) {
+		Text text = go.GetComponent<Text>();
+		if (text != null && text.enabled) return text.text;
+		TMP_Text tmp = go.GetComponent<TMP_Text>();
+		if (tmp != null && tmp.enabled) return tmp.text;
+		TextMesh mesh = go.GetComponent<TextMesh>();
+		if (mesh != null) return mesh.text;
+		GUIText guiText = go.GetComponent<GUIText>();
+		if (guiText != null && guiText.enabled) return guiText.text;
+		return null;
+	}
+
+	/// <summary>The pointer: clicks the object with that path or label, or an immediate-mode GUI
+	/// button with that text.</summary>
+	void Click(string what) {
+		GameObject target = null;
+		foreach (GameObject go in Engine.AllGameObjects(false)) {
+			if (Engine.PathOf(go.transform) == what || (TextOf(go) ?? "").Trim() == what) {
+				target = go;
+				break;
+			}
+		}
+		if (target == null) {
+			if (!GUI.drawn.Contains("[" + what + "]")) {
+				output.WriteLine("nothing to click: " + what);
+				return;
+			}
+			GUI.Click(what);
+			Engine.Step();
+			return;
+		}
+		Engine.PressMouseButton(0);
+		for (Transform t = target.transform; t != null; t = t.parent) {
+			Button button = t.GetComponent<Button>();
+			if (button != null) {
+				if (button.interactable) button.onClick.Invoke();
+				break;
+			}
+			Toggle toggle = t.GetComponent<Toggle>();
+			if (toggle != null) {
+				if (toggle.interactable) toggle.isOn = !toggle.isOn;
+				break;
+			}
+		}
+		Engine.Step();
+	}
+}

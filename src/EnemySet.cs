@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset naming the enemies of endless mode (GameSettings.endlessEnemySet).
+/// </summary>
+public class EnemySet : ScriptableObject {
+}

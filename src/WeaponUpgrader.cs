@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Upgrades a weapon: each level past 1 adds one entry of upgradeStats. The sum is handed to the
+/// Weapon beside it, which adds it to its own and its bullets' values.
+/// </summary>
+public class WeaponUpgrader : Upgrader
+{
+	public List<WeaponData> upgradeStats = new List<WeaponData>();
+
+	public override int GetTotalUpgradeLevels() {
+		return upgradeStats.Count;
+	}
+
+	protected override UpgradeData GetUpgradeAt(int index) {
+		return upgradeStats[index];
+	}
+
+	/// <summary>
+	/// What levels oldLevel to newLevel add together, as in Upgrader.GetUpgrades.
+	/// </summary>
+	public override WeaponData GetUpgradeData(int oldLevel, int newLevel) {
+		return Sum(GetUpgrades(oldLevel, newLevel));
+	}
+
+	protected override void ApplyUpgrades(List<UpgradeData> data) {
+		GetComponent<Weapon>().upgrade = Sum(data);
+	}
+
+	static WeaponData Sum(List<UpgradeData> data) {
+		WeaponData sum = new WeaponData();
+		foreach (WeaponData d in data) {
+			sum += d;
+		}
+		return sum;
+	}
+}

@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored; the mixer's one group is "Master".
+using System.Collections.Generic;
+
+namespace UnityEngine.Audio {
+	public class AudioMixer : Object {
+		readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+		internal readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
+
+		public AudioMixer() { groups.Add(new AudioMixerGroup { name = "Master", path = "Master" }); }
+
+		public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+
+		/// <summary>The groups whose path ("Master/Name") contains subPath, Master first.</summary>
+		public AudioMixerGroup[] FindMatchingGroups(string subPath) {
+			return groups.FindAll(g => g.path.Contains(subPath)).ToArray();
+		}
+	}
+
+	public class AudioMixerGroup : Object {
+		internal string path;
+
+		internal AudioMixerGroup() { }
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+
+/// <summary>Runs the host in-process on typed commands, in a fresh load context so that each run
+/// starts with the game's and the engine's static state new, in its own data folder.</summary>
+static class HostRun {
+	sealed class Fresh : AssemblyLoadContext {
+		public Fresh() : base(true) { }
+
+		protected override Assembly Load(AssemblyName name) {
+			string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+			return File.Exists(path) && !name.Name.StartsWith("System") ? LoadFromAssemblyPath(path) : null;
+		}
+	}
+
+	public static string NewFolder() {
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	/// <summary>Starts the host in <paramref name="dir"/>, runs the commands and returns what it printed.</summary>
+	public static string Run(string dir, params string[] commands) {
+		Fresh context = new Fresh();
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		try {
+			Assembly host = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+			MethodInfo run = host.GetType("Program").GetMethod("Run");
+			run.Invoke(null, new object[] { dir, new StringReader(string.Join("\n", commands)), output });
+		} finally {
+			Console.SetOut(console);
+			context.Unload();
+		}
+		return output.ToString();
+	}
+}
