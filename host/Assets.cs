@@ -7,12 +7,10 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 
 static class Assets {
-	public static GameSettings Settings;
-
 	/// <summary>Loads the GameSettings asset (its Awake runs once its fields are in place, as Unity
 	/// loads an asset) and the prefabs it refers to.</summary>
 	public static void Register() {
-		Settings = Engine.LoadAsset<GameSettings>("GameSettings", gs => {
+		Engine.LoadAsset<GameSettings>("GameSettings", gs => {
 			gs.mixer = new AudioMixer();
 			gs.gameLevelPrefab = GameLevelPrefab();
 			gs.guiAudioPrefab = GUIAudioPrefab();
