@@ -24,9 +24,11 @@ public class GameHost {
 	public void Boot() {
 		Directory.CreateDirectory(dir);
 		Engine.DataPath = Path.Combine(dir, "Data");
-		Assets.Register();
+		// The build's scenes exist before any asset loads: GameSettings' Awake may load "fatalerror",
+		// and a scene the assets' load asks for is where the player starts in place of scene 0.
 		Scenes.Register();
-		Engine.LoadScene(0);
+		Assets.Register();
+		if (!Engine.LoadPending) Engine.LoadScene(0);
 		Engine.Run(1f);
 	}
 

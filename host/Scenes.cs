@@ -12,6 +12,8 @@ static class Scenes {
 		Engine.RegisterScene(0, "loading", Loading);
 		Engine.RegisterScene(1, "language", Language);
 		Engine.RegisterScene(2, "title", Title);
+		// GameSettings.FatalError's stop: the build's last scene, only a camera.
+		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
 
 	static GameObject Obj(string name, Transform parent = null, bool active = true) {

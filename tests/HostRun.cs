@@ -23,6 +23,11 @@ static class HostRun {
 
 	/// <summary>Starts the host in <paramref name="dir"/>, runs the commands and returns what it printed.</summary>
 	public static string Run(string dir, params string[] commands) {
+		return Run(dir, null, commands);
+	}
+
+	/// <summary>As Run, then hands <paramref name="then"/> the game's assembly as the commands left it.</summary>
+	public static string Run(string dir, Action<Assembly> then, params string[] commands) {
 		Fresh context = new Fresh();
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
@@ -30,6 +35,7 @@ static class HostRun {
 			Assembly host = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 			MethodInfo run = host.GetType("Program").GetMethod("Run");
 			run.Invoke(null, new object[] { dir, new StringReader(string.Join("\n", commands)), output });
+			if (then != null) then(context.LoadFromAssemblyName(new AssemblyName("Game")));
 		} finally {
 			Console.SetOut(console);
 			context.Unload();

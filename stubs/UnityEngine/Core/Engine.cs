@@ -571,6 +571,9 @@ namespace UnityEngine {
 		sealed class PendingLoad { public SceneEntry scene; public string label; public AsyncOperation op; }
 		static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
 
+		/// <summary>True while a scene load waits for the end of the frame.</summary>
+		public static bool LoadPending { get { return pendingLoads.Count > 0; } }
+
 		internal static AsyncOperation QueueLoad(int index, string name, bool async) {
 			SceneEntry s = FindScene(index, name);
 			string label = name ?? index.ToString();
