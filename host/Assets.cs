@@ -39,6 +39,7 @@ static class Assets {
 			GameObject canvas = new GameObject("LoadingCanvas");
 			canvas.transform.SetParent(go.transform);
 			canvas.AddComponent<CanvasGroup>();
+			canvas.AddComponent<LoadingCanvas>();
 			go.AddComponent<GameLevel>().loadingCanvas = canvas.AddComponent<Canvas>();
 		});
 	}

@@ -16,6 +16,9 @@ public class BootTests {
 		Assert.Contains("Title/GamepadInfo: No gamepad detected", first);
 		Assert.Contains("Title/MainMenu/Controls/title_campaign: Campagne", first);
 		Assert.DoesNotContain("[Exception]", first);
+		// The loading canvas answers GameLevel's Close on every load.
+		Assert.Contains("Loading screen: closed", first);
+		Assert.DoesNotContain("has no receiver", first);
 		// InitGame runs once per start.
 		Assert.Single(Regex.Matches(first, "GameSettings initialized"));
 		Assert.True(File.Exists(Path.Combine(dir, "Save", "PlayerProfile.sav")));
