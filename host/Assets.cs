@@ -7,6 +7,12 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 
 static class Assets {
+	/// <summary>The prefabs the island generator places, and the enemy fighter's description.</summary>
+	public static GameObject CommandCenterPrefab, AirbasePrefab, TowerPrefab, TreesPrefab, PatrolZonePrefab;
+	public static EnemyDescription FighterDescription;
+	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
+	public static EnvironmentSettings[] Environments;
+
 	/// <summary>Loads the GameSettings asset (its Awake runs once its fields are in place, as Unity
 	/// loads an asset) and the prefabs it refers to.</summary>
 	public static void Register() {
@@ -14,11 +20,35 @@ static class Assets {
 			gs.mixer = new AudioMixer();
 			gs.gameLevelPrefab = GameLevelPrefab();
 			gs.guiAudioPrefab = GUIAudioPrefab();
+			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			gs.startingWeaponPrefabs = new List<GameObject>();
-			gs.startingSkinPrefabs = new List<GameObject>();
-			gs.startingAeros = new List<GameObject>();
-			gs.missionTargetDescriptions = new List<EnemyDescription>();
+			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500));
+			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 300, 3000, GuidanceAspect.Air));
+			GameObject bomb = Weapon("Bomb", "BMB", "Iron bomb", AircraftSlot.SecondaryWeapon, 4, 0, false, Bullet("BombBody", 400, 0, 0));
+			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
+			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
+			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
+			gs.startingAeros = new List<GameObject> {
+				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2, "Skin_Grey"),
+				Aero("Hawk", "A-2", "Hawk", 160, 4500, 20, 0.2f, 8, 3, "Skin_Sand"),
+			};
+			foreach (GameObject aero in gs.startingAeros) Engine.RegisterResource("Aeroplane/" + aero.name, aero);
+			gs.defaultLoadout = new Loadout { aeroPrefab = gs.startingAeros[0] };
+			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
+			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
+			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
+			CommandCenterPrefab = CommandCenter();
+			AirbasePrefab = Airbase();
+			TowerPrefab = Tower();
+			TreesPrefab = Trees();
+			PatrolZonePrefab = PatrolZone();
+			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
+			Engine.RegisterResource("Enemies/fighter", FighterDescription);
+			gs.missionTargetDescriptions = new List<EnemyDescription> {
+				Enemy("command_center", CommandCenterPrefab, false, 1),
+				Enemy("fighter_wing", Wing(FighterDescription), true, 2),
+			};
+			Environments = new[] { Environment("blue"), Environment("arid"), Environment("snow") };
 			gs.fallbackFont = new Font("fallback");
 			gs.gameFontHack = new Font[0];
 			gs.hudMaterial = new Material(Shader.Find("hud"));
@@ -41,6 +71,213 @@ static class Assets {
 			canvas.AddComponent<CanvasGroup>();
 			go.AddComponent<GameLevel>().loadingCanvas = canvas.AddComponent<Canvas>();
 		});
+	}
+
+	static GameObject Graphics(GameObject parent, Material material = null) {
+		GameObject graphics = Child("graphics", parent);
+		graphics.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+		graphics.AddComponent<MeshRenderer>().sharedMaterial = material ?? new Material(Shader.Find("blank"));
+		return graphics;
+	}
+
+	static Description Describe(GameObject go, string shortName, string fullName) {
+		Description d = go.AddComponent<Description>();
+		d.shortName = shortName;
+		d.fullName = fullName;
+		d.description = fullName;
+		return d;
+	}
+
+	/// <summary>An aircraft: its flight model, hit points, chassis limits, the five weapon groups
+	/// (primary with two hardpoints) and a collider.</summary>
+	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics, string skin) {
+		return Engine.BuildPrefab(name, go => {
+			go.AddComponent<Rigidbody>();
+			go.AddComponent<SphereCollider>().radius = 2f;
+			Airfoil airfoil = go.AddComponent<Airfoil>();
+			airfoil.maxThrust = thrust;
+			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
+			airfoil.throttleChangeSpeed = throttleSpeed;
+			go.AddComponent<Destroyable>().hitPoints = hitPoints;
+			go.AddComponent<Fighter>();
+			go.AddComponent<LockOn>();
+			Describe(go, shortName, fullName);
+			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();
+			chassis.basePayload = payload;
+			chassis.baseAvionics = avionics;
+			chassis.defaultSkinName = skin;
+			WeaponSpawner spawner = go.AddComponent<WeaponSpawner>();
+			string[] groups = { "primary", "secondary", "weapongroup_3", "weapongroup_4", "special" };
+			spawner.weaponGroups = new WeaponGroupData[groups.Length];
+			for (int i = 0; i < groups.Length; i++) {
+				spawner.weaponGroups[i] = new WeaponGroupData { root = Child(groups[i], go).transform };
+			}
+			Child("gun_left", spawner.weaponGroups[0].root.gameObject).transform.localPosition = new Vector3(-1, 0, 1);
+			Child("gun_right", spawner.weaponGroups[0].root.gameObject).transform.localPosition = new Vector3(1, 0, 1);
+			Graphics(go);
+		});
+	}
+
+	static GameObject Bullet(string name, int damage, float speed, float range, GuidanceAspect aspect = GuidanceAspect.None) {
+		return Engine.BuildPrefab(name, go => {
+			go.tag = "Bullet";
+			go.AddComponent<Rigidbody>();
+			go.AddComponent<SphereCollider>();
+			Bullet bullet = go.AddComponent<Bullet>();
+			bullet.damage = damage;
+			bullet.speed = speed;
+			bullet.range = range;
+			bullet.boomPrefab = Engine.BuildPrefab(name + "Boom", null);
+			if (aspect != GuidanceAspect.None) {
+				GuidedMissile guided = go.AddComponent<GuidedMissile>();
+				guided.guidance = GuidanceMethod.FireAndForget;
+				guided.aspect = aspect;
+				guided.targettingCone = 30f;
+			}
+			Graphics(go);
+		});
+	}
+
+	/// <summary>A loadout item that fires its bullet.</summary>
+	static GameObject Weapon(string name, string shortName, string fullName, AircraftSlot slot, int payload, int avionics, bool isGun, GameObject bullet) {
+		return Engine.BuildPrefab(name, go => {
+			AircraftItem item = go.AddComponent<AircraftItem>();
+			item.slot = slot;
+			item.payload = payload;
+			item.avionics = avionics;
+			Weapon weapon = go.AddComponent<Weapon>();
+			weapon.bulletPrefab = bullet;
+			weapon.isGun = isGun;
+			weapon.rate = isGun ? 0.1f : 1f;
+			weapon.accuracy = isGun ? 2f : 0f;
+			weapon.reloadRate = isGun ? 0f : 5f;
+			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
+			Describe(go, shortName, fullName);
+			Graphics(go);
+		});
+	}
+
+	/// <summary>A skin: its body material on graphics, its decal material on graphics/decals.</summary>
+	static GameObject Skin(string name, string shortName, Color color) {
+		return Engine.BuildPrefab(name, go => {
+			go.AddComponent<AircraftItem>().slot = AircraftSlot.Skin;
+			Describe(go, shortName, shortName + " paint");
+			Material body = new Material(Shader.Find("skin"));
+			body.color = color;
+			GameObject graphics = Graphics(go, body);
+			GameObject decals = Child("decals", graphics);
+			decals.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+			decals.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("decal"));
+		});
+	}
+
+	static EnemyDescription Enemy(string name, GameObject prefab, bool air, int difficulty) {
+		return Engine.LoadAsset<EnemyDescription>(name, e => {
+			e.prefab = prefab;
+			e.isAirTarget = air;
+			e.difficulty = difficulty;
+		});
+	}
+
+	/// <summary>A building the island generator places: hit points, reward, name.</summary>
+	static GameObject Building(string name, string shortName, int hitPoints, int cash, System.Action<GameObject> more = null) {
+		return Engine.BuildPrefab(name, go => {
+			go.AddComponent<SphereCollider>().radius = 10f;
+			go.AddComponent<Destroyable>().hitPoints = hitPoints;
+			KillReward reward = go.AddComponent<KillReward>();
+			reward.cash = cash;
+			reward.warScore = cash / 10;
+			reward.techPoints = 1;
+			Describe(go, shortName, name);
+			Graphics(go);
+			if (more != null) more(go);
+		});
+	}
+
+	/// <summary>Blank textures; the palette holds sunlight, ambient, fog and cloud colours.</summary>
+	static EnvironmentSettings Environment(string name) {
+		return Engine.LoadAsset<EnvironmentSettings>(name, e => {
+			e.environmentName = name;
+			e.environmentPalette = new Texture2D(1, 4);
+			e.groundPalette = new Texture2D(4, 4);
+			e.groundPalette.name = name + "_ground";
+			e.skyboxTexture = new Texture2D(1, 1);
+			e.waterTexture = new Texture2D(1, 1);
+		});
+	}
+
+	static GameObject CommandCenter() { return Building("CommandCenter", "HQ", 800, 500); }
+
+	static GameObject Airbase() { return Building("Airbase", "AB", 600, 300, go => go.AddComponent<AirbaseSpawner>()); }
+
+	/// <summary>A tower on a land or a sea base; the base that fits stays (TowerBaseSpawner).</summary>
+	static GameObject Tower() {
+		return Engine.BuildPrefab("Tower", go => {
+			TowerBaseSpawner bases = go.AddComponent<TowerBaseSpawner>();
+			bases.landBase = Child("landBase", go).transform;
+			bases.seaBase = Child("seaBase", go).transform;
+			Graphics(bases.landBase.gameObject);
+			Graphics(bases.seaBase.gameObject);
+			GameObject turret = Child("turret", go);
+			turret.AddComponent<SphereCollider>().radius = 3f;
+			turret.AddComponent<Destroyable>().hitPoints = 150;
+			turret.AddComponent<KillReward>().cash = 50;
+			Describe(turret, "TWR", "Tower");
+			Graphics(turret);
+		});
+	}
+
+	static GameObject Trees() {
+		return Engine.BuildPrefab("Trees", go => {
+			TreeSpawner trees = go.AddComponent<TreeSpawner>();
+			trees.minCount = 1;
+			trees.maxCount = 3;
+			trees.randomOffset = new Vector3(20, 0, 20);
+			trees.prefabs = new[] { Engine.BuildPrefab("Tree", tree => Graphics(tree)) };
+		});
+	}
+
+	static GameObject PatrolZone() {
+		return Engine.BuildPrefab("PatrolZone", go => go.AddComponent<PatrolZone>());
+	}
+
+	/// <summary>An enemy fighter: the aircraft with its AI pilot, gun mounted.</summary>
+	static GameObject EnemyFighter() {
+		GameObject fighter = Aero("EnemyFighter", "MiG", "Bandit", 80, 5000, 25, 0.25f, 2, 1, null);
+		fighter.AddComponent<AIFlyer>();
+		return fighter;
+	}
+
+	/// <summary>A wing of three fighters (WingmanSpawner).</summary>
+	static GameObject Wing(EnemyDescription fighter) {
+		return Engine.BuildPrefab("FighterWing", go => {
+			Describe(go, "Bandits", "Fighter wing");
+			WingmanSpawner wing = go.AddComponent<WingmanSpawner>();
+			wing.team = 2;
+			wing.descriptions = new[] { fighter, fighter, fighter };
+		});
+	}
+
+	/// <summary>The prompt canvas: its Title and Text bindings, the one- and two-button rows.</summary>
+	static GameObject PromptPrefab() {
+		return Engine.BuildPrefab("PromptCanvas", go => {
+			go.AddComponent<Canvas>();
+			go.AddComponent<GUITemplate>();
+			Prompt prompt = go.AddComponent<Prompt>();
+			foreach (string binding in new[] { "Title", "Text" }) Child(binding, go).AddComponent<Text>();
+			prompt.singleButton = Child("SingleButton", go, false).transform;
+			prompt.twoButton = Child("TwoButton", go, false).transform;
+			Child("OK", prompt.singleButton.gameObject).AddComponent<Text>().text = "OK";
+			Child("Yes", prompt.twoButton.gameObject).AddComponent<Text>().text = "OK";
+			Child("No", prompt.twoButton.gameObject).AddComponent<Text>().text = "Cancel";
+		});
+	}
+
+	static GameObject Child(string name, GameObject parent, bool active = true) {
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		go.SetActive(active);
+		return go;
 	}
 
 	/// <summary>GUIAudio with a blank clip for each GUIAudioKey.</summary>

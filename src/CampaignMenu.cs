@@ -21,6 +21,23 @@ public class CampaignMenu : MonoBehaviour
 	/// The hub's aircraft model, painted with the chosen skin.
 	/// </summary>
 	public Transform skinPreview;
+	/// <summary>
+	/// The mission briefing: bindings "island", "operation" and "objective".
+	/// </summary>
+	public GUITemplate missionInfo;
+
+	/// <summary>
+	/// A finished island leaves no mission (PlayerProgress.OnEndIsland): the next one is rolled
+	/// here, before the island is generated from it.
+	/// </summary>
+	void Awake()
+	{
+		PlayerProgress progress = GameSettings.GetProgress(1);
+		if (progress.currentMission == null && GameSettings.Instance.ShouldLoadGeneratedMission()) {
+			progress.currentMission = MissionDescription.Generate(progress.GetIslandNum() + 2);
+			progress.Save(1);
+		}
+	}
 
 	void Start()
 	{
@@ -72,6 +89,12 @@ public class CampaignMenu : MonoBehaviour
 	{
 		if (label_cash != null) {
 			label_cash.text = Localization.Get("current") + ": " + GameSettings.Instance.PlayerDatas[0].cash;
+		}
+		PlayerProgress progress = GameSettings.GetProgress(1);
+		if (missionInfo != null && progress.currentMission != null) {
+			missionInfo.OnUpdateGUI("island", progress.islandName);
+			missionInfo.OnUpdateGUI("operation", progress.operationName);
+			missionInfo.OnUpdateGUI("objective", progress.currentMission.GetTargetList());
 		}
 	}
 

@@ -9,6 +9,10 @@ using UnityEngine;
 public class DifficultySettings : MonoBehaviour {
 	public List<EnemyDescription> enemies = new List<EnemyDescription>();
 	public int maxPatrolSize = 4;
+	/// <summary>
+	/// Docking cost per difficulty step.
+	/// </summary>
+	public int dockingCost = 100;
 
 	static DifficultySettings singleton;
 
@@ -55,23 +59,24 @@ public class DifficultySettings : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// How difficulty sizes patrol zones (maxPatrollers, zoneSize) is the island gameplay's.
+	/// A zone holds one patroller per difficulty step, up to maxPatrolSize.
 	/// </summary>
 	public void ApplyDifficulty(PatrolZone zone) {
-		throw new System.NotImplementedException();
+		zone.maxPatrollers = Mathf.Clamp(Difficulty, 1, maxPatrolSize);
 	}
 
 	/// <summary>
-	/// How difficulty changes a random spawner's choice is the island gameplay's.
+	/// The choices are listed easiest first; one more of them is open per difficulty step.
 	/// </summary>
 	public void ApplyDifficulty(RandomSpawner spawner) {
-		throw new System.NotImplementedException();
+		int open = Mathf.Clamp(Difficulty, 1, spawner.possiblePrefabs.Count);
+		spawner.possiblePrefabs.RemoveRange(open, spawner.possiblePrefabs.Count - open);
+		if (spawner.weights.Count > open) {
+			spawner.weights.RemoveRange(open, spawner.weights.Count - open);
+		}
 	}
 
-	/// <summary>
-	/// The docking cost for the difficulty is the island gameplay's.
-	/// </summary>
 	public void ApplyDifficulty(DockingArea area) {
-		throw new System.NotImplementedException();
+		area.cost = dockingCost * Difficulty;
 	}
 }

@@ -292,8 +292,8 @@ public class GUISlotAssigner: MonoBehaviour
 				TeamSettings.Instance.SetSkin(mesh.gameObject, skin, decals);
 				TeamSettings.Instance.SetSkin(fighterGraphics.gameObject, skin, decals);
 				fighterChooser.UpdateCurrentFighterSkin(skin, decals);
-				// Requires fighterChooser.parentMenu to be set whenever a skin is shown.
-				CampaignMenu campagneMenu = fighterChooser.parentMenu.GetComponent<CampaignMenu>();
+				// A chooser that launches by itself has no parentMenu, and no hub skin to show.
+				CampaignMenu campagneMenu = fighterChooser.parentMenu != null ? fighterChooser.parentMenu.GetComponent<CampaignMenu>() : null;
 				if(campagneMenu != null) {
 					campagneMenu.SetCampaignSkin(prefab);
 				}

@@ -9,6 +9,10 @@ public class MissionDescription {
     /// </summary>
     public int difficulty = 1; // Slight bit to avoid div/0
     public int targetCount = 1; // final count of targets
+    /// <summary>
+    /// The island's seed: SkyRogueContinentGenerator rolls the continent from it.
+    /// </summary>
+    public int seed;
 
 
 	public MissionDescription() {
@@ -55,6 +59,7 @@ public class MissionDescription {
         
         MissionDescription mission = new MissionDescription();
         mission.difficulty = difficulty;
+        mission.seed = Random.Range(1, int.MaxValue);
 
         // Pick an enemy appropriate for the difficulty
         

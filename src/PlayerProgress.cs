@@ -89,8 +89,8 @@ public class PlayerProgress : BaseData
 
     public static void ResetAllPlayers()
     {
-        // Resets players 1 to 3; PlayerDatas is indexed from zero, so slot i-1 holds player i.
-        for(int i = 1; i < 4; ++i)
+        // Resets every player; PlayerDatas is indexed from zero, so slot i-1 holds player i.
+        for(int i = 1; i <= GameSettings.maxPlayers; ++i)
         {
             PlayerProgress.DestroySave(i);
             GameSettings.Instance.PlayerDatas[i-1] = new PlayerProgress();

@@ -302,9 +302,7 @@ public class SiteRenderer : MonoBehaviour
             }
             else
             {
-                List<Vector3> squads = new List<Vector3>();
-                // The list passed here is new and empty, so no defence is placed from it and
-                // nothing is added to the used spots.
+                List<Vector3> squads = new List<Vector3>() { result.spots[i] };
                 SpawnDefensesAroundSpots(squads, defenseCount + extraObjectiveDefenses);
                 usedSpots.AddRange(squads);
 
@@ -495,9 +493,9 @@ public class SiteRenderer : MonoBehaviour
             List<Vector3> treeSpots = generator.generateValidSpots(continentGenerator.grid, occupied, isValidTreeSpot);
             // For example, 200 tree cells at coverage 0.3 give floor(200 × 0.7) = 140 removals.
             int totalToRemove = Mathf.FloorToInt(treeSpots.Count * (1f - treeCoverage));
-            for (int i = 0; i <= totalToRemove; ++i)
+            for (int i = 0; i < totalToRemove; ++i)
             {
-                treeSpots.RemoveAt(UnityEngine.Random.Range(0, treeSpots.Count - 1));
+                treeSpots.RemoveAt(UnityEngine.Random.Range(0, treeSpots.Count));
             }
 
             SpawnAtSpots(treeSpots, treePrefabs);
@@ -674,6 +672,7 @@ public class SiteRenderer : MonoBehaviour
             {
                 GameObject go = Instantiate(prefab, position, Quaternion.identity);
                 go.name = go.name.Replace("(Clone)", string.Empty);
+                Debug.Log("Site spawned: " + go.name + " at " + spot);
 
                 // Only surface objects below 100 units are parented to the scenery root and block
                 // their cell. Higher surface spawns stay unparented and leave the cell free.
@@ -687,6 +686,7 @@ public class SiteRenderer : MonoBehaviour
             {
                 GameObject go = Instantiate(prefab, position, Quaternion.identity);
                 go.name = go.name.Replace("(Clone)", string.Empty);
+                Debug.Log("Site spawned: " + go.name + " at " + spot);
                 occupied[(int)spot.x, (int)spot.z] = true;
             }
         }
@@ -713,8 +713,9 @@ public class SiteRenderer : MonoBehaviour
             if (spots.Count == 0)
             {
                 Debug.LogError("No remaining spots when trying to spawn! " + spawn.name);
+                break;
             }
-            int randomSpot = UnityEngine.Random.Range(0, spots.Count - 1);
+            int randomSpot = UnityEngine.Random.Range(0, spots.Count);
             Vector3 spot = spots[randomSpot];
 
             //instantiate, add to spawn list, and mark as occupied
@@ -743,6 +744,7 @@ public class SiteRenderer : MonoBehaviour
 
         GameObject go = Instantiate(prefab, position, Quaternion.identity);
         go.name = go.name.Replace("(Clone)", string.Empty);
+        Debug.Log("Site spawned: " + go.name + " at " + spot);
         go.transform.parent = sceneryRoot;
         occupied[(int)spot.x, (int)spot.z] = true;
 
@@ -842,13 +844,14 @@ public class SiteRenderer : MonoBehaviour
 
                 Vector3 neighbour;
                 // Neighbours outside the grid throw on indexing and are skipped. This does not
-                // reduce the remaining count, so the loop moves on to the next attempt.
+                // reduce the remaining count; the loop moves on to the next direction.
                 try
                 {
                     neighbour = new Vector3(neighbourX, grid[neighbourX, neighbourY], neighbourY);
                 }
                 catch
                 {
+                    offsetIndex = (offsetIndex + 1) % offsets.Length;
                     continue;
                 }
 

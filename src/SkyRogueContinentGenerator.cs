@@ -16,6 +16,15 @@ public class SkyRogueContinentGenerator : MonoBehaviour {
 	/// </summary>
 	public string worldfile;
 	public WorldData data = new WorldData();
+	/// <summary>
+	/// The biome's climate: mean temperature and moisture of the land (0 cold/dry, 1 hot/wet).
+	/// </summary>
+	public float temperature = 0.5f;
+	public float moisture = 0.5f;
+	/// <summary>
+	/// Heights under this are sea (0); the rest is rescaled to 0..1.
+	/// </summary>
+	public float seaLevel = 0.35f;
 
 	public float[,] grid;
 	public float[,] temperatureGrid;
@@ -38,10 +47,55 @@ public class SkyRogueContinentGenerator : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The generation rules belong to the island generator.
+	/// Rolls the grids from data.seed, which is the current mission's seed when there is a mission:
+	/// midpoint-displacement heights lifted in the middle and sunk at the edges (an island in the
+	/// sea), then temperature falling and moisture varying around the biome's climate.
 	/// </summary>
 	void Generate() {
-		throw new System.NotImplementedException();
+		PlayerProgress progress = GameSettings.Instance.PlayerDatas[0];
+		if (progress != null && progress.currentMission != null) {
+			data.seed = progress.currentMission.seed;
+		}
+		Random.seed = data.seed;
+		grid = Noise();
+		float[,] heat = Noise();
+		float[,] wet = Noise();
+		temperatureGrid = new float[width, height];
+		moistureGrid = new float[width, height];
+		for (int x = 0; x < width; x++) {
+			for (int y = 0; y < height; y++) {
+				float dx = (x - (width - 1) * 0.5f) / (width * 0.5f);
+				float dy = (y - (height - 1) * 0.5f) / (height * 0.5f);
+				float h = grid[x, y] * 0.6f + (1f - Mathf.Sqrt(dx * dx + dy * dy)) * 0.7f;
+				grid[x, y] = h < seaLevel ? 0f : Mathf.Clamp01((h - seaLevel) / (1f - seaLevel));
+				temperatureGrid[x, y] = Mathf.Clamp01(temperature + (heat[x, y] - 0.5f) * 0.3f - grid[x, y] * 0.3f);
+				moistureGrid[x, y] = Mathf.Clamp01(moisture + (wet[x, y] - 0.5f) * 0.4f);
+			}
+		}
+		Debug.Log("Continent generated: seed " + data.seed + ", " + width + "x" + height);
+	}
+
+	/// <summary>
+	/// A width x height field of 0..1 from RMDMap, read at the cells its points fall on.
+	/// </summary>
+	float[,] Noise() {
+		int size = Mathf.NextPowerOfTwo(Mathf.Max(width, height, 2));
+		float[,] field = new float[width, height];
+		float min = float.MaxValue, max = float.MinValue;
+		foreach (Vector3 p in new RMDMap(size, 1f / size, false).generateMap()) {
+			int x = (int)p.x, y = (int)p.z;
+			if (x < width && y < height) {
+				field[x, y] = p.y;
+				min = Mathf.Min(min, p.y);
+				max = Mathf.Max(max, p.y);
+			}
+		}
+		for (int x = 0; x < width; x++) {
+			for (int y = 0; y < height; y++) {
+				field[x, y] = max > min ? (field[x, y] - min) / (max - min) : 0f;
+			}
+		}
+		return field;
 	}
 
 	void Load(string path) {

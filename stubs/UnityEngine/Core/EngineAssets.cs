@@ -1,4 +1,4 @@
-// Engine (host side): loads a ScriptableObject asset as the Unity player does.
+// Engine (host side): loads a ScriptableObject asset as the Unity player does, and registers assets for Resources.Load.
 using System;
 
 namespace UnityEngine {
@@ -11,6 +11,12 @@ namespace UnityEngine {
 			if (setup != null) setup(asset);
 			AwakeScriptable(asset);
 			return asset;
+		}
+
+		/// <summary>Makes an asset loadable by Resources.Load under the path (no extension), as if it
+		/// lay in a Resources folder of the build.</summary>
+		public static void RegisterResource(string path, Object asset) {
+			Resources.registered[path.Replace('\\', '/').Trim('/')] = asset;
 		}
 	}
 }

@@ -9,6 +9,8 @@ namespace UnityEngine {
 	public static class Resources {
 		static readonly string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 		static readonly Dictionary<string, Object> fileCache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>Assets the host registered (Engine.RegisterResource), by path; found before files.</summary>
+		internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
 		static string Normalize(string p) { return (p ?? "").Replace('\\', '/').Trim('/'); }
 		static string LastPart(string p) { int i = p.LastIndexOf('/'); return i < 0 ? p : p.Substring(i + 1); }
@@ -19,6 +21,8 @@ namespace UnityEngine {
 			if (string.IsNullOrEmpty(path)) return null;
 			if (systemTypeInstance == null) systemTypeInstance = typeof(Object);
 			path = Normalize(path);
+			Object asset;
+			if (registered.TryGetValue(path, out asset) && Object.IsAlive(asset) && Matches(asset, systemTypeInstance)) return Unwrap(asset, systemTypeInstance);
 			string dir = Path.GetDirectoryName(Path.Combine(folder, path));
 			if (dir == null || !Directory.Exists(dir)) return null;
 			string stem = LastPart(path);
