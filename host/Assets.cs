@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 static class Assets {
 	/// <summary>The prefabs the island generator places, and the enemy fighter's description.</summary>
-	public static GameObject CommandCenterPrefab, AirbasePrefab, TowerPrefab, TreesPrefab, PatrolZonePrefab;
+	public static GameObject CommandCenterPrefab, AirbasePrefab, TowerPrefab, OutpostPrefab, TreesPrefab, PatrolZonePrefab;
 	public static EnemyDescription FighterDescription;
 	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
 	public static EnvironmentSettings[] Environments;
@@ -29,8 +29,8 @@ static class Assets {
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
 			gs.startingAeros = new List<GameObject> {
-				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2, "Skin_Grey"),
-				Aero("Hawk", "A-2", "Hawk", 160, 4500, 20, 0.2f, 8, 3, "Skin_Sand"),
+				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2),
+				Aero("Hawk", "A-2", "Hawk", 160, 4500, 20, 0.2f, 8, 3),
 			};
 			foreach (GameObject aero in gs.startingAeros) Engine.RegisterResource("Aeroplane/" + aero.name, aero);
 			gs.defaultLoadout = new Loadout { aeroPrefab = gs.startingAeros[0] };
@@ -40,6 +40,7 @@ static class Assets {
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
 			TowerPrefab = Tower();
+			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
 			PatrolZonePrefab = PatrolZone();
 			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
@@ -90,7 +91,7 @@ static class Assets {
 
 	/// <summary>An aircraft: its flight model, hit points, chassis limits, the five weapon groups
 	/// (primary with two hardpoints) and a collider.</summary>
-	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics, string skin) {
+	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics) {
 		return Engine.BuildPrefab(name, go => {
 			go.AddComponent<Rigidbody>();
 			go.AddComponent<SphereCollider>().radius = 2f;
@@ -105,7 +106,6 @@ static class Assets {
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();
 			chassis.basePayload = payload;
 			chassis.baseAvionics = avionics;
-			chassis.defaultSkinName = skin;
 			WeaponSpawner spawner = go.AddComponent<WeaponSpawner>();
 			string[] groups = { "primary", "secondary", "weapongroup_3", "weapongroup_4", "special" };
 			spawner.weaponGroups = new WeaponGroupData[groups.Length];
@@ -227,6 +227,15 @@ static class Assets {
 		});
 	}
 
+	/// <summary>A land site that is a tower, or an airbase from island difficulty 2 (RandomSpawner).</summary>
+	static GameObject Outpost(GameObject tower, GameObject airbase) {
+		return Engine.BuildPrefab("Outpost", go => {
+			RandomSpawner spawner = go.AddComponent<RandomSpawner>();
+			spawner.possiblePrefabs = new List<GameObject> { tower, airbase };
+			spawner.weights = new List<float> { 2f, 1f };
+		});
+	}
+
 	static GameObject Trees() {
 		return Engine.BuildPrefab("Trees", go => {
 			TreeSpawner trees = go.AddComponent<TreeSpawner>();
@@ -243,7 +252,7 @@ static class Assets {
 
 	/// <summary>An enemy fighter: the aircraft with its AI pilot, gun mounted.</summary>
 	static GameObject EnemyFighter() {
-		GameObject fighter = Aero("EnemyFighter", "MiG", "Bandit", 80, 5000, 25, 0.25f, 2, 1, null);
+		GameObject fighter = Aero("EnemyFighter", "MiG", "Bandit", 80, 5000, 25, 0.25f, 2, 1);
 		fighter.AddComponent<AIFlyer>();
 		return fighter;
 	}

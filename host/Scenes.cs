@@ -271,7 +271,7 @@ static class Scenes {
 		sites.playerStartRoot = carrier.transform;
 		sites.overrideStartPosition = true;
 		sites.commandPrefabs = new[] { Assets.CommandCenterPrefab };
-		sites.spotPrefabs = new[] { Assets.TowerPrefab };
+		sites.spotPrefabs = new[] { Assets.OutpostPrefab };
 		sites.seaPrefabs = new[] { Assets.TowerPrefab };
 		sites.seaPatrolPrefabs = new[] { Assets.PatrolZonePrefab };
 		sites.airShipPrefabs = new GameObject[0];
