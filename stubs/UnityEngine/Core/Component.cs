@@ -12,6 +12,7 @@ namespace UnityEngine {
 		internal bool started;
 		internal bool startQueued;
 		internal bool enabledState; // OnEnable delivered, OnDisable not yet
+		internal int enabledInLoop; // the update loop that was running when it was enabled
 		internal bool awaking; // inside its Awake: OnEnable waits for Awake's end
 		internal Engine.Hooks hooks;
 

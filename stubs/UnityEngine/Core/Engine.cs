@@ -140,7 +140,8 @@ namespace UnityEngine {
 			Compact();
 		}
 
-		static bool Ticks(Component c) { return c.started && c.enabledState && !c.destroyed; }
+		/// <summary>A component enabled while a loop runs joins the next loop, as in Unity.</summary>
+		static bool Ticks(Component c) { return c.started && c.enabledState && !c.destroyed && c.enabledInLoop != loop; }
 
 		static void RaiseEvent(Action a) {
 			if (a == null) return;
@@ -170,7 +171,8 @@ namespace UnityEngine {
 			return true;
 		}
 
-		static Component[] Snapshot() { return tickers.ToArray(); }
+		static int loop; // counts the FixedUpdate/Update/LateUpdate/OnGUI loops
+		static Component[] Snapshot() { loop++; return tickers.ToArray(); }
 
 		internal static IEnumerable<GameObject> Tree(GameObject root) {
 			List<GameObject> list = new List<GameObject>();
@@ -414,6 +416,7 @@ namespace UnityEngine {
 			bool should = active && (b is null || b.enabledValue);
 			if (should && !c.enabledState) {
 				c.enabledState = true;
+				c.enabledInLoop = loop;
 				if (!c.started && !c.startQueued) { c.startQueued = true; startQueue.Add(c); }
 				CallHook(c, c.hooks.OnEnable);
 			} else if (!should && c.enabledState) {
