@@ -1,5 +1,5 @@
 // The host's session: registers the game's assets and scenes, loads scene 0 and runs the typed
-// commands (wait, press, hold, release, axis, key, click, screen, scene, quit) against the engine stand-in.
+// commands (wait, press, hold, release, axis, key, click, drag, screen, scene, quit) against the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,6 +65,11 @@ public class GameHost {
 		case "click":
 			Click(line.Trim().Substring(5).Trim());
 			break;
+		case "drag":
+			string rest = line.Trim().Substring(4).Trim();
+			int cut = rest.LastIndexOf(' ');
+			Drag(rest.Substring(0, cut), float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
+			break;
 		case "screen":
 			foreach (string text in Screen()) output.WriteLine(text);
 			break;
@@ -90,10 +95,21 @@ public class GameHost {
 		List<string> lines = new List<string>();
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
 			string text = TextOf(go);
-			if (!string.IsNullOrEmpty(text)) lines.Add(Engine.PathOf(go.transform) + ": " + text.Replace("\n", " | "));
+			if (!string.IsNullOrEmpty(text)) lines.Add(Engine.PathOf(go.transform) + ": " + text.Replace("\n", " | ") + WidgetState(go));
 		}
 		foreach (string text in GUI.drawn) lines.Add("gui: " + text);
 		return lines;
+	}
+
+	/// <summary>What a toggle's check mark or a slider's handle shows, and a font other than the text's own.</summary>
+	static string WidgetState(GameObject go) {
+		Text text = go.GetComponent<Text>();
+		if (text != null && text.font != null) return " (font: " + text.font.name + ")";
+		Toggle toggle = go.GetComponent<Toggle>();
+		if (toggle != null) return toggle.isOn ? " [x]" : " [ ]";
+		Slider slider = go.GetComponent<Slider>();
+		if (slider != null) return " [" + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]";
+		return "";
 	}
 
 	static string TextOf(GameObject go) {
@@ -108,16 +124,30 @@ public class GameHost {
 		return null;
 	}
 
+	static GameObject Find(string what) {
+		foreach (GameObject go in Engine.AllGameObjects(false)) {
+			if (Engine.PathOf(go.transform) == what || (TextOf(go) ?? "").Trim() == what) return go;
+		}
+		return null;
+	}
+
+	/// <summary>The pointer drags the handle of the slider with that path or label to the value.</summary>
+	void Drag(string what, float value) {
+		GameObject target = Find(what);
+		Slider slider = target != null ? target.GetComponentInParent<Slider>() : null;
+		if (slider == null) {
+			output.WriteLine("no slider to drag: " + what);
+			return;
+		}
+		Engine.PressMouseButton(0);
+		if (slider.interactable) slider.value = value;
+		Engine.Step();
+	}
+
 	/// <summary>The pointer: clicks the object with that path or label, or an immediate-mode GUI
 	/// button with that text.</summary>
 	void Click(string what) {
-		GameObject target = null;
-		foreach (GameObject go in Engine.AllGameObjects(false)) {
-			if (Engine.PathOf(go.transform) == what || (TextOf(go) ?? "").Trim() == what) {
-				target = go;
-				break;
-			}
-		}
+		GameObject target = Find(what);
 		if (target == null) {
 			if (!GUI.drawn.Contains("[" + what + "]")) {
 				output.WriteLine("nothing to click: " + what);

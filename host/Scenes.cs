@@ -34,10 +34,10 @@ static class Scenes {
 		return label.gameObject;
 	}
 
-	/// <summary>A MenuController over the children of a "Controls" object, with its selection marker.</summary>
-	static MenuController Menu(GameObject go) {
+	/// <summary>A MenuController over the children of a "Controls" object (new unless given), with its selection marker.</summary>
+	static MenuController Menu(GameObject go, Transform controls = null) {
 		MenuController menu = go.AddComponent<MenuController>();
-		menu.root = Obj("Controls", go.transform).transform;
+		menu.root = controls != null ? controls : Obj("Controls", go.transform).transform;
 		menu.selected = Obj("Selected", go.transform).transform;
 		menu.selectControlsInSiblingOrder = true;
 		return menu;
@@ -122,9 +122,13 @@ static class Scenes {
 		MainEntry("title_quit", mainMenu).onClick.AddListener(title.Quit);
 
 		GameObject optionsObject = Obj("OptionsMenu", canvas.transform, false);
-		title.optionMenu = Menu(optionsObject);
+		// The rows come before their menu, so an open selector reads a press before the menu does.
+		Transform optionRows = Obj("Controls", optionsObject.transform).transform;
+		OptionWidgets(options, optionRows);
+		title.optionMenu = Menu(optionsObject, optionRows);
+		foreach (Selector selector in optionRows.GetComponentsInChildren<Selector>(true)) selector.controller = title.optionMenu;
 		title.optionMenu.parentMenu = mainMenu;
-		OptionWidgets(options, title.optionMenu);
+		optionsObject.AddComponent<CancelTrigger>().onCancel = () => title.OnOptionsMenu("false");
 
 		GameObject booth = Obj("BoothMenu", canvas.transform, false);
 		title.boothMenu = booth.AddComponent<RectTransform>();
@@ -141,20 +145,33 @@ static class Scenes {
 		return entry.AddComponent<Button>();
 	}
 
-	static Toggle OptionToggle(string name, MenuController menu, UnityEngine.Events.UnityAction<bool> onSet) {
-		Toggle toggle = Label(name, menu.root, name).gameObject.AddComponent<Toggle>();
+	static Toggle OptionToggle(string name, Transform menu, UnityEngine.Events.UnityAction<bool> onSet) {
+		Toggle toggle = Label(name, menu, name).gameObject.AddComponent<Toggle>();
 		toggle.onValueChanged.AddListener(onSet);
 		return toggle;
 	}
 
-	static Slider OptionSlider(string name, MenuController menu, UnityEngine.Events.UnityAction<float> onSet) {
-		Slider slider = Label(name, menu.root, name).gameObject.AddComponent<Slider>();
+	static Slider OptionSlider(string name, Transform menu, UnityEngine.Events.UnityAction<float> onSet) {
+		Slider slider = Label(name, menu, name).gameObject.AddComponent<Slider>();
 		slider.onValueChanged.AddListener(onSet);
 		return slider;
 	}
 
-	/// <summary>The options menu's widgets, each wired to its OptionsMenu handler.</summary>
-	static void OptionWidgets(OptionsMenu o, MenuController menu) {
+	/// <summary>A selector row: its value label, its arrows, and a click that opens it.</summary>
+	static T OptionSelector<T>(string name, Transform menu) where T : Selector {
+		GameObject row = Obj(name, menu);
+		T selector = row.AddComponent<T>();
+		selector.keys = new List<string>();
+		selector.template = row.AddComponent<GUITemplate>();
+		Label("Value", row.transform);
+		selector.arrows = Obj("Arrows", row.transform).transform;
+		row.AddComponent<Button>().onClick.AddListener(selector.OnGUISubmit);
+		return selector;
+	}
+
+	/// <summary>The options menu's widgets (rows under <paramref name="menu"/>), each wired to its
+	/// OptionsMenu handler.</summary>
+	static void OptionWidgets(OptionsMenu o, Transform menu) {
 		o.invertXButton = OptionToggle("invert_x", menu, o.OnSetInvertX);
 		o.invertYButton = OptionToggle("invert_y", menu, o.OnSetInvertY);
 		o.musicButton = OptionToggle("music", menu, o.OnSetMusic);
@@ -175,12 +192,15 @@ static class Scenes {
 		o.musicVolumeSlider = OptionSlider("music_volume", menu, o.OnSetMusicVolume);
 		o.sfxVolumeSlider = OptionSlider("sfx_volume", menu, o.OnSetSoundVolume);
 		o.deadzoneSlider = OptionSlider("deadzone", menu, o.OnSetDeadzone);
-		GameObject language = Obj("language", menu.root);
-		LanguageSelector selector = language.AddComponent<LanguageSelector>();
-		selector.controller = menu;
-		selector.template = language.AddComponent<GUITemplate>();
-		Label("Value", language.transform);
-		selector.arrows = Obj("Arrows", language.transform).transform;
-		o.languageSelector = selector;
+		o.languageSelector = OptionSelector<LanguageSelector>("language", menu);
+		OptionSelector<ResolutionSelector>("resolution", menu);
 	}
+}
+
+/// <summary>The scene's cancel event on a menu (an EventTrigger's Cancel entry): what
+/// MenuController.Cancel reaches through ExecuteEvents.</summary>
+class CancelTrigger : MonoBehaviour, ICancelHandler {
+	public System.Action onCancel;
+
+	public void OnCancel(BaseEventData eventData) { onCancel(); }
 }

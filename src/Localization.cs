@@ -255,8 +255,7 @@ public static class Localization {
     }
 	
 	public static void SetFont(GameObject gameObject) {
-        // "zh" and "ru" are checked here, but the built-in code list has "cn" rather than "zh".
-        if(currentLanguage == "zh" || currentLanguage == "ja" || currentLanguage == "ru") {
+        if(currentLanguage == "cn" || currentLanguage == "zh" || currentLanguage == "ja" || currentLanguage == "ru") {
             Text text = gameObject.GetComponent<Text>();
             if (text != null)
             {

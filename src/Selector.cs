@@ -98,6 +98,7 @@ public class Selector : MonoBehaviour {
             // Cancel restores the index saved when the selector was opened.
             if(m == MenuAction.Cancel) {
                 currentKeyIndex = lastIndex;
+                UpdateGUI();
                 Close();
             }
         }

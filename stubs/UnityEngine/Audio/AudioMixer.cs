@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored; the mixer's one group is "Master".
+// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored (a change is logged); the mixer's one group is "Master".
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio {
@@ -8,7 +8,13 @@ namespace UnityEngine.Audio {
 
 		public AudioMixer() { groups.Add(new AudioMixerGroup { name = "Master", path = "Master" }); }
 
-		public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+		/// <summary>Stores the parameter; a change is logged, as nothing is heard.</summary>
+		public bool SetFloat(string name, float value) {
+			float old;
+			if (!parameters.TryGetValue(name, out old) || old != value) Debug.Log("AudioMixer: " + name + " = " + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			parameters[name] = value;
+			return true;
+		}
 
 		/// <summary>The groups whose path ("Master/Name") contains subPath, Master first.</summary>
 		public AudioMixerGroup[] FindMatchingGroups(string subPath) {

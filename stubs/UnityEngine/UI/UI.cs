@@ -26,6 +26,9 @@ namespace UnityEngine.UI {
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+		/// <summary>A menu's submit on the selected button presses it, as a click does.</summary>
+		void OnGUISubmit() { if (interactable) onClick.Invoke(); }
 	}
 
 	/// <summary>Setting isOn to a new value fires onValueChanged.</summary>
@@ -39,6 +42,9 @@ namespace UnityEngine.UI {
 			get { return m_IsOn; }
 			set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
 		}
+
+		/// <summary>A menu's submit on the selected toggle flips it, as a click does.</summary>
+		void OnGUISubmit() { if (interactable) isOn = !isOn; }
 	}
 
 	/// <summary>value is kept within 0..1 (the default range); a change fires onValueChanged.</summary>
