@@ -124,17 +124,15 @@ public class GameHost {
 		return null;
 	}
 
-	static GameObject Find(string what) {
-		foreach (GameObject go in Engine.AllGameObjects(false)) {
-			if (Engine.PathOf(go.transform) == what || (TextOf(go) ?? "").Trim() == what) return go;
-		}
-		return null;
-	}
-
 	/// <summary>The pointer drags the handle of the slider with that path or label to the value.</summary>
 	void Drag(string what, float value) {
-		GameObject target = Find(what);
-		Slider slider = target != null ? target.GetComponentInParent<Slider>() : null;
+		Slider slider = null;
+		foreach (GameObject go in Engine.AllGameObjects(false)) {
+			if (Engine.PathOf(go.transform) == what || (TextOf(go) ?? "").Trim() == what) {
+				slider = go.GetComponentInParent<Slider>();
+				break;
+			}
+		}
 		if (slider == null) {
 			output.WriteLine("no slider to drag: " + what);
 			return;
@@ -147,7 +145,13 @@ public class GameHost {
 	/// <summary>The pointer: clicks the object with that path or label, or an immediate-mode GUI
 	/// button with that text.</summary>
 	void Click(string what) {
-		GameObject target = Find(what);
+		GameObject target = null;
+		foreach (GameObject go in Engine.AllGameObjects(false)) {
+			if (Engine.PathOf(go.transform) == what || (TextOf(go) ?? "").Trim() == what) {
+				target = go;
+				break;
+			}
+		}
 		if (target == null) {
 			if (!GUI.drawn.Contains("[" + what + "]")) {
 				output.WriteLine("nothing to click: " + what);
