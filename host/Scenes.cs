@@ -154,7 +154,6 @@ static class Scenes {
 
 	static Button MainEntry(string key, MenuController menu) {
 		GameObject entry = Entry(key, menu.root);
-		entry.AddComponent<GUIButtonSubmit>();
 		return entry.AddComponent<Button>();
 	}
 
@@ -415,7 +414,6 @@ static class Scenes {
 		menu.mainMenu = main.transform;
 		MenuController mainController = Menu(main);
 		GameObject hangarEntry = Label("Hangar", mainController.root, "Hangar").gameObject;
-		hangarEntry.AddComponent<GUIButtonSubmit>();
 		hangarEntry.AddComponent<Button>().onClick.AddListener(() => menu.OnOpenMenu("Loadout"));
 		menu.missionInfo = Obj("Mission", main.transform).AddComponent<GUITemplate>();
 		foreach (string binding in new[] { "island", "operation", "objective" }) Mesh(binding, menu.missionInfo.transform);
@@ -477,7 +475,6 @@ static class Scenes {
 			GameObject graphics = Obj("graphics", slot.transform);
 			Blank("mesh", graphics.transform);
 			string index = i.ToString();
-			slot.AddComponent<GUIButtonSubmit>();
 			slot.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("ActivateSlotChooser", index));
 		}
 		slotController.upExit = slotController.root.GetChild(0);
@@ -497,7 +494,6 @@ static class Scenes {
 		items.label_name = Mesh("Name", itemObject.transform);
 		items.label_loadoutStats = Mesh("LoadoutStats", itemObject.transform);
 		items.label_weaponStats = Mesh("WeaponStats", itemObject.transform);
-		itemObject.AddComponent<GUIButtonSubmit>();
 		itemObject.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("AssignItemToSlot"));
 		slots.selectedSlotChooser = items;
 
