@@ -192,15 +192,17 @@ public class SiteRenderer : MonoBehaviour
             List<Vector3> patrolSpots = Utils.CopyList(validSpots);
             for (int i = 0; i < patrolSpots.Count; i++)
             {
-                Vector2 patrol = new Vector2(patrolSpots[i].x, patrolSpots[i].z);
+                Vector3 world = Overworld.HexToWorldPosition(patrolSpots[i], overworld.chunkSize);
+                Vector2 patrol = new Vector2(world.x, world.z);
                 Vector2 playerStart = new Vector2(playerStartRoot.position.x, playerStartRoot.position.z);
                 
                 // Patrol zones within 1000 units of the start, measured on the horizontal plane,
-                // are moved 5 units along z.
+                // are moved 5 rows along z, staying on the grid.
                 if (Vector2.Distance(patrol, playerStart) <= 1000)
                 {
-                    Vector2 newLocation = patrol + new Vector2(0, 5f);
-                    Debug.Log("Moving patrol zone that's too close to the player: " + patrol.ToString() + " --> " + newLocation.ToString());
+                    Vector3 newLocation = patrolSpots[i];
+                    newLocation.z = Mathf.Min(newLocation.z + 5f, continentGenerator.grid.GetLength(1) - 1);
+                    Debug.Log("Moving patrol zone that's too close to the player: " + patrolSpots[i].ToString() + " --> " + newLocation.ToString());
                     patrolSpots[i] = newLocation;
                 }
             }
