@@ -12,6 +12,11 @@ static class Scenes {
 		Engine.RegisterScene(0, "loading", Loading);
 		Engine.RegisterScene(1, "language", Language);
 		Engine.RegisterScene(2, "title", Title);
+		string[] levels = { "campaign", "island_1_blue", "island_2_arid", "island_3_snow" };
+		for (int i = 0; i < levels.Length; i++) {
+			string level = levels[i];
+			Engine.RegisterScene(3 + i, level, () => Island(level));
+		}
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
 		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
@@ -36,10 +41,10 @@ static class Scenes {
 		return label.gameObject;
 	}
 
-	/// <summary>A MenuController over the children of a "Controls" object, with its selection marker.</summary>
-	static MenuController Menu(GameObject go) {
+	/// <summary>A MenuController over the children of a "Controls" object (new unless given), with its selection marker.</summary>
+	static MenuController Menu(GameObject go, Transform controls = null) {
 		MenuController menu = go.AddComponent<MenuController>();
-		menu.root = Obj("Controls", go.transform).transform;
+		menu.root = controls != null ? controls : Obj("Controls", go.transform).transform;
 		menu.selected = Obj("Selected", go.transform).transform;
 		menu.selectControlsInSiblingOrder = true;
 		return menu;
@@ -56,15 +61,18 @@ static class Scenes {
 	static void Loading() {
 		Camera();
 		Object.Instantiate(GameSettings.Instance.gameLevelPrefab).name = "GameLevel";
-		GameObject team = Obj("TeamSettings");
-		TeamSettings teams = team.AddComponent<TeamSettings>();
-		teams.teamMaterials = new[] { new Material(Shader.Find("team0")), new Material(Shader.Find("team1")), new Material(Shader.Find("team2")) };
-		teams.teamDecalMaterials = new[] { new Material(Shader.Find("decal0")), new Material(Shader.Find("decal1")), new Material(Shader.Find("decal2")) };
+		Teams();
 		GameObject canvas = Obj("LoadingCanvas");
 		canvas.AddComponent<Canvas>();
 		StartupLoader loader = canvas.AddComponent<StartupLoader>();
 		loader.statusText = Label("Status", canvas.transform, "Loading...");
 		loader.progressBar = Obj("Progress", canvas.transform).AddComponent<Slider>();
+	}
+
+	static void Teams() {
+		TeamSettings teams = Obj("TeamSettings").AddComponent<TeamSettings>();
+		teams.teamMaterials = new[] { new Material(Shader.Find("team0")), new Material(Shader.Find("team1")), new Material(Shader.Find("team2")) };
+		teams.teamDecalMaterials = new[] { new Material(Shader.Find("decal0")), new Material(Shader.Find("decal1")), new Material(Shader.Find("decal2")) };
 	}
 
 	/// <summary>1: the language list, on the first start only.</summary>
@@ -84,17 +92,21 @@ static class Scenes {
 		languages.buttonList = list;
 	}
 
-	/// <summary>2: the title, with the main, options and booth menus.</summary>
-	static void Title() {
-		Camera();
-		GameSettings settings = GameSettings.Instance;
+	static void JukeboxObject(string gameMusic) {
 		GameObject jukeboxObject = Obj("Jukebox");
 		Jukebox jukebox = jukeboxObject.AddComponent<Jukebox>();
 		jukeboxObject.AddComponent<AudioSource>();
 		jukeboxObject.AddComponent<AudioSource>();
-		jukebox.mixer = settings.mixer;
+		jukebox.mixer = GameSettings.Instance.mixer;
 		jukebox.menuMusic = AudioClip.Create("menu", 44100, 2, 44100, false);
-		jukebox.gameMusic = new List<AudioClip> { AudioClip.Create("title", 44100, 2, 44100, false) };
+		jukebox.gameMusic = new List<AudioClip> { AudioClip.Create(gameMusic, 44100, 2, 44100, false) };
+	}
+
+	/// <summary>2: the title, with the main, options and booth menus.</summary>
+	static void Title() {
+		Camera();
+		GameSettings settings = GameSettings.Instance;
+		JukeboxObject("title");
 
 		GameObject canvas = Obj("Title");
 		canvas.AddComponent<Canvas>();
@@ -124,9 +136,13 @@ static class Scenes {
 		MainEntry("title_quit", mainMenu).onClick.AddListener(title.Quit);
 
 		GameObject optionsObject = Obj("OptionsMenu", canvas.transform, false);
-		title.optionMenu = Menu(optionsObject);
+		// The rows come before their menu, so an open selector reads a press before the menu does.
+		Transform optionRows = Obj("Controls", optionsObject.transform).transform;
+		OptionWidgets(options, optionRows);
+		title.optionMenu = Menu(optionsObject, optionRows);
+		foreach (Selector selector in optionRows.GetComponentsInChildren<Selector>(true)) selector.controller = title.optionMenu;
 		title.optionMenu.parentMenu = mainMenu;
-		OptionWidgets(options, title.optionMenu);
+		optionsObject.AddComponent<CancelTrigger>().onCancel = () => title.OnOptionsMenu("false");
 
 		GameObject booth = Obj("BoothMenu", canvas.transform, false);
 		title.boothMenu = booth.AddComponent<RectTransform>();
@@ -143,20 +159,33 @@ static class Scenes {
 		return entry.AddComponent<Button>();
 	}
 
-	static Toggle OptionToggle(string name, MenuController menu, UnityEngine.Events.UnityAction<bool> onSet) {
-		Toggle toggle = Label(name, menu.root, name).gameObject.AddComponent<Toggle>();
+	static Toggle OptionToggle(string name, Transform menu, UnityEngine.Events.UnityAction<bool> onSet) {
+		Toggle toggle = Label(name, menu, name).gameObject.AddComponent<Toggle>();
 		toggle.onValueChanged.AddListener(onSet);
 		return toggle;
 	}
 
-	static Slider OptionSlider(string name, MenuController menu, UnityEngine.Events.UnityAction<float> onSet) {
-		Slider slider = Label(name, menu.root, name).gameObject.AddComponent<Slider>();
+	static Slider OptionSlider(string name, Transform menu, UnityEngine.Events.UnityAction<float> onSet) {
+		Slider slider = Label(name, menu, name).gameObject.AddComponent<Slider>();
 		slider.onValueChanged.AddListener(onSet);
 		return slider;
 	}
 
-	/// <summary>The options menu's widgets, each wired to its OptionsMenu handler.</summary>
-	static void OptionWidgets(OptionsMenu o, MenuController menu) {
+	/// <summary>A selector row: its value label, its arrows, and a click that opens it.</summary>
+	static T OptionSelector<T>(string name, Transform menu) where T : Selector {
+		GameObject row = Obj(name, menu);
+		T selector = row.AddComponent<T>();
+		selector.keys = new List<string>();
+		selector.template = row.AddComponent<GUITemplate>();
+		Label("Value", row.transform);
+		selector.arrows = Obj("Arrows", row.transform).transform;
+		row.AddComponent<Button>().onClick.AddListener(selector.OnGUISubmit);
+		return selector;
+	}
+
+	/// <summary>The options menu's widgets (rows under <paramref name="menu"/>), each wired to its
+	/// OptionsMenu handler.</summary>
+	static void OptionWidgets(OptionsMenu o, Transform menu) {
 		o.invertXButton = OptionToggle("invert_x", menu, o.OnSetInvertX);
 		o.invertYButton = OptionToggle("invert_y", menu, o.OnSetInvertY);
 		o.musicButton = OptionToggle("music", menu, o.OnSetMusic);
@@ -177,12 +206,307 @@ static class Scenes {
 		o.musicVolumeSlider = OptionSlider("music_volume", menu, o.OnSetMusicVolume);
 		o.sfxVolumeSlider = OptionSlider("sfx_volume", menu, o.OnSetSoundVolume);
 		o.deadzoneSlider = OptionSlider("deadzone", menu, o.OnSetDeadzone);
-		GameObject language = Obj("language", menu.root);
-		LanguageSelector selector = language.AddComponent<LanguageSelector>();
-		selector.controller = menu;
-		selector.template = language.AddComponent<GUITemplate>();
-		Label("Value", language.transform);
-		selector.arrows = Obj("Arrows", language.transform).transform;
-		o.languageSelector = selector;
+		o.languageSelector = OptionSelector<LanguageSelector>("language", menu);
+		OptionSelector<ResolutionSelector>("resolution", menu);
 	}
+
+	static TextMesh Mesh(string name, Transform parent, string text = "") {
+		TextMesh mesh = Obj(name, parent).AddComponent<TextMesh>();
+		mesh.text = text;
+		return mesh;
+	}
+
+	static GameObject Blank(string name, Transform parent, bool active = true) {
+		GameObject go = Obj(name, parent, active);
+		go.AddComponent<MeshFilter>().sharedMesh = new UnityEngine.Mesh();
+		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("blank"));
+		return go;
+	}
+
+	static AudioClip Clip(string name) {
+		return AudioClip.Create(name, 4410, 1, 44100, false);
+	}
+
+	/// <summary>3 "campaign" and the island scenes: the island of the level's biome (the campaign
+	/// takes the biome of player 1's island), generated by SiteRenderer from the current mission,
+	/// the player's carrier with its spawn point, the Director with the player's controls and HUD
+	/// texts. The campaign opens on the hangar (CampaignMenu), whose launch starts the island, so
+	/// its Director launches nobody at Start (the inspector's freeFlight flag); the island scenes
+	/// launch at once with the saved loadout.</summary>
+	static void Island(string level) {
+		GameSettings settings = GameSettings.Instance;
+		bool hangar = level == "campaign";
+		string biomeLevel = hangar ? GameSettings.GetLevelForIslandNum(GameSettings.GetProgress(1).GetIslandNum()) : level;
+		int biome = System.Array.IndexOf(new[] { "island_1_blue", "island_2_arid", "island_3_snow" }, biomeLevel);
+		if (biome < 0) biome = 0;
+
+		GameObject rig = Obj("CameraRig");
+		FlightCamera flightCamera = rig.AddComponent<FlightCamera>();
+		flightCamera.guiRoots = new Transform[0];
+		GameObject cam = Obj("Main Camera", rig.transform);
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AudioListener>();
+		Obj("EventSystem").AddComponent<EventSystem>();
+		Teams();
+		JukeboxObject("flight");
+		PaletteTexture palette = Obj("Palette").AddComponent<PaletteTexture>();
+		palette.palette = new Texture2D(4, 4);
+		palette.baseMaterial = new Material(Shader.Find("palette"));
+		DifficultySettings difficulty = Obj("DifficultySettings").AddComponent<DifficultySettings>();
+		difficulty.enemies = new List<EnemyDescription> { Assets.FighterDescription };
+
+		// The player's carrier, moved along the south shore by SiteRenderer.
+		GameObject carrier = Obj("Carrier");
+		carrier.AddComponent<AirbaseLanding>();
+		Blank("graphics", carrier.transform);
+		GameObject spawn = Obj("SpawnPoint", carrier.transform);
+		spawn.tag = "Respawn";
+		spawn.transform.localPosition = new Vector3(0, 20, 0);
+		spawn.AddComponent<PlayerSpawnPoint>();
+
+		GameObject island = Obj("Island");
+		SkyRogueContinentGenerator continent = island.AddComponent<SkyRogueContinentGenerator>();
+		continent.width = continent.height = 32;
+		continent.temperature = new[] { 0.6f, 0.8f, 0.1f }[biome];
+		continent.moisture = new[] { 0.6f, 0.15f, 0.4f }[biome];
+		island.AddComponent<SiteGenerator>();
+		Overworld overworld = island.AddComponent<Overworld>();
+		overworld.continentGen = continent;
+		overworld.chunkSize = new Vector2(62.5f, 62.5f);
+		overworld.maxElevation = 400f;
+		overworld.scenery = Obj("Scenery", island.transform).transform;
+		overworld.hexGrid = Obj("HexGrid", island.transform).AddComponent<HexGrid>();
+		island.AddComponent<OverworldRenderer>().overworld = overworld;
+		SiteRenderer sites = island.AddComponent<SiteRenderer>();
+		sites.sceneryRoot = overworld.scenery;
+		sites.overworld = overworld;
+		sites.playerStartRoot = carrier.transform;
+		sites.overrideStartPosition = true;
+		sites.commandPrefabs = new[] { Assets.CommandCenterPrefab };
+		sites.spotPrefabs = new[] { Assets.OutpostPrefab };
+		sites.seaPrefabs = new[] { Assets.TowerPrefab };
+		sites.seaPatrolPrefabs = new[] { Assets.PatrolZonePrefab };
+		sites.airShipPrefabs = new GameObject[0];
+		sites.airbasePrefabs = new[] { Assets.AirbasePrefab };
+		sites.carrierPrefabs = new[] { Assets.AirbasePrefab };
+		sites.airPatrolPrefabs = new[] { Assets.PatrolZonePrefab };
+		sites.defensePrefabs = new[] { Assets.TowerPrefab };
+		sites.seaDefensePrefab = Assets.TowerPrefab;
+		sites.popcornLandPrefabs = new List<GameObject> { Assets.TowerPrefab };
+		sites.popcornSeaPrefabs = new List<GameObject>();
+		sites.bonfirePrefabs = new GameObject[0];
+		sites.treePrefabs = new[] { Assets.TreesPrefab };
+		sites.landSites = 4;
+		sites.seaSites = 2;
+		sites.maxSiteSize = 3;
+		sites.airbaseCount = 2;
+		sites.airShipCount = 0;
+		sites.seaPatrolCount = 1;
+		sites.bonfireChance = 0f;
+		sites.treeCoverage = 0.1f;
+
+		EnvironmentSetup environment = Obj("Environment").AddComponent<EnvironmentSetup>();
+		environment.settings = Assets.Environments[biome];
+		environment.sun = Obj("Sun", environment.transform).AddComponent<Light>();
+		environment.waterRoot = Obj("Water", environment.transform).transform;
+		Blank("Ocean", environment.waterRoot);
+		environment.skySphere = Blank("Sky", environment.transform).transform;
+		environment.clouds = Obj("Clouds", environment.transform).AddComponent<CloudSpawner>();
+		environment.overworld = overworld;
+		environment.hexTerrain = overworld.hexGrid;
+		environment.waterBaseMaterial = new Material(Shader.Find("water"));
+		environment.skyboxBaseMaterial = new Material(Shader.Find("sky"));
+		environment.cloudBaseMaterial = new Material(Shader.Find("cloud"));
+		environment.groundBaseMaterial = new Material(Shader.Find("ground"));
+
+		GameObject directorObject = Obj("Director");
+		Director director = directorObject.AddComponent<Director>();
+		directorObject.AddComponent<AchievementTracker>();
+		director.freeFlight = hangar;
+		GameObject white = Obj("WhiteIn", directorObject.transform, false);
+		white.AddComponent<Image>();
+		director.whiteIn = white.AddComponent<FullScreenTransition>();
+		TweenText tween = Obj("TweenText", directorObject.transform).AddComponent<TweenText>();
+		tween.waveDisplay = Mesh("Text", tween.transform);
+		tween.waveDisplay.gameObject.SetActive(false);
+		tween.dialogBoxRoot = Obj("DialogBox", tween.transform, false).transform;
+		Label("Text", tween.dialogBoxRoot);
+		director.tweenTexts = new[] { tween };
+		director.scoreDisplays = new Transform[0];
+		director.debriefing = Obj("Debriefing", directorObject.transform, false).transform;
+
+		// Player 1's controls: they ride in the fighter once it is launched.
+		GameObject controlsObject = Obj("Controls");
+		FlightController controls = controlsObject.AddComponent<FlightController>();
+		controls.flightCamera = flightCamera;
+		PlayerControls playerControls = controlsObject.AddComponent<PlayerControls>();
+		playerControls.pausedScreen = Obj("Paused", controlsObject.transform, false).transform;
+		GameObject map = Obj("Minimap", controlsObject.transform, false);
+		playerControls.minimapRoot = map.transform;
+		Minimap minimap = Obj("Map", map.transform).AddComponent<Minimap>();
+		minimap.continent = continent;
+		minimap.overworld = overworld;
+		minimap.mapScale = 0.01f;
+		minimap.chunkPrefab = Engine.BuildPrefab("MapCell", go => {
+			go.AddComponent<MeshFilter>().sharedMesh = new UnityEngine.Mesh();
+			go.AddComponent<MeshRenderer>();
+		});
+		controlsObject.AddComponent<WeaponsController>();
+		controlsObject.AddComponent<InteractController>();
+		Hud(controlsObject, flightCamera);
+		director.playerControls = new[] { controls };
+
+		if (hangar) Hangar(controls);
+	}
+
+	/// <summary>Player 1's HUD: Telemetry on the controls with its template (the indicators, bars
+	/// and prompts it looks up), the weapon and special icons beside it, the targeting cone, and the
+	/// flight camera's reticle canvas.</summary>
+	static void Hud(GameObject controlsObject, FlightCamera flightCamera) {
+		controlsObject.AddComponent<AudioSource>();
+		Telemetry telemetry = controlsObject.AddComponent<Telemetry>();
+		telemetry.cam = flightCamera.GetComponentInChildren<Camera>();
+		telemetry.lockOnAudio = controlsObject.AddComponent<AudioSource>();
+		telemetry.missileAlertSound = Clip("missile_alert");
+		telemetry.diveAlertSound = Clip("dive_alert");
+		telemetry.errorSound = Clip("error");
+		telemetry.newBombsight = Blank("Bombsight", null, false).transform;
+		GameObject cone = Blank("reticle_targettingcone", controlsObject.transform);
+		Blank("overlay", cone.transform);
+		GameObject hud = Obj("HUD");
+		hud.AddComponent<Canvas>();
+		GameObject template = Obj("Telemetry", hud.transform);
+		telemetry.template = template.AddComponent<GUITemplate>();
+		foreach (string name in new[] { "indicator_speed", "indicator_attitude", "indicator_horizon", "indicator_throttle", "indicator_ceiling", "indicator_stall", "indicator_incoming", "indicator_lockonwarning", "indicator_divewarning", "bar_hitpoints", "bar_fuel", "reticle_flightassist", "flightassist_active", "TrackCamera" }) {
+			Obj(name, template.transform);
+		}
+		foreach (string name in new[] { "aero_name", "airspeed", "altitude", "weapon_shortName", "weapon_ammo", "special_name", "scrap_up", "tech_up" }) {
+			Mesh(name, template.transform);
+		}
+		GameObject arrow = Obj("indicator_targetDirection", template.transform);
+		arrow.AddComponent<GUITemplate>();
+		Mesh("Name", arrow.transform);
+		Mesh("Range", arrow.transform);
+		GameObject prompt = Obj("interaction_prompt", template.transform);
+		prompt.AddComponent<GUITemplate>();
+		prompt.AddComponent<Shake>();
+		Obj("icon", Mesh("text", prompt.transform).transform);
+		Blank("compass", template.transform);
+		GameObject weaponInfo = Obj("WeaponInfo", Obj("RightAnchor", hud.transform).transform);
+		Obj("bar_reload", weaponInfo.transform);
+		Blank("mesh", Obj("weapon_graphics", weaponInfo.transform).transform);
+		GameObject special = Obj("special_icon", weaponInfo.transform.parent);
+		Obj("bar_special", special.transform);
+		Blank("graphics", special.transform);
+		GameObject reticles = Obj("Reticles", flightCamera.transform);
+		flightCamera.reticleCanvas = reticles.AddComponent<Canvas>();
+		Obj("reticle_bombsight", reticles.transform);
+		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
+	}
+
+	/// <summary>The campaign hub: the main panel (mission briefing, the way into the hangar) and
+	/// the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList).</summary>
+	static void Hangar(FlightController controls) {
+		GameObject root = Obj("CampaignMenu");
+		CampaignMenu menu = root.AddComponent<CampaignMenu>();
+		menu.label_cash = Mesh("Cash", root.transform);
+
+		GameObject main = Obj("Main", root.transform);
+		menu.mainMenu = main.transform;
+		MenuController mainController = Menu(main);
+		GameObject hangarEntry = Label("Hangar", mainController.root, "Hangar").gameObject;
+		hangarEntry.AddComponent<Button>().onClick.AddListener(() => menu.OnOpenMenu("Loadout"));
+		menu.missionInfo = Obj("Mission", main.transform).AddComponent<GUITemplate>();
+		foreach (string binding in new[] { "island", "operation", "objective" }) Mesh(binding, menu.missionInfo.transform);
+
+		GameObject loadout = Obj("Loadout", root.transform, false);
+		menu.loadoutMenu = loadout.transform;
+		menu.aerolabMenu = Obj("Aerolab", root.transform, false).transform;
+		MenuList list = loadout.AddComponent<MenuList>();
+		loadout.AddComponent<AudioSource>();
+		list.moveSound = Clip("move");
+		list.chooserHighlight = Obj("Highlight", loadout.transform).transform;
+
+		GameObject fighterObject = Obj("FighterChooser", loadout.transform);
+		fighterObject.AddComponent<AudioSource>();
+		FighterChooser fighters = fighterObject.AddComponent<FighterChooser>();
+		fighters.controls = controls;
+		fighters.menuList = list;
+		fighters.moveSound = Clip("move");
+		fighters.pivot = Obj("Pivot", fighterObject.transform).transform;
+		fighters.arrows = new Transform[0];
+		fighters.label_name = Mesh("Name", fighterObject.transform);
+		fighters.label_desc = Mesh("Description", fighterObject.transform);
+		fighters.label_stats = Mesh("Stats", fighterObject.transform);
+		fighters.label_chassisStats = Mesh("ChassisStats", fighterObject.transform);
+		fighters.bar_durability = Obj("bar_durability", fighterObject.transform).transform;
+		fighters.bar_speed = Obj("bar_speed", fighterObject.transform).transform;
+		fighters.bar_maneuver = Obj("bar_maneuver", fighterObject.transform).transform;
+		fighters.bar_acceleration = Obj("bar_acceleration", fighterObject.transform).transform;
+
+		GameObject slotsObject = Obj("Slots", loadout.transform);
+		slotsObject.AddComponent<AudioSource>();
+		GUISlotAssigner slots = slotsObject.AddComponent<GUISlotAssigner>();
+		MenuController slotController = slotsObject.AddComponent<MenuController>();
+		slotController.root = Obj("controls", slotsObject.transform).transform;
+		slotController.selected = Obj("Selected", slotsObject.transform).transform;
+		slotController.selectControlsInSiblingOrder = true;
+		slotController.menuList = list;
+		slotController.enabled = false;
+		slots.controller = slotController;
+		slots.fighterChooser = fighters;
+		fighters.slotAssigner = slots;
+		slots.fighterGraphics = Obj("FighterGraphics", slotsObject.transform).transform;
+		slots.defaultSkin = GameSettings.Instance.startingSkinPrefabs[0];
+		slots.emptyItem = Engine.BuildPrefab("Empty", go => {
+			go.AddComponent<Description>().shortName = "Empty";
+			go.AddComponent<MeshFilter>();
+			Obj("graphics", go.transform).AddComponent<MeshFilter>().sharedMesh = new UnityEngine.Mesh();
+		});
+		slots.openChooserSound = Clip("open");
+		slots.addComponentSound = Clip("add");
+		slots.removeComponentSound = Clip("remove");
+		slots.errorSound = Clip("error");
+		for (int i = 0; i < 7; i++) {
+			GameObject slot = Obj("slot_" + (i + 1), slotController.root);
+			slot.transform.localPosition = new Vector3(0, -i, 0);
+			slot.AddComponent<GUITemplate>();
+			Mesh("shortName", slot.transform);
+			Mesh("upgradeLevel", slot.transform);
+			GameObject graphics = Obj("graphics", slot.transform);
+			Blank("mesh", graphics.transform);
+			string index = i.ToString();
+			slot.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("ActivateSlotChooser", index));
+		}
+		slotController.upExit = slotController.root.GetChild(0);
+		slots.loadoutInfo = Obj("LoadoutInfo", slotsObject.transform).AddComponent<GUITemplate>();
+		foreach (string binding in new[] { "chassis", "avionics_max", "avionics_free", "payload_max", "payload_free", "chassis_stats" }) Mesh(binding, slots.loadoutInfo.transform);
+		Obj("bar_avionics", slots.loadoutInfo.transform);
+		Obj("bar_payload", slots.loadoutInfo.transform);
+
+		// The slot's item chooser: its submit equips the chosen item.
+		GameObject itemObject = Obj("ItemChooser", slotsObject.transform, false);
+		itemObject.AddComponent<AudioSource>();
+		Chooser items = itemObject.AddComponent<Chooser>();
+		items.moveSound = Clip("move");
+		items.pivot = Obj("Pivot", itemObject.transform).transform;
+		items.arrows = new Transform[0];
+		items.choicePrefabs = new List<GameObject>();
+		items.label_name = Mesh("Name", itemObject.transform);
+		items.label_loadoutStats = Mesh("LoadoutStats", itemObject.transform);
+		items.label_weaponStats = Mesh("WeaponStats", itemObject.transform);
+		itemObject.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("AssignItemToSlot"));
+		slots.selectedSlotChooser = items;
+
+		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
+	}
+}
+
+/// <summary>The scene's cancel event on a menu (an EventTrigger's Cancel entry): what
+/// MenuController.Cancel reaches through ExecuteEvents.</summary>
+class CancelTrigger : MonoBehaviour, ICancelHandler {
+	public System.Action onCancel;
+
+	public void OnCancel(BaseEventData eventData) { onCancel(); }
 }
