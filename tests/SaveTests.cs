@@ -1,15 +1,40 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
 public class SaveTests {
-	static string Seeded(string file, string text) {
+	/// <summary>A folder past the language menu holding the given saves (file name, text, ...).</summary>
+	static string Seeded(params string[] files) {
 		string dir = HostRun.NewFolder();
 		Directory.CreateDirectory(Path.Combine(dir, "Save"));
 		File.WriteAllText(Path.Combine(dir, "Save", "GameOptions.sav"), "{\"language\":\"en\"}");
-		File.WriteAllText(Path.Combine(dir, "Save", file), text);
+		for (int i = 0; i < files.Length; i += 2) File.WriteAllText(Path.Combine(dir, "Save", files[i]), files[i + 1]);
 		return dir;
+	}
+
+	const string TutorialDone = "{\"tutorialComplete\":true}";
+	static readonly string[] ToHangar = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "screen", "press UISubmit", "wait 0.5" };
+
+	[Fact]
+	public void IslandAndHangarChoiceAreFoundAgainAfterARestart() {
+		string dir = Seeded("PlayerPermanentProgress.sav", TutorialDone, "PlayerProgress_1.sav", "{\"islandNum\":2,\"currentGameMode\":0}");
+		string first = HostRun.Run(dir, ToHangar.Concat(new[] { "axis UIHorizontal 1", "wait 0.1", "axis UIHorizontal 0", "wait 0.1", "press UISubmit", "wait 1" }).ToArray());
+		string island = Regex.Match(first, "CampaignMenu/Main/Mission/island: (.*)").Groups[1].Value;
+		string seed = Regex.Match(first, "Continent generated: seed \\d+").Value;
+		Assert.NotEmpty(island);
+		Assert.Contains("\"currentLoadoutName\":\"Hawk\"", File.ReadAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav")));
+
+		// The hangar opens on the saved aircraft; the island, its mission and its number carry on.
+		string second = HostRun.Run(dir, ToHangar.Concat(new[] { "screen", "press UISubmit", "wait 1", "screen" }).ToArray());
+		Assert.Contains("CampaignMenu/Loadout/FighterChooser/Name: A-2 Hawk", second);
+		Assert.Contains("CampaignMenu/Main/Mission/island: " + island, second);
+		Assert.Contains(seed + ",", second);
+		Assert.DoesNotContain("Generating mission", second);
+		Assert.Contains("Director/TweenText/Text: -= " + island + " =- | Mission 2", second);
+		Assert.Equal(new[] { "PlayerOptions_1.sav" }, Directory.GetFiles(Path.Combine(dir, "Save"), "PlayerOptions_*").Select(Path.GetFileName));
 	}
 
 	[Fact]
@@ -27,13 +52,20 @@ public class SaveTests {
 	}
 
 	[Fact]
-	public void GarbagePermanentSaveStopsTheStartAtTheFatalErrorScene() {
+	public void CorruptSavesStopAtFatalErrorOrStartThePlayerAfresh() {
 		string dir = Seeded("PlayerPermanentProgress.sav", "garbage text");
 		string output = HostRun.Run(dir, "wait 1", "scene");
 		Assert.Contains("Couldn't load permanent progress!", output);
 		Assert.Contains("scene 99 fatalerror", output);
 		Assert.False(File.Exists(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav.backup")));
 		Assert.DoesNotContain("[Exception]", output);
+
+		// A corrupt PlayerProgress_1 gives player 1 fresh progress, and the campaign starts at island 1.
+		dir = Seeded("PlayerPermanentProgress.sav", TutorialDone, "PlayerProgress_1.sav", "{\"islandNum\":4,");
+		output = HostRun.Run(dir, "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "scene");
+		Assert.Contains("Couldn't load progress for player, possible corrupted save: 1", output);
+		Assert.Contains("scene 3 campaign", output);
+		Assert.Contains("\"islandNum\":1}", File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav")));
 	}
 
 	/// <summary>The file's text once no writer holds it open.</summary>
