@@ -130,6 +130,7 @@ public class GameSettings : ScriptableObject {
 	public List<EnemyDescription> missionTargetDescriptions;
 
 	private static bool initialized = false;
+	private static bool migratedAlpha28 = false;
 
 	public bool[] ready = null;
 
@@ -828,7 +829,7 @@ public class GameSettings : ScriptableObject {
 	}
 		
 	/// <summary>
-	/// When the error text contains "eropedia", the old save is migrated and the load is tried
+	/// When the error text contains "eropedia", the old save is migrated (once a run) and the load is tried
 	/// again by calling this method. Any other load failure goes to the fatal error scene.
 	/// </summary>
 	public void LoadSaveData() {
@@ -840,7 +841,8 @@ public class GameSettings : ScriptableObject {
 			Debug.LogError("Couldn't load permanent progress! Possible corrupted save. Error: " + e.ToString());
 
 			//Migrate Alpha 2.8 progress if haven't already
-			if (e.ToString().Contains("eropedia")) {
+			if (e.ToString().Contains("eropedia") && !migratedAlpha28) {
+				migratedAlpha28 = true;
 				PlayerPermanentProgress.MigrateFromAlpha28();
 
 				//Re-try load

@@ -49,6 +49,12 @@ public class SaveTests {
 		Assert.DoesNotContain("[Exception]", output);
 		// The next start reads the migrated file as it is.
 		Assert.DoesNotContain("Couldn't load permanent progress", HostRun.Run(dir, "scene"));
+
+		// An aeropedia the migration cannot strip is migrated once, then goes to the fatal error.
+		dir = Seeded("PlayerPermanentProgress.sav", "{\"aeropedia\":[\"Fighter\"]}");
+		output = HostRun.Run(dir, "scene");
+		Assert.Single(Regex.Matches(output, "Fixed 28->28.1"));
+		Assert.Contains("scene 99 fatalerror", output);
 	}
 
 	[Fact]
