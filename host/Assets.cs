@@ -22,14 +22,17 @@ static class Assets {
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500));
+			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500),
+				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
 			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 300, 3000, GuidanceAspect.Air));
 			GameObject bomb = Weapon("Bomb", "BMB", "Iron bomb", AircraftSlot.SecondaryWeapon, 4, 0, false, Bullet("BombBody", 400, 0, 0));
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
 			gs.startingAeros = new List<GameObject> {
-				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2),
+				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
+				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
+					go => Levels(go.AddComponent<AeroUpgrader>(), "Aeroplane_rogue", 150, 300).aeroUpgradeStats = new List<AeroData> { new AeroData { hitPoints = 20, maxThrust = 500 }, new AeroData { hitPoints = 30, maxThrust = 500 } }),
 				Aero("Hawk", "A-2", "Hawk", 160, 4500, 20, 0.2f, 8, 3),
 			};
 			foreach (GameObject aero in gs.startingAeros) Engine.RegisterResource("Aeroplane/" + aero.name, aero);
@@ -92,7 +95,7 @@ static class Assets {
 
 	/// <summary>An aircraft: its flight model, hit points, chassis limits, the five weapon groups
 	/// (primary with two hardpoints) and a collider.</summary>
-	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics) {
+	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics, System.Action<GameObject> more = null) {
 		return Engine.BuildPrefab(name, go => {
 			go.AddComponent<Rigidbody>();
 			go.AddComponent<SphereCollider>().radius = 2f;
@@ -116,6 +119,7 @@ static class Assets {
 			Child("gun_left", spawner.weaponGroups[0].root.gameObject).transform.localPosition = new Vector3(-1, 0, 1);
 			Child("gun_right", spawner.weaponGroups[0].root.gameObject).transform.localPosition = new Vector3(1, 0, 1);
 			Graphics(go);
+			if (more != null) more(go);
 		});
 	}
 
@@ -140,7 +144,7 @@ static class Assets {
 	}
 
 	/// <summary>A loadout item that fires its bullet.</summary>
-	static GameObject Weapon(string name, string shortName, string fullName, AircraftSlot slot, int payload, int avionics, bool isGun, GameObject bullet) {
+	static GameObject Weapon(string name, string shortName, string fullName, AircraftSlot slot, int payload, int avionics, bool isGun, GameObject bullet, System.Action<GameObject> more = null) {
 		return Engine.BuildPrefab(name, go => {
 			AircraftItem item = go.AddComponent<AircraftItem>();
 			item.slot = slot;
@@ -155,7 +159,15 @@ static class Assets {
 			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
 			Describe(go, shortName, fullName);
 			Graphics(go);
+			if (more != null) more(go);
 		});
+	}
+
+	/// <summary>The levels on sale in the aerolab: saved under the key, each past level 1 at its cost.</summary>
+	static T Levels<T>(T upgrader, string key, params int[] costs) where T : Upgrader {
+		upgrader.upgradePrefabKey = key;
+		upgrader.upgradeCosts = new List<int>(costs);
+		return upgrader;
 	}
 
 	/// <summary>A skin: its body material on graphics, its decal material on graphics/decals.</summary>

@@ -379,7 +379,7 @@ static class Scenes {
 		foreach (string name in new[] { "indicator_speed", "indicator_attitude", "indicator_horizon", "indicator_throttle", "indicator_ceiling", "indicator_stall", "indicator_incoming", "indicator_lockonwarning", "indicator_divewarning", "bar_hitpoints", "bar_fuel", "reticle_flightassist", "flightassist_active", "TrackCamera" }) {
 			Obj(name, template.transform);
 		}
-		foreach (string name in new[] { "aero_name", "airspeed", "altitude", "weapon_shortName", "weapon_ammo", "special_name", "scrap_up", "tech_up" }) {
+		foreach (string name in new[] { "aero_name", "airspeed", "altitude", "weapon_shortName", "weapon_ammo", "weapon_upgrade", "special_name", "scrap_up", "tech_up" }) {
 			Mesh(name, template.transform);
 		}
 		GameObject arrow = Obj("indicator_targetDirection", template.transform);
@@ -403,8 +403,9 @@ static class Scenes {
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
 	}
 
-	/// <summary>The campaign hub: the main panel (mission briefing, the way into the hangar) and
-	/// the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList).</summary>
+	/// <summary>The campaign hub: the main panel (mission briefing, the ways into the hangar and the
+	/// aerolab), the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList)
+	/// and the aerolab panel.</summary>
 	static void Hangar(FlightController controls) {
 		GameObject root = Obj("CampaignMenu");
 		CampaignMenu menu = root.AddComponent<CampaignMenu>();
@@ -415,12 +416,13 @@ static class Scenes {
 		MenuController mainController = Menu(main);
 		GameObject hangarEntry = Label("Hangar", mainController.root, "Hangar").gameObject;
 		hangarEntry.AddComponent<Button>().onClick.AddListener(() => menu.OnOpenMenu("Loadout"));
+		Label("Aerolab", mainController.root, "Aerolab").gameObject.AddComponent<Button>().onClick.AddListener(() => menu.OnOpenMenu("Aerolab"));
 		menu.missionInfo = Obj("Mission", main.transform).AddComponent<GUITemplate>();
 		foreach (string binding in new[] { "island", "operation", "objective" }) Mesh(binding, menu.missionInfo.transform);
 
 		GameObject loadout = Obj("Loadout", root.transform, false);
 		menu.loadoutMenu = loadout.transform;
-		menu.aerolabMenu = Obj("Aerolab", root.transform, false).transform;
+		menu.aerolabMenu = Aerolab(root.transform);
 		MenuList list = loadout.AddComponent<MenuList>();
 		loadout.AddComponent<AudioSource>();
 		list.moveSound = Clip("move");
@@ -498,6 +500,29 @@ static class Scenes {
 		slots.selectedSlotChooser = items;
 
 		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
+	}
+
+	/// <summary>The aerolab panel: its WorkshopChooser (focused with the panel) shows each weapon's
+	/// and aircraft's stats, next level's stats and cost, a "Mk" label on upgraded ones; its submit
+	/// buys the next level, its cancel goes back to the hub.</summary>
+	static Transform Aerolab(Transform root) {
+		GameObject panel = Obj("Aerolab", root, false);
+		panel.AddComponent<AudioSource>();
+		WorkshopChooser workshop = panel.AddComponent<WorkshopChooser>();
+		workshop.parentMenu = root;
+		workshop.moveSound = Clip("move");
+		workshop.unlockSound = Clip("unlock");
+		workshop.pivot = Obj("Pivot", panel.transform).transform;
+		workshop.arrows = new Transform[0];
+		workshop.choicePrefabs = new List<GameObject>();
+		workshop.visualLabelPrefab = Engine.BuildPrefab("MkLabel", go => Mesh("Text", go.transform));
+		workshop.label_name = Mesh("Name", panel.transform);
+		workshop.label_loadoutStats = Mesh("LoadoutStats", panel.transform);
+		workshop.label_stats = Mesh("Stats", panel.transform);
+		workshop.label_upgradeStats = Mesh("UpgradeStats", panel.transform);
+		workshop.label_cost = Mesh("Cost", panel.transform);
+		workshop.label_player_scrap = Mesh("Scrap", panel.transform);
+		return panel.transform;
 	}
 }
 

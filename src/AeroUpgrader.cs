@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// Upgrades an aircraft: each level past 1 adds one entry of aeroUpgradeStats to the fighter.
@@ -24,6 +25,9 @@ public class AeroUpgrader : Upgrader
 
 	protected override void ApplyUpgrades(List<UpgradeData> data) {
 		GetComponent<Fighter>().ApplyUpgrade(Sum(data));
+		if (data.Count > 0) {
+			Debug.LogFormat("{0} upgraded: hit points {1}, thrust {2}", name, GetComponent<Destroyable>().hitPoints, GetComponent<Airfoil>().maxThrust);
+		}
 	}
 
 	static AeroData Sum(List<UpgradeData> data) {

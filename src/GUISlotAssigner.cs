@@ -270,7 +270,8 @@ public class GUISlotAssigner: MonoBehaviour
 			}
 
 			if(pl != null) {
-				int level = Upgrader.GetUpgradeLevel(pl.gameObject.name);
+				Upgrader upgrader = pl.GetComponent<Upgrader>();
+				int level = upgrader != null ? upgrader.GetUpgradeLevel() : Upgrader.GetUpgradeLevel(pl.gameObject.name);
 				// Level 1 is the base item and shows no upgrade label.
 				if(level > 1) {
 					upgrade = "Mk " + level;

@@ -23,7 +23,7 @@ public abstract class Upgrader : MonoBehaviour {
     }
 
     protected int LoadUpgradeLevel() {
-        string prefabName = this.upgradePrefabKey;
+        string prefabName = SkyRogueModLoader.GetAlias(this.upgradePrefabKey);
         Dictionary<string, int> upgradesDictionary = GameSettings.Instance.PlayerDatas[0].upgrades;
         if (upgradesDictionary.ContainsKey(prefabName)) {
             return upgradesDictionary[prefabName];

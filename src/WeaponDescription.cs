@@ -179,8 +179,8 @@ public class WeaponDescription
 
         if (upgrader != null)
         {
-            // Looked up by the weapon's GameObject name. Without an upgrader the level stays 1.
-            upgradeLevel = Upgrader.GetUpgradeLevel(waffe.gameObject.name);
+            // Looked up under the upgrader's key, as purchases store it. Without an upgrader the level stays 1.
+            upgradeLevel = upgrader.GetUpgradeLevel();
         }
     }
 

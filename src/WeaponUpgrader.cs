@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// Upgrades a weapon: each level past 1 adds one entry of upgradeStats. The sum is handed to the
@@ -24,7 +25,12 @@ public class WeaponUpgrader : Upgrader
 	}
 
 	protected override void ApplyUpgrades(List<UpgradeData> data) {
-		GetComponent<Weapon>().upgrade = Sum(data);
+		Weapon weapon = GetComponent<Weapon>();
+		weapon.upgrade = Sum(data);
+		if (data.Count > 0) {
+			WeaponData d = weapon.GetWeaponData();
+			Debug.LogFormat("{0} upgraded: damage {1}, range {2}, speed {3}, rate {4}", name, d.damage, d.range, d.speed, d.rate);
+		}
 	}
 
 	static WeaponData Sum(List<UpgradeData> data) {

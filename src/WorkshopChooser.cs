@@ -222,7 +222,7 @@ public class WorkshopChooser : Chooser
 			WeaponUpgrader upgrader = item.GetComponent<WeaponUpgrader>();
 			if(upgrader != null)
 			{
-				int upgradeLevel = Upgrader.GetUpgradeLevel(weapon.gameObject.name);
+				int upgradeLevel = upgrader.GetUpgradeLevel();
 				// A cost of zero or less means nothing is left to buy, so no upgrade stats are
 				// shown.
 				int cost = upgrader.GetUpgradeCost(-1);

@@ -8,7 +8,7 @@ public class CampaignTests {
 	/// <summary>The flight model (issue 11) still throws in these; nothing else may.</summary>
 	static readonly string[] pending = { "FlightController.Update", "FlightCamera.FollowPuppet", "Airfoil.FixedUpdate", "AIFlyer.FixedUpdate" };
 
-	static void NothingElseThrows(string output) {
+	internal static void NothingElseThrows(string output) {
 		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
 			Assert.Contains(m.Groups[1].Value, pending);
 		}
@@ -16,7 +16,7 @@ public class CampaignTests {
 
 	/// <summary>A folder past the language menu and the tutorial, with island <paramref name="island"/>
 	/// reached and, when given, a command-centre mission of that seed.</summary>
-	static string Folder(int island, int? seed = null) {
+	internal static string Folder(int island, int? seed = null) {
 		string dir = HostRun.NewFolder();
 		string save = Path.Combine(dir, "Save");
 		Directory.CreateDirectory(save);
