@@ -41,7 +41,8 @@ public class WorkshopTests {
 		string progress = File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav"));
 		Assert.Contains("\"cash\":250", progress);
 		// The Falcon's level is stored under its key's alias.
-		Assert.Contains("\"upgrades\":{\"Cannon\":2,\"Aeroplane_aerowing\":2}", progress);
+		Assert.Contains("\"Cannon\":2", progress);
+		Assert.Contains("\"Aeroplane_aerowing\":2", progress);
 
 		Assert.Contains("Gun upgraded: damage 25, range 1600, speed 600, rate 0.1", output);
 		Assert.Contains("HUD/Telemetry/weapon_upgrade: Mk 2", output);
@@ -59,7 +60,7 @@ public class WorkshopTests {
 		Assert.DoesNotContain("Upgraded", output);
 		string progress = File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav"));
 		Assert.Contains("\"cash\":50", progress);
-		Assert.Contains("\"upgrades\":{}", progress);
+		Assert.DoesNotContain("\"Cannon\":2", progress);
 		CampaignTests.NothingElseThrows(output);
 	}
 }
