@@ -40,8 +40,8 @@ public class WorkshopTests {
 		Assert.Contains("CampaignMenu/Loadout/Slots/controls/slot_1/upgradeLevel: Mk 2", output);
 		string progress = File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav"));
 		Assert.Contains("\"cash\":250", progress);
-		// The Falcon's level is stored under its key's alias.
 		Assert.Contains("\"Cannon\":2", progress);
+		// The Falcon's level is stored under its key's alias.
 		Assert.Contains("\"Aeroplane_aerowing\":2", progress);
 
 		Assert.Contains("Gun upgraded: damage 25, range 1600, speed 600, rate 0.1", output);
