@@ -403,6 +403,29 @@ static class Scenes {
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
 	}
 
+	/// <summary>The aerolab panel: its WorkshopChooser (focused with the panel) shows each weapon's
+	/// and aircraft's stats, next level's stats and cost, a "Mk" label on upgraded ones; its submit
+	/// buys the next level, its cancel goes back to the hub.</summary>
+	static Transform Aerolab(Transform root) {
+		GameObject panel = Obj("Aerolab", root, false);
+		panel.AddComponent<AudioSource>();
+		WorkshopChooser workshop = panel.AddComponent<WorkshopChooser>();
+		workshop.parentMenu = root;
+		workshop.moveSound = Clip("move");
+		workshop.unlockSound = Clip("unlock");
+		workshop.pivot = Obj("Pivot", panel.transform).transform;
+		workshop.arrows = new Transform[0];
+		workshop.choicePrefabs = new List<GameObject>();
+		workshop.visualLabelPrefab = Engine.BuildPrefab("MkLabel", go => Mesh("Text", go.transform));
+		workshop.label_name = Mesh("Name", panel.transform);
+		workshop.label_loadoutStats = Mesh("LoadoutStats", panel.transform);
+		workshop.label_stats = Mesh("Stats", panel.transform);
+		workshop.label_upgradeStats = Mesh("UpgradeStats", panel.transform);
+		workshop.label_cost = Mesh("Cost", panel.transform);
+		workshop.label_player_scrap = Mesh("Scrap", panel.transform);
+		return panel.transform;
+	}
+
 	/// <summary>The campaign hub: the main panel (mission briefing, the ways into the hangar and the
 	/// aerolab), the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList)
 	/// and the aerolab panel.</summary>
@@ -500,29 +523,6 @@ static class Scenes {
 		slots.selectedSlotChooser = items;
 
 		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
-	}
-
-	/// <summary>The aerolab panel: its WorkshopChooser (focused with the panel) shows each weapon's
-	/// and aircraft's stats, next level's stats and cost, a "Mk" label on upgraded ones; its submit
-	/// buys the next level, its cancel goes back to the hub.</summary>
-	static Transform Aerolab(Transform root) {
-		GameObject panel = Obj("Aerolab", root, false);
-		panel.AddComponent<AudioSource>();
-		WorkshopChooser workshop = panel.AddComponent<WorkshopChooser>();
-		workshop.parentMenu = root;
-		workshop.moveSound = Clip("move");
-		workshop.unlockSound = Clip("unlock");
-		workshop.pivot = Obj("Pivot", panel.transform).transform;
-		workshop.arrows = new Transform[0];
-		workshop.choicePrefabs = new List<GameObject>();
-		workshop.visualLabelPrefab = Engine.BuildPrefab("MkLabel", go => Mesh("Text", go.transform));
-		workshop.label_name = Mesh("Name", panel.transform);
-		workshop.label_loadoutStats = Mesh("LoadoutStats", panel.transform);
-		workshop.label_stats = Mesh("Stats", panel.transform);
-		workshop.label_upgradeStats = Mesh("UpgradeStats", panel.transform);
-		workshop.label_cost = Mesh("Cost", panel.transform);
-		workshop.label_player_scrap = Mesh("Scrap", panel.transform);
-		return panel.transform;
 	}
 }
 
