@@ -829,7 +829,7 @@ public class GameSettings : ScriptableObject {
 	}
 		
 	/// <summary>
-	/// When the error text contains "eropedia", the old save is migrated (once a run) and the load is tried
+	/// When the error text contains "eropedia", the old save is migrated once and the load is tried
 	/// again by calling this method. Any other load failure goes to the fatal error scene.
 	/// </summary>
 	public void LoadSaveData() {
