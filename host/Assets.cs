@@ -26,6 +26,8 @@ static class Assets {
 			gs.islandNamesFilePerBiome = new[] { Text("island_names_blue"), Text("island_names_arid"), Text("island_names_snow") };
 			gs.operationAdjectivesFile = Text("operation_adjectives");
 			gs.operationNounsFile = Text("operation_nouns");
+			gs.baseAeroPrefab = BaseAeroPrefab();
+			gs.baseSkinPrefab = BaseSkinPrefab();
 		});
 	}
 
@@ -50,6 +52,40 @@ static class Assets {
 			string[] keys = System.Enum.GetNames(typeof(GUIAudioKey));
 			audio.sounds = new AudioClip[keys.Length];
 			for (int i = 0; i < keys.Length; i++) audio.sounds[i] = AudioClip.Create(keys[i], 4410, 1, 44100, false);
+		});
+	}
+
+	/// <summary>The aircraft a mod's aero.json is built on: the components ModLoader.LoadAeroFile
+	/// fills (flight model with its two engine sounds, hit points, chassis, five weapon groups).</summary>
+	static GameObject BaseAeroPrefab() {
+		return Engine.BuildPrefab("Aeroplane_base", go => {
+			go.AddComponent<Rigidbody>();
+			go.AddComponent<Description>();
+			go.AddComponent<Destroyable>();
+			Airfoil airfoil = go.AddComponent<Airfoil>();
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			go.AddComponent<Fighter>();
+			go.AddComponent<LoadoutChassis>();
+			go.AddComponent<AeroUpgrader>();
+			WeaponSpawner spawner = go.AddComponent<WeaponSpawner>();
+			spawner.weaponGroups = new WeaponGroupData[5];
+			for (int i = 0; i < spawner.weaponGroups.Length; i++) spawner.weaponGroups[i] = new WeaponGroupData();
+		});
+	}
+
+	/// <summary>The skin item a mod's PNG is painted on: "graphics" takes the texture, "decals" the
+	/// _DECAL image.</summary>
+	static GameObject BaseSkinPrefab() {
+		return Engine.BuildPrefab("Skin_base", go => {
+			go.AddComponent<Description>();
+			go.AddComponent<AircraftItem>().slot = AircraftSlot.Skin;
+			foreach (string part in new[] { "graphics", "decals" }) {
+				GameObject child = new GameObject(part);
+				child.transform.SetParent(go.transform, false);
+				child.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+				child.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("skin"));
+			}
 		});
 	}
 }

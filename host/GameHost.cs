@@ -85,11 +85,14 @@ public class GameHost {
 		return words.Length > index ? int.Parse(words[index]) : 0;
 	}
 
-	/// <summary>Every active text with its object's path, then the texts the immediate-mode GUI drew.</summary>
+	/// <summary>Every active text with its object's path (a control that takes no input is marked
+	/// greyed out), then the texts the immediate-mode GUI drew.</summary>
 	public static List<string> Screen() {
 		List<string> lines = new List<string>();
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
 			string text = TextOf(go);
+			Selectable control = go.GetComponent<Selectable>();
+			if (control != null && !control.interactable && !string.IsNullOrEmpty(text)) text += " (greyed out)";
 			if (!string.IsNullOrEmpty(text)) lines.Add(Engine.PathOf(go.transform) + ": " + text.Replace("\n", " | "));
 		}
 		foreach (string text in GUI.drawn) lines.Add("gui: " + text);

@@ -44,6 +44,10 @@ public static class Localization {
             return;
         }
         localizationFilePaths.Add(path);
+        if (data == null && path.EndsWith(currentLanguage + extension))
+        {
+            SetLanguage(currentLanguage);
+        }
     }
 
     static void LoadFallbackLanguage()
@@ -155,8 +159,10 @@ public static class Localization {
         {
             LoadFallbackLanguage();
         }
-        // If parsing failed, data becomes null and the Count in the log line throws.
         data = LoadLanguage(code);
+        // A mod language saved on an earlier start is not known until the mods load;
+        // AddLocalizationFile sets it then.
+        if (data == null) return;
         Debug.Log(string.Format("successfully loaded localization for {0} entries: {1}", code, data.Count.ToString()));
 	}
 	

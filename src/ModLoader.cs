@@ -136,8 +136,13 @@ public class ModLoader
         //this `GameObject` collects all loaded resources  (so GetPrefab works)
         string resourceRootName = "ModResourceRoot";
         // If a root object already exists, it is reused by name. This avoids a second root after
-        // modResourceRoot has been reset.
-        GameObject resourceRoot = GameObject.Find(resourceRootName);
+        // modResourceRoot has been reset. GameObject.Find skips inactive objects, and the root is
+        // always inactive, so every loaded object is searched.
+        GameObject resourceRoot = null;
+        foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())
+        {
+            if (go.name == resourceRootName && go.transform.parent == null) resourceRoot = go;
+        }
         if (resourceRoot == null)
         {
             resourceRoot = new GameObject();
@@ -451,6 +456,7 @@ public class ModLoader
         //load missions
         string modMissionsDir = modPackRoot + missionsDir;
         string modWorldsDir = modPackRoot + worldsDir;
+        string modEnvironmentsDir = modPackRoot + environmentsDir;
         
         if (Directory.Exists(modMissionsDir))
         {
@@ -468,6 +474,8 @@ public class ModLoader
                     // The site path is built from the pack's Worlds folder and the world name,
                     // ending in a slash.
                     m.site.fullPath = modWorldsDir + m.site.worldName + "/";
+                    // As in LoadMissions: null means no custom environment.
+                    m.site.environmentFullPath = string.IsNullOrEmpty(m.site.environmentName) ? null : modEnvironmentsDir + m.site.environmentName + "/";
                     Debug.Log("Loaded mission: " + m.fullPath);
                     Debug.Log("Loaded mission site: " + m.site.fullPath);
                     modPackContents.missions.Add(m);

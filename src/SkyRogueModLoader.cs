@@ -194,7 +194,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 		//add custom components
 		ModLoader.AddCustomComponent<CustomAircraftItem, AircraftItem>(weapon, true);
 		ModLoader.AddCustomComponent<CustomWeapon, Weapon>(weapon, true);
-		ModLoader.AddCustomComponent<CustomWeaponUpgrader, Upgrader>(weapon, false);
+		ModLoader.AddCustomComponent<CustomWeaponUpgrader, WeaponUpgrader>(weapon, false);
 		ModLoader.AddCustomComponent<CustomMIRVSpawner, MIRVSpawner>(weapon, false);
 		
 		Weapon weaponComponent = weapon.GetComponent<Weapon>();

@@ -59,6 +59,13 @@ namespace UnityEngine {
 			return o;
 		}
 
+		/// <summary>Every loaded object of the type, inactive ones and assets included.</summary>
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object {
+			List<T> list = new List<T>();
+			foreach (Object o in Engine.FindObjects(typeof(T), true)) list.Add((T)o);
+			return list.ToArray();
+		}
+
 		public static T[] LoadAll<T>(string path) where T : Object {
 			Object[] all = LoadAll(path, typeof(T));
 			T[] r = new T[all.Length];
