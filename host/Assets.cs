@@ -303,10 +303,13 @@ static class Assets {
 	}
 
 	/// <summary>The aircraft a mod's aero.json is built on: the components ModLoader.LoadAeroFile
-	/// fills (flight model with its two engine sounds, hit points, chassis, five weapon groups).</summary>
+	/// fills (flight model with its two engine sounds, hit points, chassis, five weapon groups). It
+	/// has no children: the file's graphics and hardpoints take their places.</summary>
 	static GameObject BaseAeroPrefab() {
 		return Engine.BuildPrefab("Aeroplane_base", go => {
 			go.AddComponent<Rigidbody>();
+			go.AddComponent<SphereCollider>().radius = 2f;
+			go.AddComponent<LockOn>();
 			go.AddComponent<Description>();
 			go.AddComponent<Destroyable>();
 			Airfoil airfoil = go.AddComponent<Airfoil>();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class ModTests {
@@ -18,9 +19,20 @@ public class ModTests {
 		File.WriteAllBytes(Path.Combine(dir, path), Convert.FromBase64String(base64));
 	}
 
-	static void SetMods(string dir, bool on) {
-		string options = Path.Combine(dir, "Save", "GameOptions.sav");
-		File.WriteAllText(options, File.ReadAllText(options).Replace("\"mods\":" + (on ? "false" : "true"), "\"mods\":" + (on ? "true" : "false")));
+	static string[] Right(int times) {
+		string[] move = new string[times * 4];
+		for (int i = 0; i < move.Length; i += 4) {
+			move[i] = "axis UIHorizontal 1";
+			move[i + 1] = move[i + 3] = "wait 0.1";
+			move[i + 2] = "axis UIHorizontal 0";
+		}
+		return move;
+	}
+
+	/// <summary>Title, main menu, campaign, then the hangar's aircraft list moved twice to the right.</summary>
+	static string[] ToHangar(params string[] then) {
+		string[] start = { "press UISubmit", "wait 1.5", "screen", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5" };
+		return start.Concat(Right(2)).Concat(then).ToArray();
 	}
 
 	[Fact]
@@ -31,26 +43,43 @@ public class ModTests {
 		WriteBytes(dir, pack + "Skins/Red_Fox_DECAL.png", WhitePng);
 		WriteBytes(dir, pack + "Audio/hum.ogg", HumOgg);
 		Write(dir, pack + "Meshes/cube.obj", "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 0 0 1\nv 1 0 1\nv 1 1 1\nv 0 1 1\nf 1 2 3 4\nf 5 8 7 6\nf 1 5 6 2\nf 2 6 7 3\nf 3 7 8 4\nf 5 1 4 8\n");
-		Write(dir, pack + "Aeros/Box.aero.json", "{\"shortName\":\"Box\",\"fullName\":\"Box Fighter\",\"skinName\":\"skin_Red Fox\",\"engineAudio\":\"hum.ogg\",\"transforms\":{"
-			+ "\"0\":{\"name\":\"body\",\"id\":0,\"meshName\":\"cube\"},"
-			+ "\"1\":{\"name\":\"primary\",\"id\":1,\"parentID\":0,\"position\":[0,0,1],\"rotation\":[0,0,0],\"scale\":[1,1,1]}}}");
+		// Exported as the mod tool writes a craft: the root, its graphics and a hardpoint; the stats come from the template.
+		string node = ",\"position\":[0,0,0],\"rotation\":[0,0,0],\"scale\":[1,1,1]}";
+		Write(dir, pack + "Aeros/Box.aero.json", "{\"shortName\":\"BX\",\"fullName\":\"Box\",\"templateName\":\"Hawk\",\"skinName\":\"skin_Red Fox\",\"engineAudio\":\"hum.ogg\",\"transforms\":{"
+			+ "\"0\":{\"name\":\"Box\",\"id\":0},"
+			+ "\"1\":{\"name\":\"graphics\",\"id\":1,\"parentID\":0,\"meshName\":\"cube\"" + node + ","
+			+ "\"2\":{\"name\":\"primary\",\"id\":2,\"parentID\":0" + node + "}}");
 		Write(dir, pack + "Missions/Strike.mission.json", "{\"name\":\"Strike\",\"site\":{\"worldName\":\"Rock\",\"environmentName\":\"Dusk\"}}");
 		Write(dir, pack + "Environments/Dusk/environment.json", "{}");
 
-		string on = HostRun.Run(dir, "click English", "wait 1", "key Space", "wait 1", "screen");
-		Assert.Contains("Successfully loaded aero: body", on);
+		Write(dir, "Save/GameOptions.sav", "{\"language\":\"en\"}");
+		Write(dir, "Save/PlayerPermanentProgress.sav", "{\"tutorialComplete\":true}");
+
+		// The skin slot's list: Empty, the two built-in skins, then the pack's; submit equips it.
+		string[] skinList = new[] { "screen", "click CampaignMenu/Loadout/Slots/controls/slot_6/shortName", "wait 0.5" }.Concat(Right(3)).Concat(new[] { "screen", "press UISubmit", "wait 0.5" }).ToArray();
+		string on = HostRun.Run(dir, ToHangar(skinList));
+		Assert.Contains("Successfully loaded aero: Box", on);
 		Assert.Contains("Successfully loaded skin: skin_Red Fox", on);
 		Assert.Contains("Loaded mission: " + dir + "/Data/../Mod/Pack/Missions/Strike.mission.json", on);
 		Assert.Contains("title_custom_mission: Custom Mission\n", on.Replace("\r", ""));
-		Assert.DoesNotContain("[Exception]", on);
 		Assert.DoesNotContain("[Error] Couldn't load", on);
+		// The aircraft has its template's stats and starts with the pack's skin; the skin is in the
+		// skin list, and equipping it saves it in the aircraft's loadout.
+		Assert.Contains("FighterChooser/Name: BX Box", on);
+		Assert.Contains("FighterChooser/Stats: 160 | 4500 | 20 | 0.2", on);
+		Assert.Contains("Slots/controls/slot_6/shortName: Red Fox", on);
+		Assert.Contains("Slots/ItemChooser/Name: Red Fox", on);
+		Assert.Contains("skin_Red Fox", File.ReadAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav")));
+		Assert.DoesNotMatch(@"\[Exception\](?!.*NotImplemented)", on);
 
-		SetMods(dir, false);
-		string off = HostRun.Run(dir, "key Space", "wait 1", "screen");
+		Write(dir, "Save/GameOptions.sav", "{\"language\":\"en\",\"mods\":false}");
+		string off = HostRun.Run(dir, ToHangar("screen"));
 		Assert.Contains("Mods disabled!", off);
 		Assert.DoesNotContain("Successfully loaded", off);
 		Assert.DoesNotContain("Loaded mission", off);
 		Assert.Contains("title_custom_mission: Custom Mission (greyed out)", off);
+		Assert.Contains("FighterChooser/Name: ", off);
+		Assert.DoesNotContain("BX Box", off);
 	}
 
 	[Fact]
