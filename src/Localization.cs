@@ -44,7 +44,7 @@ public static class Localization {
             return;
         }
         localizationFilePaths.Add(path);
-        if (data == null && path.EndsWith(currentLanguage + extension))
+        if (data == fallbackData && path.EndsWith(currentLanguage + extension))
         {
             SetLanguage(currentLanguage);
         }
@@ -160,9 +160,13 @@ public static class Localization {
             LoadFallbackLanguage();
         }
         data = LoadLanguage(code);
-        // A mod language saved on an earlier start is not known until the mods load;
-        // AddLocalizationFile sets it then.
-        if (data == null) return;
+        // A mod language saved on an earlier start is not known until the mods load, and
+        // AddLocalizationFile sets it then. Until then, or if its mod is gone, the fallback shows.
+        if (data == null)
+        {
+            data = fallbackData;
+            return;
+        }
         Debug.Log(string.Format("successfully loaded localization for {0} entries: {1}", code, data.Count.ToString()));
 	}
 	

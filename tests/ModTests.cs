@@ -99,5 +99,13 @@ public class ModTests {
 		string second = HostRun.Run(dir, "key Space", "wait 1", "screen");
 		Assert.Contains("title_custom_mission: Mission personnalisée", second);
 		Assert.DoesNotContain("[Exception]", second);
+
+		// With mods off the saved mod language is not there: English shows.
+		string options = Path.Combine(dir, "Save", "GameOptions.sav");
+		File.WriteAllText(options, File.ReadAllText(options).Replace("\"mods\":true", "\"mods\":false"));
+		string off = HostRun.Run(dir, "key Space", "wait 1", "screen");
+		Assert.Contains("title_custom_mission: Custom Mission", off);
+		Assert.Contains("title_campaign: Campaign", off);
+		Assert.DoesNotContain("[Exception]", off);
 	}
 }
