@@ -26,7 +26,16 @@ static class Assets {
 			gs.islandNamesFilePerBiome = new[] { Text("island_names_blue"), Text("island_names_arid"), Text("island_names_snow") };
 			gs.operationAdjectivesFile = Text("operation_adjectives");
 			gs.operationNounsFile = Text("operation_nouns");
+			gs.flightModel = FlightModel();
 		});
+	}
+
+	/// <summary>Lift rises with the angle of attack to its best at 15°, falls off past it and is
+	/// gone side-on.</summary>
+	static FlightModelSettings FlightModel() {
+		FlightModelSettings model = new FlightModelSettings();
+		model.liftCoefficient = new AnimationCurve(new Keyframe(0, 0), new Keyframe(15, 1.2f), new Keyframe(40, 0.8f), new Keyframe(90, 0));
+		return model;
 	}
 
 	static TextAsset Text(string name) {

@@ -15,6 +15,12 @@ public class Airfoil : MonoBehaviour
 	public float throttleChangeSpeed = 0.5f;
 	public float throttleYprScalar;
 	public Vector3 yprSpeed;
+	/// <summary>
+	/// The yaw, pitch and roll asked of the craft this step, -1 to 1 each in yprSpeed's order:
+	/// positive yaw turns right, positive pitch raises the nose, positive roll rolls right. The
+	/// player's FlightController (or an AI pilot) sets it.
+	/// </summary>
+	public Vector3 steer;
 
 	public Transform afterburnerTrail;
 	public AudioSource engineAudio;
@@ -26,6 +32,7 @@ public class Airfoil : MonoBehaviour
 	const float diveDangerTime = 3f;
 
 	Rigidbody body;
+	float maxLift;
 
 	public float airspeed { get { return body.velocity.magnitude; } }
 	/// <summary>
@@ -47,8 +54,88 @@ public class Airfoil : MonoBehaviour
 		body = GetComponent<Rigidbody>();
 	}
 
+	/// <summary>
+	/// Turns at yprSpeed (faster at low throttle by throttleYprScalar), pushes along the nose up
+	/// to maxSpeed, lifts the path towards the nose by FlightModelSettings' liftCoefficient over
+	/// the angle of attack (none while stalling), drags by dragCoefficient and climbs no higher
+	/// than the ceiling. A launch boost above full throttle falls back to 1.
+	/// </summary>
 	void FixedUpdate() {
-		throw new System.NotImplementedException();
+		float dt = Time.fixedDeltaTime;
+		if (throttle > 1f) {
+			throttle = Mathf.MoveTowards(throttle, 1f, throttleChangeSpeed * dt);
+		}
+		UpdateEngineFX();
+		if (body.isKinematic) {
+			return;
+		}
+
+		Vector3 rates = Vector3.Scale(steer, yprSpeed) * (1f + throttleYprScalar * (1f - Mathf.Clamp01(throttle)));
+		body.angularVelocity = transform.TransformDirection(new Vector3(-rates.y, rates.x, -rates.z) * Mathf.Deg2Rad);
+
+		// Thrust stops short of pushing past maxSpeed.
+		float speed = airspeed;
+		if (speed < maxSpeed) {
+			Thrust(Mathf.Min(throttle, (maxSpeed - speed) * body.mass / (maxThrust * dt)));
+		}
+
+		FlightModelSettings model = GameSettings.Instance.flightModel;
+		Vector3 velocity = body.velocity;
+		if (speed > 0.01f) {
+			body.AddForce(-velocity.normalized * model.dragCoefficient * speed * speed);
+
+			// Lift pulls the velocity towards the nose, at most all the way in one step. At the stall
+			// speed the best of the curve just holds the craft up.
+			Vector3 across = Vector3.Dot(velocity, transform.forward) * transform.forward - velocity;
+			bool stalling = isStalling && !GameSettings.disableStalling;
+			if (!stalling && across.sqrMagnitude > 1e-6f) {
+				float angleOfAttack = Vector3.Angle(transform.forward, velocity);
+				if (maxLift <= 0f) {
+					maxLift = MaxLift(model.liftCoefficient);
+				}
+				float lift = model.liftCoefficient.Evaluate(angleOfAttack) / maxLift
+					* -Physics.gravity.y * (speed * speed) / (stallAirspeed * stallAirspeed);
+				Vector3 accel = Vector3.ClampMagnitude(across.normalized * lift, across.magnitude / dt);
+				body.AddForce(accel * body.mass);
+			}
+		}
+
+		if (transform.position.y > ceiling && body.velocity.y > 0f) {
+			Vector3 v = body.velocity;
+			v.y = 0f;
+			body.velocity = v;
+		}
+	}
+
+	/// <summary>
+	/// The highest lift coefficient of the curve (sampled each degree up to 90).
+	/// </summary>
+	static float MaxLift(AnimationCurve curve) {
+		float best = 0.01f;
+		for (int a = 0; a <= 90; a++) {
+			best = Mathf.Max(best, curve.Evaluate(a));
+		}
+		return best;
+	}
+
+	/// <summary>
+	/// The low engine sound fades into the high one and rises in pitch with the throttle; the
+	/// afterburner trail shows above half throttle and stretches with it.
+	/// </summary>
+	void UpdateEngineFX() {
+		float t = Mathf.Clamp01(throttle);
+		if (engineAudio != null) {
+			engineAudio.volume = engineAudioHigh != null ? 1f - t : 1f;
+			engineAudio.pitch = 0.8f + 0.4f * t;
+		}
+		if (engineAudioHigh != null) {
+			engineAudioHigh.volume = t;
+			engineAudioHigh.pitch = 0.8f + 0.4f * t;
+		}
+		if (afterburnerTrail != null) {
+			afterburnerTrail.gameObject.SetActive(throttle > 0.5f);
+			afterburnerTrail.localScale = new Vector3(1f, 1f, throttle);
+		}
 	}
 
 	/// <summary>

@@ -34,6 +34,15 @@ public class FlightCamera : MonoBehaviour
 	float shake;
 	bool guiHidden;
 	int playerNumber;
+	Vector3 flyBySpot;
+	bool hasFlyBySpot;
+	float orbitAngle;
+
+	/// <summary>
+	/// How far behind and above the puppet the chase modes ride.
+	/// </summary>
+	const float chaseDistance = 12f;
+	const float chaseHeight = 3f;
 
 	/// <summary>
 	/// The aircraft being followed.
@@ -65,6 +74,7 @@ public class FlightCamera : MonoBehaviour
 	public void SwitchCameraMode(EFlightCameraMode mode)
 	{
 		this.mode = mode;
+		hasFlyBySpot = false;
 	}
 
 	/// <summary>
@@ -73,6 +83,7 @@ public class FlightCamera : MonoBehaviour
 	public void SetLaunchPosition(Transform t)
 	{
 		launchPosition = t;
+		hasFlyBySpot = false;
 	}
 
 	public void Shake(float amount)
@@ -124,6 +135,56 @@ public class FlightCamera : MonoBehaviour
 	/// </summary>
 	void FollowPuppet()
 	{
-		throw new NotImplementedException();
+		Vector3 position;
+		Quaternion rotation;
+		switch (mode) {
+		case EFlightCameraMode.FlyBy:
+			// Held at a spot ahead of and beside the launch spot (or the puppet), turned to the
+			// puppet; a new spot once the puppet is far from it.
+			if (!hasFlyBySpot || Vector3.Distance(flyBySpot, puppet.position) > 200f) {
+				Transform from = launchPosition != null && !hasFlyBySpot ? launchPosition : puppet;
+				flyBySpot = from.TransformPoint(new Vector3(15f, 5f, 60f));
+				hasFlyBySpot = true;
+			}
+			position = flyBySpot;
+			rotation = Quaternion.LookRotation(puppet.position - position);
+			break;
+		case EFlightCameraMode.Orbit:
+			orbitAngle += 30f * Time.deltaTime;
+			rotation = Quaternion.Euler(15f, orbitAngle, 0f);
+			position = puppet.position - rotation * Vector3.forward * chaseDistance * 2f;
+			break;
+		case EFlightCameraMode.Cockpit:
+			rotation = puppet.rotation;
+			position = puppet.TransformPoint(new Vector3(0f, 1f, 1f));
+			break;
+		case EFlightCameraMode.Wing:
+			rotation = puppet.rotation;
+			position = puppet.TransformPoint(new Vector3(5f, 0.5f, -1f));
+			break;
+		case EFlightCameraMode.FlightAssist:
+			// A chase that keeps the horizon level: it follows the heading only.
+			rotation = Quaternion.Euler(0f, puppet.eulerAngles.y, 0f);
+			position = puppet.position + rotation * new Vector3(0f, chaseHeight, -chaseDistance);
+			break;
+		default:
+			rotation = puppet.rotation;
+			position = puppet.TransformPoint(new Vector3(0f, chaseHeight, -chaseDistance));
+			break;
+		}
+
+		// Tracking the target: behind the puppet on the line from the target, looking past it.
+		Fighter fighter = puppet.GetComponent<Fighter>();
+		Transform target = fighter != null ? fighter.guidedTarget : null;
+		if (target != null && mode != EFlightCameraMode.FlyBy && (trackTarget || mode == EFlightCameraMode.TrackTarget)) {
+			position = puppet.position + (puppet.position - target.position).normalized * chaseDistance + Vector3.up * chaseHeight;
+			rotation = Quaternion.LookRotation(target.position - position);
+		}
+
+		if (shake > 0f) {
+			position += UnityEngine.Random.insideUnitSphere * shake;
+		}
+		transform.position = position - rotation * Vector3.forward * recoil;
+		transform.rotation = rotation;
 	}
 }

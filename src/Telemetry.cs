@@ -90,6 +90,8 @@ public class Telemetry : MonoBehaviour {
 		// Setup telemetry
 		telemetryData.Add("airspeed", string.Empty);
 		telemetryData.Add("altitude", string.Empty);
+		telemetryData.Add("throttle", string.Empty);
+		telemetryData.Add("heading", string.Empty);
 		telemetryData.Add("scrap", string.Empty);
 		telemetryData.Add("tech", string.Empty);
 		telemetryData.Add("weapon_shortName", string.Empty);
@@ -282,6 +284,9 @@ public class Telemetry : MonoBehaviour {
 		telemetryData["aero_name"] = aeroName;
 		telemetryData["airspeed"] = ((int)(airfoil.airspeed * unitScale)).ToString();
 		telemetryData["altitude"] = ((int)(airfoil.transform.position.y * unitScale)).ToString();
+		telemetryData["throttle"] = Mathf.RoundToInt(airfoil.throttle * 100) + "%";
+		telemetryData["heading"] = ((int)airfoil.transform.eulerAngles.y).ToString();
+		UpdateCompass();
 		telemetryData["scrap"] = cash.ToString();
 		telemetryData["tech"] = permProgress.techPoints.ToString();
 
