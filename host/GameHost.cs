@@ -1,5 +1,5 @@
 // The host's session: registers the game's assets and scenes, loads scene 0 and runs the typed
-// commands (wait, press, hold, release, axis, key, click, screen, scene, quit) against the engine stand-in.
+// commands (wait, press, hold, release, axis, key, mouse, click, screen, scene, quit) against the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -60,6 +60,10 @@ public class GameHost {
 				if (Enum.TryParse(words[i], true, out key)) Engine.PressKey(key);
 				else output.WriteLine("no script reads key " + words[i]);
 			}
+			Engine.Step();
+			break;
+		case "mouse":
+			Engine.MoveMouse(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
 			Engine.Step();
 			break;
 		case "click":

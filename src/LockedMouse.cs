@@ -65,6 +65,17 @@ public class LockedMouse : MonoBehaviour
 		Cursor.lockState = CursorLockMode.None;
 	}
 
+	/// <summary>
+	/// Moves the virtual cursor by the mouse's motion on its axes (pixels), kept on the screen; at
+	/// the default sensitivity (0.1) it follows the pointer one to one.
+	/// </summary>
+	private void Update()
+	{
+		LockedMouse.lastPosition = LockedMouse.currentPosition;
+		Vector2 motion = new Vector2(Input.GetAxis(this.xAxisName) / Screen.width, Input.GetAxis(this.yAxisName) / Screen.height) * (this.sensitivity * 10f);
+		LockedMouse.currentPosition = new Vector2(Mathf.Clamp01(LockedMouse.currentPosition.x + motion.x), Mathf.Clamp01(LockedMouse.currentPosition.y + motion.y));
+	}
+
 	public string xAxisName = "mouse x";
 
 	public string yAxisName = "mouse y";

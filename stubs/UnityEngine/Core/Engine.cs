@@ -79,6 +79,8 @@ namespace UnityEngine {
 		// ---- input feeding ----
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 		public static void PressMouseButton(int button) { Input.PressKey(KeyCode.Mouse0 + button); }
+		/// <summary>Moves the pointer by pixels; the mouse axes read the move in the next frame.</summary>
+		public static void MoveMouse(float dx, float dy) { Input.MoveMouse(dx, dy); }
 
 		// ---- enumeration ----
 		/// <summary>The scene's GameObjects in hierarchy order (roots in order, children depth first).</summary>

@@ -1,6 +1,7 @@
 // Input: the keys and mouse buttons the host pressed through Engine for the next frame (true for
-// exactly that frame; GetKeyDown/GetMouseButtonDown then too). The pointer rests at the screen's
-// centre and Unity's axes at 0: the host feeds the game's input through Rewired.
+// exactly that frame; GetKeyDown/GetMouseButtonDown then too), and the mouse's moves: the pointer
+// (from the screen's centre) and, for that frame, the "mouse x"/"mouse y" axes in pixels. Other
+// axes read 0: the host feeds the game's input through Rewired.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -8,14 +9,23 @@ namespace UnityEngine {
 		static readonly HashSet<KeyCode> pressOnce = new HashSet<KeyCode>();
 		static HashSet<KeyCode> current = new HashSet<KeyCode>();
 		static HashSet<KeyCode> previous = new HashSet<KeyCode>();
+		static Vector2 moveOnce, move;
+		static Vector3 pointer = new Vector3(640f, 360f, 0f);
 
 		internal static void PressKey(KeyCode key) { pressOnce.Add(key); }
+
+		internal static void MoveMouse(float dx, float dy) {
+			moveOnce += new Vector2(dx, dy);
+			pointer = new Vector3(Mathf.Clamp(pointer.x + dx, 0, Screen.width), Mathf.Clamp(pointer.y + dy, 0, Screen.height), 0f);
+		}
 
 		/// <summary>Start of a frame: what the host set becomes this frame's state.</summary>
 		internal static void NewFrame() {
 			previous = current;
 			current = new HashSet<KeyCode>(pressOnce);
 			pressOnce.Clear();
+			move = moveOnce;
+			moveOnce = Vector2.zero;
 		}
 
 		public static bool GetKey(KeyCode key) { return current.Contains(key); }
@@ -26,9 +36,12 @@ namespace UnityEngine {
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		public static Vector3 mousePosition { get { return new Vector3(640f, 360f, 0f); } }
+		public static Vector3 mousePosition { get { return pointer; } }
 		public static bool mousePresent { get { return true; } }
 
-		public static float GetAxis(string axisName) { return 0f; }
+		public static float GetAxis(string axisName) {
+			string name = axisName.ToLowerInvariant();
+			return name == "mouse x" ? move.x : name == "mouse y" ? move.y : 0f;
+		}
 	}
 }
