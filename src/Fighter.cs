@@ -335,6 +335,7 @@ public class Fighter : MonoBehaviour
 		body.useGravity = true;
 		body.isKinematic = false;
 		body.AddForce (transform.forward * 25000.0f);
+		launchThrustTimeRemaining = launchThrustTime;
 
 		if (Director.Instance.IsPlayer (gameObject)) {
 			if (!Jukebox.Instance.isPlayingGameMusic) {
