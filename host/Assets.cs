@@ -28,6 +28,7 @@ static class Assets {
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
+			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = Effect("Boom", false), trailPrefab = Effect("SmokeTrail", true) };
 			gs.startingAeros = new List<GameObject> {
 				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2),
 				Aero("Hawk", "A-2", "Hawk", 160, 4500, 20, 0.2f, 8, 3),
@@ -61,11 +62,22 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Lift rises with the angle of attack to its best at 15°, falls off past it and is
-	/// gone side-on.</summary>
+	static DeathFXSettings DeathFX;
+
+	/// <summary>A blank particle effect that removes itself (a boom) or lasts until released (a trail).</summary>
+	static GameObject Effect(string name, bool loop) {
+		return Engine.BuildPrefab(name, go => {
+			go.AddComponent<ParticleSystem>().loop = loop;
+			go.AddComponent<ParticleAutodestruct>();
+		});
+	}
+
+	/// <summary>Lift rises with the angle of attack (0.1 a degree at first) to its best at 15°, falls off past it and is
+	/// gone side-on; the drag holds a 6000-thrust craft at full throttle near 200.</summary>
 	static FlightModelSettings FlightModel() {
 		FlightModelSettings model = new FlightModelSettings();
-		model.liftCoefficient = new AnimationCurve(new Keyframe(0, 0), new Keyframe(15, 1.2f), new Keyframe(40, 0.8f), new Keyframe(90, 0));
+		model.dragCoefficient = 0.15f;
+		model.liftCoefficient = new AnimationCurve(new Keyframe(0, 0, 0.1f, 0.1f), new Keyframe(15, 1.2f), new Keyframe(40, 0.8f), new Keyframe(90, 0));
 		return model;
 	}
 
@@ -103,14 +115,16 @@ static class Assets {
 	/// (primary with two hardpoints) and a collider.</summary>
 	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics) {
 		return Engine.BuildPrefab(name, go => {
-			go.AddComponent<Rigidbody>();
+			go.AddComponent<Rigidbody>().mass = 100f;
 			go.AddComponent<SphereCollider>().radius = 2f;
 			Airfoil airfoil = go.AddComponent<Airfoil>();
 			airfoil.maxThrust = thrust;
+			airfoil.maxSpeed = thrust / 30f;
+			airfoil.stallAirspeed = 30f;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
 			go.AddComponent<Destroyable>().hitPoints = hitPoints;
-			go.AddComponent<Fighter>();
+			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
 			Describe(go, shortName, fullName);
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();

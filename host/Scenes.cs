@@ -257,11 +257,19 @@ static class Scenes {
 		// The player's carrier, moved along the south shore by SiteRenderer.
 		GameObject carrier = Obj("Carrier");
 		carrier.AddComponent<AirbaseLanding>();
+		SphereCollider landingZone = carrier.AddComponent<SphereCollider>();
+		landingZone.isTrigger = true;
+		landingZone.radius = 150f;
 		Blank("graphics", carrier.transform);
 		GameObject spawn = Obj("SpawnPoint", carrier.transform);
 		spawn.tag = "Respawn";
 		spawn.transform.localPosition = new Vector3(0, 20, 0);
 		spawn.AddComponent<PlayerSpawnPoint>();
+
+		// The ground and the sea's surface, flat at y = 0 (the hex terrain's pieces are art).
+		UnityEngine.Mesh flat = new UnityEngine.Mesh();
+		flat.bounds = new Bounds(new Vector3(1000, -10, 1000), new Vector3(20000, 20, 20000));
+		Obj("Ground").AddComponent<MeshCollider>().sharedMesh = flat;
 
 		GameObject island = Obj("Island");
 		SkyRogueContinentGenerator continent = island.AddComponent<SkyRogueContinentGenerator>();
@@ -321,6 +329,7 @@ static class Scenes {
 		GameObject directorObject = Obj("Director");
 		Director director = directorObject.AddComponent<Director>();
 		directorObject.AddComponent<AchievementTracker>();
+		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 		director.freeFlight = hangar;
 		GameObject white = Obj("WhiteIn", directorObject.transform, false);
 		white.AddComponent<Image>();
@@ -350,7 +359,7 @@ static class Scenes {
 			go.AddComponent<MeshFilter>().sharedMesh = new UnityEngine.Mesh();
 			go.AddComponent<MeshRenderer>();
 		});
-		controlsObject.AddComponent<WeaponsController>();
+		controlsObject.AddComponent<WeaponsController>().gunsight = Obj("Gunsight", controlsObject.transform, false).transform;
 		controlsObject.AddComponent<InteractController>();
 		Hud(controlsObject, flightCamera);
 		director.playerControls = new[] { controls };
@@ -382,6 +391,12 @@ static class Scenes {
 		foreach (string name in new[] { "aero_name", "airspeed", "altitude", "weapon_shortName", "weapon_ammo", "special_name", "scrap_up", "tech_up" }) {
 			Mesh(name, template.transform);
 		}
+		Mesh("throttle", template.transform);
+		Mesh("heading", template.transform);
+		Mesh("text", template.transform.Find("indicator_stall"), "STALL");
+		Mesh("text", template.transform.Find("indicator_divewarning"), "PULL UP");
+		telemetry.compassBlipPrefab = Engine.BuildPrefab("CompassBlip", null);
+		telemetry.compassBlipTargetPrefab = Engine.BuildPrefab("CompassBlipTarget", null);
 		GameObject arrow = Obj("indicator_targetDirection", template.transform);
 		arrow.AddComponent<GUITemplate>();
 		Mesh("Name", arrow.transform);

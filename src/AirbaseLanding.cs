@@ -31,7 +31,7 @@ public class AirbaseLanding : MonoBehaviour
 	/// <summary>
 	/// The fastest a player's craft may fly into the deck's zone and still land.
 	/// </summary>
-	public float landingSpeed = 40f;
+	public float landingSpeed = 60f;
 	/// <summary>
 	/// The glide onto the deck, a little longer than the Director's landing fade (2.5 s).
 	/// </summary>

@@ -56,9 +56,10 @@ public class Airfoil : MonoBehaviour
 
 	/// <summary>
 	/// Turns at yprSpeed (faster at low throttle by throttleYprScalar), pushes along the nose up
-	/// to maxSpeed, lifts the path towards the nose by FlightModelSettings' liftCoefficient over
-	/// the angle of attack (none while stalling), drags by dragCoefficient and climbs no higher
-	/// than the ceiling. A launch boost above full throttle falls back to 1.
+	/// to maxSpeed, holds the craft up and lifts its path towards the nose by
+	/// FlightModelSettings' liftCoefficient over the angle of attack (neither while stalling, so
+	/// it falls), drags by dragCoefficient and climbs no higher than the ceiling. A launch boost
+	/// above full throttle falls back to 1.
 	/// </summary>
 	void FixedUpdate() {
 		float dt = Time.fixedDeltaTime;
@@ -84,19 +85,21 @@ public class Airfoil : MonoBehaviour
 		if (speed > 0.01f) {
 			body.AddForce(-velocity.normalized * model.dragCoefficient * speed * speed);
 
-			// Lift pulls the velocity towards the nose, at most all the way in one step. At the stall
-			// speed the best of the curve just holds the craft up.
-			Vector3 across = Vector3.Dot(velocity, transform.forward) * transform.forward - velocity;
-			bool stalling = isStalling && !GameSettings.disableStalling;
-			if (!stalling && across.sqrMagnitude > 1e-6f) {
-				float angleOfAttack = Vector3.Angle(transform.forward, velocity);
-				if (maxLift <= 0f) {
-					maxLift = MaxLift(model.liftCoefficient);
+			// Flying, the wings hold the craft up (only gravity along the nose is left) and lift
+			// pulls the velocity towards the nose, at most all the way in one step; at the stall
+			// speed the best of the curve pulls at one g.
+			if (!isStalling || GameSettings.disableStalling) {
+				Vector3 gravity = Physics.gravity;
+				body.AddForce((Vector3.Dot(gravity, transform.forward) * transform.forward - gravity) * body.mass);
+				Vector3 across = Vector3.Dot(velocity, transform.forward) * transform.forward - velocity;
+				if (across.sqrMagnitude > 1e-6f) {
+					if (maxLift <= 0f) {
+						maxLift = MaxLift(model.liftCoefficient);
+					}
+					float lift = model.liftCoefficient.Evaluate(Vector3.Angle(transform.forward, velocity)) / maxLift
+						* -gravity.y * (speed * speed) / (stallAirspeed * stallAirspeed);
+					body.AddForce(Vector3.ClampMagnitude(across.normalized * lift, across.magnitude / dt) * body.mass);
 				}
-				float lift = model.liftCoefficient.Evaluate(angleOfAttack) / maxLift
-					* -Physics.gravity.y * (speed * speed) / (stallAirspeed * stallAirspeed);
-				Vector3 accel = Vector3.ClampMagnitude(across.normalized * lift, across.magnitude / dt);
-				body.AddForce(accel * body.mass);
 			}
 		}
 

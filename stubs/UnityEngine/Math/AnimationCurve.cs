@@ -7,6 +7,7 @@ namespace UnityEngine {
 		public float time, value, inTangent, outTangent;
 
 		public Keyframe(float time, float value) : this() { this.time = time; this.value = value; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) : this(time, value) { this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
 	[Serializable]
