@@ -347,6 +347,7 @@ static class Scenes {
 		GameObject controlsObject = Obj("Controls");
 		FlightController controls = controlsObject.AddComponent<FlightController>();
 		controls.flightCamera = flightCamera;
+		controlsObject.AddComponent<LockedMouse>();
 		PlayerControls playerControls = controlsObject.AddComponent<PlayerControls>();
 		playerControls.pausedScreen = Obj("Paused", controlsObject.transform, false).transform;
 		GameObject map = Obj("Minimap", controlsObject.transform, false);
