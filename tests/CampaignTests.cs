@@ -8,7 +8,7 @@ public class CampaignTests {
 	/// <summary>The AI pilot (issue 13) still throws; nothing else may.</summary>
 	static readonly string[] pending = { "AIFlyer.FixedUpdate" };
 
-	static void NothingElseThrows(string output) {
+	internal static void NothingElseThrows(string output) {
 		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
 			Assert.Contains(m.Groups[1].Value, pending);
 		}
@@ -16,7 +16,7 @@ public class CampaignTests {
 
 	/// <summary>A folder past the language menu and the tutorial, with island <paramref name="island"/>
 	/// reached and, when given, a command-centre mission of that seed.</summary>
-	static string Folder(int island, int? seed = null) {
+	internal static string Folder(int island, int? seed = null) {
 		string dir = HostRun.NewFolder();
 		string save = Path.Combine(dir, "Save");
 		Directory.CreateDirectory(save);
