@@ -1,20 +1,14 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class FlightTests {
-	/// <summary>From a folder past the tutorial on island 1: title → campaign → hangar → launch
+	/// <summary>From a folder past the tutorial on island 1 (seed 42): title → campaign → hangar → launch
 	/// of the default Falcon from the carrier; 7 s later the player has the controls.</summary>
 	static readonly string[] launch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
 
 	static string Fly(params string[] commands) {
-		string dir = HostRun.NewFolder();
-		string save = Path.Combine(dir, "Save");
-		Directory.CreateDirectory(save);
-		File.WriteAllText(Path.Combine(save, "GameOptions.sav"), "{\"language\":\"en\"}");
-		File.WriteAllText(Path.Combine(save, "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true}");
-		File.WriteAllText(Path.Combine(save, "PlayerProgress_1.sav"), "{\"islandNum\":1,\"currentGameMode\":0,\"currentMission\":{\"targetDescriptionName\":\"command_center\",\"difficulty\":3,\"targetCount\":2,\"seed\":42}}");
+		string dir = CampaignTests.Folder(1, 42);
 		string output = HostRun.Run(dir, launch.Concat(commands).ToArray());
 		Assert.Contains("Airbase Carrier: launching Player", output);
 		return output;
