@@ -33,6 +33,11 @@ public class BulletAOE : MonoBehaviour {
         GameObject aoeObj = new GameObject();
         aoeObj.name = "AOE";
 
+        // The sphere comes first: Bullet.Awake reads the collider.
+        SphereCollider collider = aoeObj.AddComponent<SphereCollider>();
+        collider.isTrigger = true;
+        collider.radius = radius;
+
         Bullet aoe = aoeObj.AddComponent<Bullet>();
         aoe.damage = damage;
         aoe.aoe = true;
@@ -40,16 +45,14 @@ public class BulletAOE : MonoBehaviour {
         aoe.owner = hostBullet.owner;
         aoe.team = hostBullet.team;
 
-        SphereCollider collider = aoeObj.AddComponent<SphereCollider>();
-        collider.isTrigger = true;
-        collider.radius = radius;
-
         Rigidbody r = aoeObj.AddComponent<Rigidbody>();
         // The kinematic rigidbody lets the static trigger sphere receive trigger events.
         r.isKinematic = true;
 
         aoeObj.transform.position = transform.position;
         aoeObj.transform.rotation = transform.rotation;
+        // The blast lasts a few physics steps, not the bullet's range-based lifetime.
+        Destroy(aoeObj, 0.1f);
 
         return aoeObj;
     }

@@ -612,8 +612,8 @@ public class Fighter : MonoBehaviour
 		var gt = Director.Instance.targets;
 		// The cached list is rebuilt only when the director's count differs from the cached count.
 		// Otherwise the previous list is returned as is, for any aspect or range.
-		if((gt != null) && (this.targets != null) && (gt.Count != this.targets.Count)) {
-			this.targets.Clear ();
+		if((gt != null) && (this.detected != null) && (gt.Count != this.detected.Count)) {
+			this.detected.Clear ();
 			targetIndex = 0;
 			for (int i = 0; i < gt.Count; i++) {
 				Destroyable d = gt[i];
@@ -638,12 +638,12 @@ public class Fighter : MonoBehaviour
 							maxt = d.transform;
 						}
 						
-						this.targets.Add (d);
+						this.detected.Add (d);
 					}
 				}
 			}
 		}
-		return this.targets;
+		return this.detected;
 	}
 
 	/// <summary>

@@ -3,6 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A gun, launcher or bomb bay that fires bulletPrefab when its group hears "Fire". A bullet
 /// prefab may carry a Weapon too: the sub-munitions a MIRV releases. An ammo of -1 is endless.
+/// rate is the time between shots and reloadRate the time a reload takes, in seconds; clipSize is
+/// what is left of a clip of maxClipSize (0: no clip), ammo what is left in reserve.
 /// </summary>
 public class Weapon : MonoBehaviour
 {
@@ -26,8 +28,78 @@ public class Weapon : MonoBehaviour
 	/// </summary>
 	internal WeaponData upgrade;
 
+	float nextShot;
+
+	void Start() {
+		bulletPrefab.CreatePool();
+		clipSize = maxClipSize;
+	}
+
+	void Update() {
+		if (reloadCooldown > 0) {
+			reloadCooldown -= Time.deltaTime;
+			if (reloadCooldown <= 0) {
+				Reload();
+			}
+		}
+	}
+
+	void Reload() {
+		reloadCooldown = 0;
+		clipSize = ammo < 0 ? maxClipSize : Mathf.Min(maxClipSize, ammo);
+		if (ammo > 0) {
+			ammo -= clipSize;
+		}
+	}
+
+	/// <summary>
+	/// One shot from the muzzle (a "muzzle" child, else this transform) when the rate, the clip
+	/// and the ammo allow; an emptied clip starts the reload.
+	/// </summary>
 	void Fire() {
-		throw new System.NotImplementedException();
+		if (reloadCooldown > 0 || Time.time < nextShot || (maxClipSize > 0 ? clipSize <= 0 : ammo == 0)) {
+			return;
+		}
+		WeaponData data = GetWeaponData() ?? new WeaponData(this);
+		nextShot = Time.time + data.rate;
+		Transform muzzle = transform.Find("muzzle") ?? transform;
+		Destroyable shooter = GetComponentInParent<Destroyable>();
+		GameObject owner = shooter != null ? shooter.gameObject : null;
+		Rigidbody body = owner != null ? owner.GetComponent<Rigidbody>() : null;
+		Bullet bullet = Shoot(muzzle, owner, shooter != null ? shooter.team : 0, data.accuracy, body != null ? body.velocity : Vector3.zero);
+		if (maxClipSize <= 0) {
+			if (ammo > 0) {
+				ammo--;
+			}
+		} else if (--clipSize <= 0) {
+			reloadCooldown = data.reloadRate;
+			if (reloadCooldown <= 0) {
+				Reload();
+			}
+		}
+		if (owner != null) {
+			owner.BroadcastMessage("OnFiredBullet", bullet, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	/// <summary>
+	/// Spawns one bullet from the pool at from, turned up to spread degrees off its aim, moving at
+	/// velocity, with the shooter's owner and team and this weapon's upgrade.
+	/// </summary>
+	internal Bullet Shoot(Transform from, GameObject owner, int team, float spread, Vector3 velocity) {
+		Quaternion aim = from.rotation * Quaternion.Euler(Random.Range(-spread, spread), Random.Range(-spread, spread), 0);
+		GameObject shot = bulletPrefab.Spawn(from.position, aim);
+		Bullet bullet = shot.GetComponent<Bullet>();
+		bullet.owner = owner;
+		bullet.team = team;
+		if (upgrade != null) {
+			bullet.ApplyUpgrade(upgrade);
+		}
+		Rigidbody body = shot.GetComponent<Rigidbody>();
+		if (body != null) {
+			body.velocity = velocity;
+		}
+		return bullet;
 	}
 
 	/// <summary>

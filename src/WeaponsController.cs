@@ -218,6 +218,20 @@ public class WeaponsController : MonoBehaviour
 			SwitchToWeapon(3);
 		}
 
+		// Target picks the best target of the kind the current weapon guides to (air unless it
+		// is a ground weapon); LockOn then locks it for guided weapons.
+		if(player.GetButtonDown("Target"))
+		{
+			bool groundOnly = fighter.currentWeaponInfo != null && fighter.currentWeaponInfo.guidanceAspect == GuidanceAspect.Ground;
+			fighter.guidedTarget = fighter.GetBestTarget(groundOnly);
+			GetComponent<AudioSource>().PlayOneShot(targetSound);
+		}
+
+		if(player.GetButtonDown("Dodge") && fighter.aeroDodge != null)
+		{
+			fighter.aeroDodge.SendMessage("Fire");
+		}
+
 		// In doomy controls, the Special button does nothing.
 		bool car_mode = doomStyleControls;
 		if(player.GetButton("Special") && !car_mode)
@@ -254,9 +268,9 @@ public class WeaponsController : MonoBehaviour
 		}
 
 		// The wheel's slots 0-4 map onto -1..3, and -1 means "cycle to the next valid group".
-		SwitchToWeapon(weaponWheel.activeSlot-1); // -1 to map 0-4 onto -1-3.
 		if(weaponWheel != null)
 		{
+			SwitchToWeapon(weaponWheel.activeSlot-1); // -1 to map 0-4 onto -1-3.
 			weaponWheel.gameObject.SetActive(false);
 		}
 	}
