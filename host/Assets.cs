@@ -12,6 +12,8 @@ static class Assets {
 	public static EnemyDescription FighterDescription;
 	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
 	public static EnvironmentSettings[] Environments;
+	/// <summary>The explosion a death or a bomb leaves.</summary>
+	public static GameObject BoomPrefab;
 
 	/// <summary>Loads the GameSettings asset (its Awake runs once its fields are in place, as Unity
 	/// loads an asset) and the prefabs it refers to.</summary>
@@ -22,8 +24,11 @@ static class Assets {
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500));
-			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 300, 3000, GuidanceAspect.Air));
+			BoomPrefab = Boom();
+			gs.defaultDeathFX = new DeathFXSettings { boomPrefab = BoomPrefab };
+			gs.aeroDodgePrefab = AeroDodge();
+			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 15000, 1500));
+			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 10000, 3000, GuidanceAspect.Air));
 			GameObject bomb = Weapon("Bomb", "BMB", "Iron bomb", AircraftSlot.SecondaryWeapon, 4, 0, false, Bullet("BombBody", 400, 0, 0));
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
@@ -100,8 +105,10 @@ static class Assets {
 			airfoil.maxThrust = thrust;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
-			go.AddComponent<Destroyable>().hitPoints = hitPoints;
-			go.AddComponent<Fighter>();
+			Destroyable destroyable = go.AddComponent<Destroyable>();
+			destroyable.hitPoints = hitPoints;
+			destroyable.isAirTarget = true;
+			go.AddComponent<Fighter>().deathFX = new DeathFXSettings { boomPrefab = BoomPrefab };
 			go.AddComponent<LockOn>();
 			Describe(go, shortName, fullName);
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();
@@ -123,12 +130,17 @@ static class Assets {
 		return Engine.BuildPrefab(name, go => {
 			go.tag = "Bullet";
 			go.AddComponent<Rigidbody>();
-			go.AddComponent<SphereCollider>();
+			go.AddComponent<SphereCollider>().isTrigger = true;
 			Bullet bullet = go.AddComponent<Bullet>();
 			bullet.damage = damage;
 			bullet.speed = speed;
 			bullet.range = range;
 			bullet.boomPrefab = Engine.BuildPrefab(name + "Boom", null);
+			if (speed == 0) {
+				BulletAOE blast = go.AddComponent<BulletAOE>();
+				blast.damage = damage;
+				blast.radius = 30f;
+			}
 			if (aspect != GuidanceAspect.None) {
 				GuidedMissile guided = go.AddComponent<GuidedMissile>();
 				guided.guidance = GuidanceMethod.FireAndForget;
@@ -153,6 +165,9 @@ static class Assets {
 			weapon.accuracy = isGun ? 2f : 0f;
 			weapon.reloadRate = isGun ? 0f : 5f;
 			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
+			weapon.ammo = isGun ? 400 : 4;
+			// Bullets leave ahead of the aircraft's collider, bombs below it.
+			Child("muzzle", go).transform.localPosition = bullet.GetComponent<Bullet>().speed == 0 ? new Vector3(0, -3, 0) : new Vector3(0, 0, 3);
 			Describe(go, shortName, fullName);
 			Graphics(go);
 		});
@@ -191,7 +206,43 @@ static class Assets {
 			reward.techPoints = 1;
 			Describe(go, shortName, name);
 			Graphics(go);
+			Wreckage(go);
 			if (more != null) more(go);
+		});
+	}
+
+	/// <summary>What a target shows of its hit points (HealthBar, a sprite per fifth) and leaves
+	/// when it dies (its boom, and more booms around it: BoomSpawner).</summary>
+	static void Wreckage(GameObject go) {
+		go.GetComponent<Destroyable>().boom = BoomPrefab;
+		BoomSpawner booms = go.AddComponent<BoomSpawner>();
+		booms.prefab = BoomPrefab;
+		booms.boomAreaRadius = 5f;
+		booms.boomCount = 3;
+		GameObject bar = Child("HealthBar", go);
+		HealthBar health = bar.AddComponent<HealthBar>();
+		health.image = bar.AddComponent<Image>();
+		health.destroyable = go.GetComponent<Destroyable>();
+		health.barTextures = new Sprite[5];
+		for (int i = 0; i < 5; i++) health.barTextures[i] = new Sprite { name = "health " + (i + 1) + "/5" };
+	}
+
+	static GameObject Boom() {
+		return Engine.BuildPrefab("Boom", go => {
+			ParticleSystem particles = go.AddComponent<ParticleSystem>();
+			particles.loop = false;
+			particles.duration = 1f;
+			go.AddComponent<ParticleAutodestruct>();
+		});
+	}
+
+	/// <summary>The dodge every aircraft gets (Fighter adds it): two charges, one back every 3 s.</summary>
+	static GameObject AeroDodge() {
+		return Engine.BuildPrefab("AeroDodge", go => {
+			AeroDodge dodge = go.AddComponent<AeroDodge>();
+			dodge.maxAmmo = dodge.ammo = 2;
+			dodge.rate = 3f;
+			Graphics(go);
 		});
 	}
 
@@ -225,6 +276,7 @@ static class Assets {
 			turret.AddComponent<KillReward>().cash = 50;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
+			Wreckage(turret);
 		});
 	}
 

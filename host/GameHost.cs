@@ -90,7 +90,8 @@ public class GameHost {
 		return words.Length > index ? int.Parse(words[index]) : 0;
 	}
 
-	/// <summary>Every active text with its object's path, then the texts the immediate-mode GUI drew.</summary>
+	/// <summary>Every active text with its object's path (an image shows its sprite's name), then the
+	/// texts the immediate-mode GUI drew.</summary>
 	public static List<string> Screen() {
 		List<string> lines = new List<string>();
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
@@ -121,6 +122,8 @@ public class GameHost {
 		if (mesh != null) return mesh.text;
 		GUIText guiText = go.GetComponent<GUIText>();
 		if (guiText != null && guiText.enabled) return guiText.text;
+		Image image = go.GetComponent<Image>();
+		if (image != null && image.enabled && image.sprite != null) return "[" + image.sprite.name + "]";
 		return null;
 	}
 

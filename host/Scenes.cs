@@ -353,6 +353,7 @@ static class Scenes {
 		controlsObject.AddComponent<WeaponsController>();
 		controlsObject.AddComponent<InteractController>();
 		Hud(controlsObject, flightCamera);
+		WeaponHud(controlsObject);
 		director.playerControls = new[] { controls };
 
 		if (hangar) Hangar(controls);
@@ -401,6 +402,22 @@ static class Scenes {
 		flightCamera.reticleCanvas = reticles.AddComponent<Canvas>();
 		Obj("reticle_bombsight", reticles.transform);
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
+	}
+
+	/// <summary>What the weapons add to player 1's HUD: the gunsight, the weapon wheel, the scrap
+	/// and tech readouts, and the targeting, weapon and lock-on sounds.</summary>
+	static void WeaponHud(GameObject controlsObject) {
+		WeaponsController weapons = controlsObject.GetComponent<WeaponsController>();
+		Telemetry telemetry = controlsObject.GetComponent<Telemetry>();
+		Transform hud = telemetry.template.transform.parent;
+		weapons.gunsight = Obj("Gunsight", hud, false).transform;
+		weapons.weaponWheel = Obj("WeaponWheel", hud, false).AddComponent<HUDWeaponWheel>();
+		weapons.targetSound = Clip("target");
+		weapons.weaponSelectSound = Clip("weapon_select");
+		telemetry.lockedOnSound = Clip("locked_on");
+		telemetry.lockingOnLoop = Clip("locking_on");
+		Mesh("scrap", telemetry.template.transform);
+		Mesh("tech", telemetry.template.transform);
 	}
 
 	/// <summary>The campaign hub: the main panel (mission briefing, the way into the hangar) and

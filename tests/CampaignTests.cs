@@ -8,7 +8,7 @@ public class CampaignTests {
 	/// <summary>The flight model (issue 11) still throws in these; nothing else may.</summary>
 	static readonly string[] pending = { "FlightController.Update", "FlightCamera.FollowPuppet", "Airfoil.FixedUpdate", "AIFlyer.FixedUpdate" };
 
-	static void NothingElseThrows(string output) {
+	internal static void NothingElseThrows(string output) {
 		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
 			Assert.Contains(m.Groups[1].Value, pending);
 		}
