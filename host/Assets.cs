@@ -12,6 +12,8 @@ static class Assets {
 	public static EnemyDescription FighterDescription;
 	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
 	public static EnvironmentSettings[] Environments;
+	/// <summary>The explosion a death or a bomb leaves.</summary>
+	public static GameObject BoomPrefab;
 
 	/// <summary>Loads the GameSettings asset (its Awake runs once its fields are in place, as Unity
 	/// loads an asset) and the prefabs it refers to.</summary>
@@ -22,14 +24,16 @@ static class Assets {
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500),
+			BoomPrefab = Boom();
+			gs.aeroDodgePrefab = AeroDodge();
+			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 15000, 1500),
 				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
-			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 300, 3000, GuidanceAspect.Air));
+			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 10000, 3000, GuidanceAspect.Air));
 			GameObject bomb = Weapon("Bomb", "BMB", "Iron bomb", AircraftSlot.SecondaryWeapon, 4, 0, false, Bullet("BombBody", 400, 0, 0));
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
-			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = Effect("Boom", false), trailPrefab = Effect("SmokeTrail", true) };
+			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = BoomPrefab, trailPrefab = Effect("SmokeTrail", true) };
 			gs.startingAeros = new List<GameObject> {
 				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
 				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
@@ -128,7 +132,9 @@ static class Assets {
 			airfoil.stallAirspeed = 30f;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
-			go.AddComponent<Destroyable>().hitPoints = hitPoints;
+			Destroyable destroyable = go.AddComponent<Destroyable>();
+			destroyable.hitPoints = hitPoints;
+			destroyable.isAirTarget = true;
 			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
 			Describe(go, shortName, fullName);
@@ -152,12 +158,17 @@ static class Assets {
 		return Engine.BuildPrefab(name, go => {
 			go.tag = "Bullet";
 			go.AddComponent<Rigidbody>();
-			go.AddComponent<SphereCollider>();
+			go.AddComponent<SphereCollider>().isTrigger = true;
 			Bullet bullet = go.AddComponent<Bullet>();
 			bullet.damage = damage;
 			bullet.speed = speed;
 			bullet.range = range;
 			bullet.boomPrefab = Engine.BuildPrefab(name + "Boom", null);
+			if (speed == 0) {
+				BulletAOE blast = go.AddComponent<BulletAOE>();
+				blast.damage = damage;
+				blast.radius = 30f;
+			}
 			if (aspect != GuidanceAspect.None) {
 				GuidedMissile guided = go.AddComponent<GuidedMissile>();
 				guided.guidance = GuidanceMethod.FireAndForget;
@@ -182,6 +193,9 @@ static class Assets {
 			weapon.accuracy = isGun ? 2f : 0f;
 			weapon.reloadRate = isGun ? 0f : 5f;
 			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
+			weapon.ammo = isGun ? 400 : 4;
+			// Bullets leave ahead of the aircraft's collider, bombs below it.
+			Child("muzzle", go).transform.localPosition = bullet.GetComponent<Bullet>().speed == 0 ? new Vector3(0, -3, 0) : new Vector3(0, 0, 3);
 			Describe(go, shortName, fullName);
 			Graphics(go);
 			if (more != null) more(go);
@@ -228,7 +242,43 @@ static class Assets {
 			reward.techPoints = 1;
 			Describe(go, shortName, name);
 			Graphics(go);
+			Wreckage(go);
 			if (more != null) more(go);
+		});
+	}
+
+	/// <summary>What a target shows of its hit points (HealthBar, a sprite per fifth) and leaves
+	/// when it dies (its boom, and more booms around it: BoomSpawner).</summary>
+	static void Wreckage(GameObject go) {
+		go.GetComponent<Destroyable>().boom = BoomPrefab;
+		BoomSpawner booms = go.AddComponent<BoomSpawner>();
+		booms.prefab = BoomPrefab;
+		booms.boomAreaRadius = 5f;
+		booms.boomCount = 3;
+		GameObject bar = Child("HealthBar", go);
+		HealthBar health = bar.AddComponent<HealthBar>();
+		health.image = bar.AddComponent<Image>();
+		health.destroyable = go.GetComponent<Destroyable>();
+		health.barTextures = new Sprite[5];
+		for (int i = 0; i < 5; i++) health.barTextures[i] = new Sprite { name = "health " + (i + 1) + "/5" };
+	}
+
+	static GameObject Boom() {
+		return Engine.BuildPrefab("Boom", go => {
+			ParticleSystem particles = go.AddComponent<ParticleSystem>();
+			particles.loop = false;
+			particles.duration = 1f;
+			go.AddComponent<ParticleAutodestruct>();
+		});
+	}
+
+	/// <summary>The dodge every aircraft gets (Fighter adds it): two charges, one back every 3 s.</summary>
+	static GameObject AeroDodge() {
+		return Engine.BuildPrefab("AeroDodge", go => {
+			AeroDodge dodge = go.AddComponent<AeroDodge>();
+			dodge.maxAmmo = dodge.ammo = 2;
+			dodge.rate = 3f;
+			Graphics(go);
 		});
 	}
 
@@ -262,6 +312,7 @@ static class Assets {
 			turret.AddComponent<KillReward>().cash = 50;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
+			Wreckage(turret);
 		});
 	}
 

@@ -97,7 +97,7 @@ public class GameHost {
 	}
 
 	/// <summary>Every active text with its object's path (a control that takes no input is marked
-	/// greyed out), then the texts the immediate-mode GUI drew.</summary>
+	/// greyed out, an image shows its sprite's name), then the texts the immediate-mode GUI drew.</summary>
 	public static List<string> Screen() {
 		List<string> lines = new List<string>();
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
@@ -130,6 +130,8 @@ public class GameHost {
 		if (mesh != null) return mesh.text;
 		GUIText guiText = go.GetComponent<GUIText>();
 		if (guiText != null && guiText.enabled) return guiText.text;
+		Image image = go.GetComponent<Image>();
+		if (image != null && image.enabled && image.sprite != null) return "[" + image.sprite.name + "]";
 		return null;
 	}
 
