@@ -37,6 +37,9 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
+			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000)));
+			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
+			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
 			TowerPrefab = Tower();
@@ -58,6 +61,12 @@ static class Assets {
 			gs.operationAdjectivesFile = Text("operation_adjectives");
 			gs.operationNounsFile = Text("operation_nouns");
 		});
+	}
+
+	/// <summary>A research (Resources/Techs) that unlocks the prefab.</summary>
+	static GameObject Tech(string name, GameObject prefab) {
+		Engine.RegisterResource("Techs/" + name, Engine.LoadAsset<Tech>(name, t => t.prefab = prefab));
+		return prefab;
 	}
 
 	static TextAsset Text(string name) {

@@ -328,18 +328,19 @@ static class Scenes {
 		TweenText tween = Obj("TweenText", directorObject.transform).AddComponent<TweenText>();
 		tween.waveDisplay = Mesh("Text", tween.transform);
 		tween.waveDisplay.gameObject.SetActive(false);
-		tween.dialogBoxRoot = Obj("DialogBox", tween.transform, false).transform;
+		TweenText dialog = Obj("DialogBox", directorObject.transform).AddComponent<TweenText>();
+		dialog.dialogBoxRoot = tween.dialogBoxRoot = Obj("Box", dialog.transform, false).transform;
 		Label("Text", tween.dialogBoxRoot);
 		director.tweenTexts = new[] { tween };
-		director.scoreDisplays = new Transform[0];
-		director.debriefing = Obj("Debriefing", directorObject.transform, false).transform;
+		IslandEnd(director);
 
 		// Player 1's controls: they ride in the fighter once it is launched.
 		GameObject controlsObject = Obj("Controls");
 		FlightController controls = controlsObject.AddComponent<FlightController>();
 		controls.flightCamera = flightCamera;
 		PlayerControls playerControls = controlsObject.AddComponent<PlayerControls>();
-		playerControls.pausedScreen = Obj("Paused", controlsObject.transform, false).transform;
+		playerControls.pausedScreen = PauseMenu(director);
+		playerControls.wingmen = new Fighter[0];
 		GameObject map = Obj("Minimap", controlsObject.transform, false);
 		playerControls.minimapRoot = map.transform;
 		Minimap minimap = Obj("Map", map.transform).AddComponent<Minimap>();
@@ -356,6 +357,78 @@ static class Scenes {
 		director.playerControls = new[] { controls };
 
 		if (hangar) Hangar(controls);
+	}
+
+	/// <summary>What the Director shows when the island ends: the debriefing (DebriefingMenu's
+	/// stats, DebriefingAnimation's parts), and on a game over player 1's scoreboard, the tech level
+	/// count-up and the research chooser.</summary>
+	static void IslandEnd(Director director) {
+		Transform root = director.transform;
+		GameObject debriefing = Obj("Debriefing", root, false);
+		director.debriefing = debriefing.transform;
+		DebriefingMenu menu = debriefing.AddComponent<DebriefingMenu>();
+		menu.statsTemplate = debriefing.AddComponent<GUITemplate>();
+		DebriefingAnimation animation = debriefing.AddComponent<DebriefingAnimation>();
+		animation.title = Rect("Title", debriefing.transform);
+		animation.subTitle = Rect("IslandNum", debriefing.transform);
+		animation.details = Rect("Details", debriefing.transform);
+		animation.instructions = Rect("Instructions", debriefing.transform);
+		Label("Text", animation.subTitle);
+		Entry("mission_complete", animation.title);
+		foreach (string binding in new[] { "Kills", "AirKills", "GroundKills", "Progress", "KillList", "KillList_2", "KillList_3" }) Label(binding, animation.details);
+
+		GameObject gameOver = Obj("GameOver", root, false);
+		GameObject scores = Obj("Scoreboard", gameOver.transform);
+		scores.AddComponent<GUITemplate>();
+		GameObject left = Obj("left", scores.transform);
+		foreach (string binding in new[] { "Kills", "Progress", "Deaths", "KilledBy", "Time" }) Mesh(binding, left.transform);
+		Blank("bar_progress", Obj("right", scores.transform).transform);
+		Obj("label_instructions", scores.transform);
+		director.scoreDisplays = new[] { scores.transform };
+
+		GameObject techLevel = Obj("TechLevel", gameOver.transform, false);
+		techLevel.AddComponent<GUITemplate>();
+		Mesh("techlevel", techLevel.transform).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("text"));
+		Mesh("techpoints", techLevel.transform);
+		Mesh("next", techLevel.transform);
+		Blank("mesh", Obj("bar_techpoints", techLevel.transform).transform);
+		director.techLevelDisplay = techLevel.transform;
+
+		TechChooser techs = ItemChooser<TechChooser>("TechChooser", gameOver.transform);
+		techs.label_stats = Mesh("Stats", techs.transform);
+		director.techChooser = techs;
+	}
+
+	/// <summary>An inactive chooser: the pivot of its visuals, its name and loadout stats labels.</summary>
+	static T ItemChooser<T>(string name, Transform parent) where T : Chooser {
+		GameObject go = Obj(name, parent, false);
+		go.AddComponent<AudioSource>();
+		T chooser = go.AddComponent<T>();
+		chooser.moveSound = Clip("move");
+		chooser.pivot = Obj("Pivot", go.transform).transform;
+		chooser.arrows = new Transform[0];
+		chooser.choicePrefabs = new List<GameObject>();
+		chooser.label_name = Mesh("Name", go.transform);
+		chooser.label_loadoutStats = Mesh("LoadoutStats", go.transform);
+		return chooser;
+	}
+
+	static RectTransform Rect(string name, Transform parent) {
+		return Obj(name, parent).AddComponent<RectTransform>();
+	}
+
+	/// <summary>The pause screen (SkyRoguePlayer's, on the Director): while it shows, submit quits;
+	/// its restart button resumes time and reloads the island.</summary>
+	static Transform PauseMenu(Director director) {
+		SkyRoguePlayer player = director.gameObject.AddComponent<SkyRoguePlayer>();
+		GameObject paused = Obj("Paused", director.transform, false);
+		player.pausedScreen = paused.transform;
+		Label("Title", paused.transform, "Paused");
+		Label("Restart", paused.transform, "Restart").gameObject.AddComponent<Button>().onClick.AddListener(() => {
+			player.SendMessage("OnPauseGame", false);
+			director.TryRestart();
+		});
+		return paused.transform;
 	}
 
 	/// <summary>Player 1's HUD: Telemetry on the controls with its template (the indicators, bars
@@ -484,17 +557,9 @@ static class Scenes {
 		Obj("bar_payload", slots.loadoutInfo.transform);
 
 		// The slot's item chooser: its submit equips the chosen item.
-		GameObject itemObject = Obj("ItemChooser", slotsObject.transform, false);
-		itemObject.AddComponent<AudioSource>();
-		Chooser items = itemObject.AddComponent<Chooser>();
-		items.moveSound = Clip("move");
-		items.pivot = Obj("Pivot", itemObject.transform).transform;
-		items.arrows = new Transform[0];
-		items.choicePrefabs = new List<GameObject>();
-		items.label_name = Mesh("Name", itemObject.transform);
-		items.label_loadoutStats = Mesh("LoadoutStats", itemObject.transform);
-		items.label_weaponStats = Mesh("WeaponStats", itemObject.transform);
-		itemObject.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("AssignItemToSlot"));
+		Chooser items = ItemChooser<Chooser>("ItemChooser", slotsObject.transform);
+		items.label_weaponStats = Mesh("WeaponStats", items.transform);
+		items.gameObject.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("AssignItemToSlot"));
 		slots.selectedSlotChooser = items;
 
 		list.choosers = new[] { fighterObject.transform, slotsObject.transform };

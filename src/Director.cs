@@ -912,7 +912,7 @@ public class Director : MonoBehaviour
 	{
 		if (gameOver || player == null)
 		{
-			yield return null;
+			yield break;
 		}
 		
 		var controller = player.GetComponentInChildren<FlightController>();
@@ -930,7 +930,7 @@ public class Director : MonoBehaviour
 	{
 		if (gameOver || player == null)
 		{
-			yield return null;
+			yield break;
 		}
 		
 		var controller = player.GetComponentInChildren<FlightController>();
@@ -1000,7 +1000,7 @@ public class Director : MonoBehaviour
 	{
 		if ( gameOver )
 		{
-			yield return null;
+			yield break;
 		}
 		
 		gameOver = true;

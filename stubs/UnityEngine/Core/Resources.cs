@@ -69,11 +69,14 @@ namespace UnityEngine {
 			for (int i = 0; i < r.Length; i++) r[i] = (T)all[i];
 			return r;
 		}
-		/// <summary>Everything under the folder (files, recursively).</summary>
+		/// <summary>Everything under the folder (registered assets, then files, recursively).</summary>
 		public static Object[] LoadAll(string path, Type systemTypeInstance) {
 			if (systemTypeInstance == null) systemTypeInstance = typeof(Object);
 			path = Normalize(path);
 			List<Object> list = new List<Object>();
+			foreach (KeyValuePair<string, Object> entry in registered) {
+				if (entry.Key.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase) && Object.IsAlive(entry.Value) && Matches(entry.Value, systemTypeInstance)) list.Add(Unwrap(entry.Value, systemTypeInstance));
+			}
 			string dir = Path.Combine(folder, path);
 			if (Directory.Exists(dir)) {
 				string[] files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
