@@ -63,12 +63,6 @@ static class Assets {
 		});
 	}
 
-	/// <summary>A research (Resources/Techs) that unlocks the prefab.</summary>
-	static GameObject Tech(string name, GameObject prefab) {
-		Engine.RegisterResource("Techs/" + name, Engine.LoadAsset<Tech>(name, t => t.prefab = prefab));
-		return prefab;
-	}
-
 	static TextAsset Text(string name) {
 		return Resources.Load<TextAsset>("Text/" + name);
 	}
@@ -254,6 +248,12 @@ static class Assets {
 			trees.randomOffset = new Vector3(20, 0, 20);
 			trees.prefabs = new[] { Engine.BuildPrefab("Tree", tree => Graphics(tree)) };
 		});
+	}
+
+	/// <summary>A research (Resources/Techs) that unlocks the prefab.</summary>
+	static GameObject Tech(string name, GameObject prefab) {
+		Engine.RegisterResource("Techs/" + name, Engine.LoadAsset<Tech>(name, t => t.prefab = prefab));
+		return prefab;
 	}
 
 	static GameObject PatrolZone() {
