@@ -420,7 +420,7 @@ static class Scenes {
 	/// <summary>The pause screen (SkyRoguePlayer's, on the Director): while it shows, submit quits;
 	/// its restart button resumes time and reloads the island.</summary>
 	static Transform PauseMenu(Director director) {
-		SkyRoguePlayer player = director.gameObject.AddComponent<SkyRoguePlayer>();
+		SkyRoguePlayer player = director.GetComponent<SkyRoguePlayer>() ?? director.gameObject.AddComponent<SkyRoguePlayer>();
 		GameObject paused = Obj("Paused", director.transform, false);
 		player.pausedScreen = paused.transform;
 		Label("Title", paused.transform, "Paused");

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Awards achievements (each once per session, logged): the tutorial, research, kills and
-/// islands. Sits on the Director, which reports players, kills and debriefings.
+/// Awards achievements (each once per session, logged, set on Steam when its client runs): the
+/// tutorial, research, kills and islands. Sits on the Director, which reports players, kills and debriefings.
 /// </summary>
 public class AchievementTracker : MonoBehaviour
 {
@@ -16,6 +16,10 @@ public class AchievementTracker : MonoBehaviour
 	{
 		if (unlocked.Add(id)) {
 			Debug.Log("Achievement unlocked: " + id);
+			if (SteamManager.Initialized) {
+				Steamworks.SteamUserStats.SetAchievement(id);
+				Steamworks.SteamUserStats.StoreStats();
+			}
 		}
 	}
 
