@@ -10,6 +10,9 @@ static class Assets {
 	/// <summary>The prefabs the island generator places, and the enemy fighter's description.</summary>
 	public static GameObject CommandCenterPrefab, AirbasePrefab, TowerPrefab, OutpostPrefab, TreesPrefab, PatrolZonePrefab;
 	public static EnemyDescription FighterDescription;
+	/// <summary>The tutorial's: the Falcon with gun, missiles and rockets; the drone that hovers to be shot.</summary>
+	public static Loadout TutorialLoadout;
+	public static GameObject DronePrefab;
 	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
 	public static EnvironmentSettings[] Environments;
 	/// <summary>The explosion a death or a bomb leaves.</summary>
@@ -45,7 +48,17 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
-			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000)));
+			GameObject rockets = Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000)));
+			TutorialLoadout = new Loadout { aeroPrefab = gs.startingAeros[0] };
+			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
+			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
+			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Weapon3] = rockets;
+			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
+			DronePrefab = Aero("TargetDrone", "DRN", "Target drone", 40, 0, 0, 0, 0, 0, go => {
+				go.GetComponent<Rigidbody>().isKinematic = true;
+				go.GetComponent<SphereCollider>().radius = 5f;
+				go.GetComponent<Destroyable>().team = 2;
+			});
 			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
 			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();

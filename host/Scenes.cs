@@ -17,6 +17,7 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		Engine.RegisterScene(7, "island_tutorial", () => Island("island_tutorial"));
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
 		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
@@ -370,6 +371,63 @@ static class Scenes {
 		director.playerControls = new[] { controls };
 
 		if (hangar) Hangar(controls);
+		if (level == "island_tutorial") Tutorial(director, sites, spawn.transform, landingZone);
+	}
+
+	/// <summary>"island_tutorial": the island with no sites, the TutorialDirector (its question
+	/// whether to fly assisted, its loadout and spawn point, the command centre ahead of the carrier,
+	/// hidden until its task), a welcome (TutorialDialog), the TweenText on the Director that slides
+	/// each task's prompt in and out, and the MissionDirector's tasks in order, each on its own object
+	/// with its prompt.</summary>
+	static void Tutorial(Director director, SiteRenderer sites, Transform spawnPoint, Collider landingZone) {
+		sites.commandCenters = sites.landSites = sites.seaSites = sites.airbaseCount = sites.seaPatrolCount = 0;
+		director.gameObject.AddComponent<TweenText>();
+		TutorialDirector tutorial = Obj("TutorialDirector").AddComponent<TutorialDirector>();
+		tutorial.spawnPoint = spawnPoint;
+		tutorial.loadout = Assets.TutorialLoadout;
+
+		GameObject canvas = Obj("AssistedFlight");
+		tutorial.assistedFlightCanvas = canvas.AddComponent<RectTransform>();
+		canvas.AddComponent<Canvas>();
+		GameObject panel = Obj("Panel", canvas.transform);
+		Entry("tutorial_assisted_flight", panel.transform);
+		MenuController menu = Menu(panel);
+		Entry("yes", menu.root).AddComponent<Button>().onClick.AddListener(() => tutorial.SetAssistedFlight(true));
+		Entry("no", menu.root).AddComponent<Button>().onClick.AddListener(() => tutorial.SetAssistedFlight(false));
+		menu.OnGUIFocus();
+
+		TutorialDialog welcome = Obj("Welcome").AddComponent<TutorialDialog>();
+		welcome.dialogBox = Entry("tutorial_welcome", welcome.transform).transform;
+
+		GameObject commandCentre = Obj("CommandCentre", spawnPoint.root, false);
+		commandCentre.transform.localPosition = new Vector3(0, 0, 1500);
+		GameObject building = Object.Instantiate(Assets.CommandCenterPrefab);
+		building.transform.SetParent(commandCentre.transform, false);
+		tutorial.commandCenter = building.AddComponent<CommandCenter>();
+
+		MissionDirector mission = Obj("MissionDirector").AddComponent<MissionDirector>();
+		mission.missionScripts = new List<MonoBehaviour>();
+		System.Func<string, System.Type, TutorialMissionScript> task = (name, type) => {
+			GameObject go = Obj(name, mission.transform);
+			TutorialMissionScript script = (TutorialMissionScript)go.AddComponent(type);
+			script.dialogBox = Obj("Prompt", go.transform, false).transform;
+			Entry("tutorial_" + name, script.dialogBox);
+			mission.missionScripts.Add(script);
+			return script;
+		};
+		task("look", typeof(TutorialMission_look));
+		task("move", typeof(TutorialMission_move));
+		task("throttle", typeof(TutorialMission_throttle));
+		((TutorialMission_shoot)task("shoot", typeof(TutorialMission_shoot))).targetDronePrefab = Assets.DronePrefab;
+		((TutorialMission_target)task("target", typeof(TutorialMission_target))).targetDronePrefab = Assets.DronePrefab;
+		task("weapon", typeof(TutorialMission_weapon));
+		task("special", typeof(TutorialMission_special));
+		task("dodge", typeof(TutorialMission_dodge));
+		task("focus", typeof(TutorialMission_focus));
+		task("drones", typeof(TutorialMission_drones));
+		((TutorialMission_command)task("command", typeof(TutorialMission_command))).cc = tutorial.commandCenter;
+		task("destroy", typeof(Mission_destroy));
+		((TutorialMission_end)task("end", typeof(TutorialMission_end))).landingTrigger = landingZone;
 	}
 
 	/// <summary>What the Director shows when the island ends: the debriefing (DebriefingMenu's
@@ -493,6 +551,7 @@ static class Scenes {
 		flightCamera.reticleCanvas = reticles.AddComponent<Canvas>();
 		Obj("reticle_bombsight", reticles.transform);
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
+		Obj("reticle", reticles.transform.Find("reticle_lockon"), false);
 	}
 
 	/// <summary>What the weapons add to player 1's HUD: the gunsight, the weapon wheel, the scrap

@@ -89,8 +89,8 @@ public class SiteRenderer : MonoBehaviour
             PlayerPermanentProgress permanentProgress = GameSettings.Instance.PlayerPermanentData;
             PlayerProgress progress = GameSettings.Instance.PlayerDatas[0];
 
-            // A mission is only loaded outside the tutorial. If the progress or mission is null,
-            // an error is logged and generation goes on with the inspector prefabs.
+            // A mission is only loaded outside the tutorial. Outside it, if the progress or mission
+            // is null, an error is logged and generation goes on with the inspector prefabs.
             if (progress != null && progress.currentMission != null && TutorialDirector.Instance == null)
             {
                 if (GameSettings.Instance.ShouldLoadGeneratedMission())
@@ -98,7 +98,7 @@ public class SiteRenderer : MonoBehaviour
                     LoadMission(progress.currentMission);
                 }
             }
-            else
+            else if (TutorialDirector.Instance == null)
             {
                 Debug.LogError("Unable to load current mission because it's null!");
             }

@@ -16,12 +16,12 @@ public class TutorialDialog : MonoBehaviour {
 	
 	/// <summary>
 	/// Each UISubmit press starts another slide-out. Destroy(this) removes only this component and
-	/// leaves the dialog box object in place.
+	/// leaves the dialog box object in place, once the slide-out has hidden it.
 	/// </summary>
 	void Update () {
 		if(player.GetButtonDown("UISubmit")) {
 			StartCoroutine(TweenOut(dialogBox));
-			Invoke ("OnFinished", 0.5f);
+			Invoke ("OnFinished", 1.5f);
 		}
 	}
 

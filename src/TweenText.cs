@@ -117,9 +117,8 @@ public class TweenText : MonoBehaviour
 
     IEnumerator TweenTextOut(Transform display, float time)
     {
-        // Restore point, captured before the slide: dialogBoxOffset to the left of the start,
-        // unscaled.
-        Vector3 originalPos = display.position + Vector3.right * -dialogBoxOffset;
+        // Restore point: the start, captured before the slide.
+        Vector3 originalPos = display.position;
 
         float offset = dialogBoxOffset;
 
