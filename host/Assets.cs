@@ -54,7 +54,7 @@ static class Assets {
 			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Weapon3] = rockets;
 			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
-			DronePrefab = Aero("TargetDrone", "DRN", "Target drone", 40, 0, 0, 0, 0, 0, go => {
+			DronePrefab = Aero("TargetDrone", "DRN", "Target drone", 20, 0, 0, 0, 0, 0, go => {
 				go.GetComponent<Rigidbody>().isKinematic = true;
 				go.GetComponent<SphereCollider>().radius = 5f;
 				go.GetComponent<Destroyable>().team = 2;

@@ -400,9 +400,10 @@ static class Scenes {
 		welcome.dialogBox = Entry("tutorial_welcome", welcome.transform).transform;
 
 		GameObject commandCentre = Obj("CommandCentre", spawnPoint.root, false);
-		commandCentre.transform.localPosition = new Vector3(0, 0, 1500);
+		commandCentre.transform.localPosition = new Vector3(0, 100, 1500);
 		GameObject building = Object.Instantiate(Assets.CommandCenterPrefab);
 		building.transform.SetParent(commandCentre.transform, false);
+		building.GetComponent<Destroyable>().hitPoints = 300;
 		tutorial.commandCenter = building.AddComponent<CommandCenter>();
 
 		MissionDirector mission = Obj("MissionDirector").AddComponent<MissionDirector>();
