@@ -331,7 +331,6 @@ static class Scenes {
 		GameObject directorObject = Obj("Director");
 		Director director = directorObject.AddComponent<Director>();
 		directorObject.AddComponent<AchievementTracker>();
-		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 		director.freeFlight = hangar;
 		GameObject white = Obj("WhiteIn", directorObject.transform, false);
 		white.AddComponent<Image>();

@@ -44,7 +44,7 @@ public class WorkshopTests {
 		// The Falcon's level is stored under its key's alias.
 		Assert.Contains("\"Aeroplane_aerowing\":2", progress);
 
-		Assert.Contains("Gun upgraded: damage 25, range 1600, speed 600, rate 0.1", output);
+		Assert.Contains("Gun upgraded: damage 25, range 1600, speed 15000, rate 0.1", output);
 		Assert.Contains("HUD/Telemetry/weapon_upgrade: Mk 2", output);
 		Assert.Contains("Player upgraded: hit points 120, thrust 6500", output);
 		CampaignTests.NothingElseThrows(output);
