@@ -1,5 +1,5 @@
 // The host's session: registers the game's assets and scenes, loads scene 0 and runs the typed
-// commands (wait, press, hold, release, axis, key, mouse, click, drag, screen, scene, quit) against the engine stand-in.
+// commands (wait, press, hold, release, axis, key, mouse, click, drag, message, screen, scene, quit) against the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -76,6 +76,9 @@ public class GameHost {
 			int cut = rest.LastIndexOf(' ');
 			Drag(rest.Substring(0, cut), float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
 			break;
+		case "message":
+			Message(words);
+			break;
 		case "screen":
 			foreach (string text in Screen()) output.WriteLine(text);
 			break;
@@ -133,6 +136,25 @@ public class GameHost {
 		Image image = go.GetComponent<Image>();
 		if (image != null && image.enabled && image.sprite != null) return "[" + image.sprite.name + "]";
 		return null;
+	}
+
+	/// <summary>What a scene's UI message (UIButtonMessage) sends: the object with that path gets
+	/// METHOD, with the argument if one is given.</summary>
+	void Message(string[] words) {
+		GameObject target = null;
+		foreach (GameObject go in Engine.AllGameObjects(false)) {
+			if (words.Length > 2 && Engine.PathOf(go.transform) == words[1]) {
+				target = go;
+				break;
+			}
+		}
+		if (target == null) {
+			output.WriteLine("nothing to message: " + string.Join(" ", words, 1, words.Length - 1));
+			return;
+		}
+		if (words.Length > 3) target.SendMessage(words[2], words[3]);
+		else target.SendMessage(words[2]);
+		Engine.Step();
 	}
 
 	/// <summary>The pointer drags the handle of the slider with that path or label to the value.</summary>

@@ -17,6 +17,8 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		// The splitscreen PvP island (TitleMenu's PvP_Splitscreen mode).
+		Engine.RegisterScene(10, "island_pvp", () => Island("island_pvp"));
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
 		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
@@ -369,6 +371,52 @@ static class Scenes {
 		director.playerControls = new[] { controls };
 
 		if (hangar) Hangar(controls);
+		if (GameSettings.playerCount > 1) Player2(director, flightCamera, spawn.transform, hangar, level == "island_pvp");
+	}
+
+	/// <summary>Player 2 of a splitscreen game: Splitscreen on the Director (it wakes first, clones
+	/// player 1's rig and GUI camera and wires the clone to player 2's controls), a second spawn
+	/// point (beside player 1's, or in PvP ahead of it, both high up), and under "Player2" (P2Stuff,
+	/// HackMenuPlayer 2) their controls, HUD, intro text and, in the campaign, their hangar.</summary>
+	static void Player2(Director director, FlightCamera flightCamera, Transform spawn, bool hangar, bool pvp) {
+		GameObject guiCamera = Obj("GUICamera");
+		guiCamera.AddComponent<Camera>();
+		GameObject spawn2 = Obj("SpawnPoint_2", spawn.parent);
+		spawn2.tag = "Respawn";
+		// In PvP both start high above the carrier (a wreck falls for a while), player 2 ahead.
+		if (pvp) spawn.localPosition += new Vector3(0, 200, 0);
+		spawn2.transform.localPosition = spawn.localPosition + (pvp ? new Vector3(0, 0, 150) : new Vector3(30, 0, 0));
+		spawn2.AddComponent<PlayerSpawnPoint>();
+
+		GameObject root = Obj("Player2");
+		root.AddComponent<HackMenuPlayer>().playerNumber = 2;
+		GameObject controlsObject = Obj("Controls", root.transform);
+		FlightController controls = controlsObject.AddComponent<FlightController>();
+		controls.playerNumber = 2;
+		PlayerControls playerControls = controlsObject.AddComponent<PlayerControls>();
+		playerControls.playerNumber = 2;
+		playerControls.pausedScreen = director.GetComponent<SkyRoguePlayer>().pausedScreen;
+		playerControls.minimapRoot = Obj("Minimap", controlsObject.transform, false).transform;
+		playerControls.wingmen = new Fighter[0];
+		controlsObject.AddComponent<WeaponsController>();
+		controlsObject.AddComponent<InteractController>();
+		Hud(controlsObject, null);
+		WeaponHud(controlsObject);
+		controlsObject.GetComponent<Telemetry>().template.transform.parent.SetParent(root.transform, false);
+		foreach (string name in new[] { "GoFastParticles", "GoFastParticlesReverse" }) Obj(name, controlsObject.transform).AddComponent<ParticleSystem>();
+		TweenText tween = Obj("TweenText", root.transform).AddComponent<TweenText>();
+		tween.waveDisplay = Mesh("Text", tween.transform);
+		tween.waveDisplay.gameObject.SetActive(false);
+		director.tweenTexts = new[] { director.tweenTexts[0], tween };
+		director.playerControls = new[] { director.playerControls[0], controls };
+		if (hangar) Hangar(controls, root.transform);
+
+		Splitscreen split = director.gameObject.AddComponent<Splitscreen>();
+		split.P2Stuff = root.transform;
+		split.P1CameraHolder = flightCamera.transform;
+		split.P1GUI = guiCamera.GetComponent<Camera>();
+		split.P1Controller = director.playerControls[0];
+		split.P2Controller = controls;
 	}
 
 	/// <summary>What the Director shows when the island ends: the debriefing (DebriefingMenu's
@@ -449,7 +497,8 @@ static class Scenes {
 	static void Hud(GameObject controlsObject, FlightCamera flightCamera) {
 		controlsObject.AddComponent<AudioSource>();
 		Telemetry telemetry = controlsObject.AddComponent<Telemetry>();
-		telemetry.cam = flightCamera.GetComponentInChildren<Camera>();
+		// Player 2's camera (with its reticles) is cloned from player 1's by Splitscreen.
+		if (flightCamera != null) telemetry.cam = flightCamera.GetComponentInChildren<Camera>();
 		telemetry.lockOnAudio = controlsObject.AddComponent<AudioSource>();
 		telemetry.missileAlertSound = Clip("missile_alert");
 		telemetry.diveAlertSound = Clip("dive_alert");
@@ -488,6 +537,7 @@ static class Scenes {
 		GameObject special = Obj("special_icon", weaponInfo.transform.parent);
 		Obj("bar_special", special.transform);
 		Blank("graphics", special.transform);
+		if (flightCamera == null) return;
 		GameObject reticles = Obj("Reticles", flightCamera.transform);
 		flightCamera.reticleCanvas = reticles.AddComponent<Canvas>();
 		Obj("reticle_bombsight", reticles.transform);
@@ -536,9 +586,10 @@ static class Scenes {
 	/// <summary>The campaign hub: the main panel (mission briefing, the ways into the hangar and the
 	/// aerolab), the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList)
 	/// and the aerolab panel.</summary>
-	static void Hangar(FlightController controls) {
-		GameObject root = Obj("CampaignMenu");
+	static void Hangar(FlightController controls, Transform parent = null) {
+		GameObject root = Obj("CampaignMenu", parent);
 		CampaignMenu menu = root.AddComponent<CampaignMenu>();
+		menu.playerNumber = controls.playerNumber;
 		menu.label_cash = Mesh("Cash", root.transform);
 
 		GameObject main = Obj("Main", root.transform);

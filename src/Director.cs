@@ -920,6 +920,9 @@ public class Director : MonoBehaviour
 		
 		controller.flightCamera.SwitchCameraMode(EFlightCameraMode.FlyBy);
 		tweenTexts[playerIndex].Print(Localization.Get("you_died"), 0);
+		// The controls leave the wreck before its OnKill reaches them (WeaponsController.OnKill
+		// destroys its object), to fly the relaunched craft.
+		controller.transform.parent = null;
 		yield return new WaitForSeconds(3);
 		
 		LaunchPlayer(controller.playerNumber);

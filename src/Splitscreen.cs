@@ -73,8 +73,7 @@ public class Splitscreen : MonoBehaviour {
         P2Stuff.gameObject.SetActive(true);
 
         if (P2GUI == null) {
-            // The clone made here is not stored in P2GUI, so P2GUI is still null on the next line.
-            CloneGUICamera(P1GUI.transform);
+            P2GUI = CloneGUICamera(P1GUI.transform);
         }
         P2GUI.gameObject.SetActive(true);
         
@@ -87,9 +86,7 @@ public class Splitscreen : MonoBehaviour {
         // Otherwise a generic camera is cloned for player 2.
         if (P2CameraHolder == null) {
             if (P2Controller != null) {
-                // P2CameraHolder is not assigned by this path, so it stays null before it is
-                // activated.
-                CloneFlightCamera(P1CameraHolder, P2Controller.transform, P2GUI.transform);
+                P2CameraHolder = CloneFlightCamera(P1CameraHolder, P2Controller.transform, P2GUI.transform);
             }
             else {
                 GameObject holder = CloneCamera(P1CameraHolder, 2);
@@ -110,6 +107,7 @@ public class Splitscreen : MonoBehaviour {
         
         P1GUI.rect = P1Rect;
         P2GUI.rect = P2Rect;
+        Debug.Log("Splitscreen: player 1 sees " + P1Rect + ", player 2 sees " + P2Rect);
 
         //adjust anchors for vertical split
         if (verticalSplit) {
@@ -127,7 +125,7 @@ public class Splitscreen : MonoBehaviour {
     }
     
     //grab the base transform and clone it (for HUD)
-    private void CloneGUICamera(Transform baseRoot) {
+    private Camera CloneGUICamera(Transform baseRoot) {
         // Offsetting the clone to the right keeps it from sitting on top of the original HUD
         // camera.
         var offsetVector = Vector3.right * 10;
@@ -136,10 +134,11 @@ public class Splitscreen : MonoBehaviour {
         GameObject original = (GameObject)Instantiate(baseRoot.gameObject, 
                                                    baseRoot.position + offsetVector,
                                                    baseRoot.rotation);
+        return original.GetComponent<Camera>();
     }
     
     //clone the base flight camera with specific input controllers and GUI camera
-    private void CloneFlightCamera(Transform baseRoot, Transform flightController, Transform guiCamera) {
+    private Transform CloneFlightCamera(Transform baseRoot, Transform flightController, Transform guiCamera) {
         GameObject c = (GameObject)Instantiate(baseRoot.gameObject, 
                                             baseRoot.position,
                                             baseRoot.rotation);
@@ -150,6 +149,10 @@ public class Splitscreen : MonoBehaviour {
         // The HUD comes from the GUI camera, while the reticle and particles come from player 2's
         // controller.
         cam.guiRoots = new Transform[] {guiCamera.Find("HUD"), flightController.Find("reticle_targettingcone")};
+        // Player 2's controls follow their puppet with this camera, and their HUD looks through it.
+        flightController.GetComponent<FlightController>().flightCamera = cam;
+        flightController.GetComponent<Telemetry>().cam = cam.WorldCamera;
+        return c.transform;
     }
     
     private GameObject CloneCamera(Transform baseRoot, int playerNum) {

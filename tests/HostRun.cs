@@ -28,13 +28,18 @@ static class HostRun {
 
 	/// <summary>As Run, then hands <paramref name="then"/> the game's assembly as the commands left it.</summary>
 	public static string Run(string dir, Action<Assembly> then, params string[] commands) {
+		return Run(dir, then, 0, commands);
+	}
+
+	/// <summary>As Run, with <paramref name="gamepads"/> gamepads plugged in from the start.</summary>
+	public static string Run(string dir, Action<Assembly> then, int gamepads, params string[] commands) {
 		Fresh context = new Fresh();
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
 		try {
 			Assembly host = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 			MethodInfo run = host.GetType("Program").GetMethod("Run");
-			run.Invoke(null, new object[] { dir, new StringReader(string.Join("\n", commands)), output });
+			run.Invoke(null, new object[] { dir, new StringReader(string.Join("\n", commands)), output, gamepads });
 			if (then != null) then(context.LoadFromAssemblyName(new AssemblyName("Game")));
 		} finally {
 			Console.SetOut(console);

@@ -8,6 +8,12 @@ namespace Rewired {
 		/// <summary>Axis value kept until set again; a positive value also holds the action's button.</summary>
 		public static void SetAxis(string action, float value, int player = 0) { Feed(action, 3, value, player); }
 
+		/// <summary>Plugs in a gamepad: ReInput lists it among its joysticks from then on.</summary>
+		public static void PlugGamepad() {
+			int n = ReInput.joysticks.Count + 1;
+			ReInput.joysticks.Add(new Joystick { name = "Gamepad " + n, hardwareName = "Host gamepad " + n });
+		}
+
 		static void Feed(string action, int mode, float value, int player) {
 			Player p = ReInput.players.GetPlayer(player);
 			if (p != null) p.Feed(action, mode, value);
