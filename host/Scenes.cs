@@ -411,6 +411,7 @@ static class Scenes {
 		director.playerControls = new[] { director.playerControls[0], controls };
 		if (hangar) Hangar(controls, root.transform);
 
+		flightCamera.gameObject.AddComponent<HackMenuPlayer>();
 		Splitscreen split = director.gameObject.AddComponent<Splitscreen>();
 		split.P2Stuff = root.transform;
 		split.P1CameraHolder = flightCamera.transform;

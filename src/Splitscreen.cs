@@ -139,9 +139,8 @@ public class Splitscreen : MonoBehaviour {
     
     //clone the base flight camera with specific input controllers and GUI camera
     private Transform CloneFlightCamera(Transform baseRoot, Transform flightController, Transform guiCamera) {
-        GameObject c = (GameObject)Instantiate(baseRoot.gameObject, 
-                                            baseRoot.position,
-                                            baseRoot.rotation);
+        // Numbered for player 2, whose camera buttons it then reads.
+        GameObject c = CloneCamera(baseRoot, 2);
         //override the GUI roots
         FlightCamera cam = c.GetComponent<FlightCamera>();
         cam.goFastParticles = flightController.Find("GoFastParticles").GetComponent<ParticleSystem>();
