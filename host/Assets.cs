@@ -49,6 +49,8 @@ static class Assets {
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
 			PatrolZonePrefab = PatrolZone();
+			// The buildings a custom mission's file places by resource name (SpawnType.ModPrefab).
+			foreach (GameObject building in new[] { CommandCenterPrefab, AirbasePrefab, TowerPrefab }) Engine.RegisterResource("ModPrefabs/Buildings/" + building.name, building);
 			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
@@ -212,11 +214,14 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Blank textures; the palette holds sunlight, ambient, fog and cloud colours.</summary>
+	/// <summary>A built-in environment (Resources "Environments"): its palette (sunlight, ambient,
+	/// fog and cloud colours) from Resources/Environments/NAME/environment.png when shipped, else
+	/// blank like its other textures.</summary>
 	static EnvironmentSettings Environment(string name) {
 		return Engine.LoadAsset<EnvironmentSettings>(name, e => {
+			Engine.RegisterResource("Environments/" + name, e);
 			e.environmentName = name;
-			e.environmentPalette = new Texture2D(1, 4);
+			e.environmentPalette = Resources.Load<Texture2D>("Environments/" + name + "/environment") ?? new Texture2D(1, 4);
 			e.groundPalette = new Texture2D(4, 4);
 			e.groundPalette.name = name + "_ground";
 			e.skyboxTexture = new Texture2D(1, 1);

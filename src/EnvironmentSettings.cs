@@ -25,9 +25,11 @@ public class EnvironmentSettings : ScriptableObject
       else
       {
         // The fallback builds a ScriptableObject with new instead of CreateInstance, and loads
-        // each texture from disk next to environmentPath.
+        // each texture from disk inside the environment's folder, which names it. Mod folder
+        // paths come with or without a trailing separator.
+        environmentPath = environmentPath.TrimEnd('/', '\\') + "/";
         EnvironmentSettings newSettings = new EnvironmentSettings();
-        newSettings.name = Path.GetDirectoryName(environmentPath);
+        newSettings.name = Path.GetFileName(Path.GetDirectoryName(environmentPath));
         newSettings.environmentPalette = Utils.LoadTextureFromFile(environmentPath + EnvironmentSettingsData.environmentPalette);
         newSettings.groundPalette = Utils.LoadTextureFromFile(environmentPath + EnvironmentSettingsData.groundPalette);
         newSettings.skyboxTexture = Utils.LoadTextureFromFile(environmentPath + EnvironmentSettingsData.skyboxTexture);

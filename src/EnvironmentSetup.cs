@@ -26,6 +26,10 @@ public class EnvironmentSetup: MonoBehaviour{
 	private Material groundMaterial;
 
     private void Awake(){
+        // The environment chosen in EnvironmentMenu replaces the scene's.
+        if (GameSettings.Instance.customEnvironment != null) {
+            this.settings = GameSettings.Instance.customEnvironment;
+        }
         ApplyEnvironment(this.settings);
     }
 
@@ -104,5 +108,6 @@ public class EnvironmentSetup: MonoBehaviour{
             // the copy is made whenever hexTerrain is set.
             hexTerrain.terrainMaterial = groundMaterial;
         }
+        Debug.Log("Environment " + settings.name + ": sunlight " + sun.color + ", ambient " + RenderSettings.ambientLight + ", fog " + RenderSettings.fogColor + ", clouds " + settings.GetCloudColor() + ", ground " + (groundMaterial != null ? groundMaterial.name : "none"));
     }
 }

@@ -47,7 +47,7 @@ public class GUITemplateList : MonoBehaviour
 				button = b.AddComponent<Button>();
 			}
 			button.onClick = new Button.ButtonClickedEvent();
-			button.onClick.AddListener(row.OnGUISubmit);
+			button.onClick.AddListener(row.OnClick);
 			buttons.Add(b);
 		}
 	}
@@ -69,14 +69,14 @@ public class GUITemplateList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The submit receiver on each button.
+	/// The click receiver on each button; a menu's submit (OnGUISubmit) reaches it through the Button.
 	/// </summary>
 	class Row : MonoBehaviour
 	{
 		public GUITemplateList list;
 		public int index;
 
-		public void OnGUISubmit()
+		public void OnClick()
 		{
 			list.Click(index);
 		}

@@ -66,6 +66,12 @@ public class SiteRenderer : MonoBehaviour
 
     void Start()
     {
+        // A custom mission's site is rendered from its file by CustomMissionSetup.
+        if (GameSettings.Instance.customMission != null)
+        {
+            return;
+        }
+
         Debug.Log("Beginning legacy site render");
 
         // Split-screen PvP gets no mission content at all, not even trees or rewards.
@@ -462,6 +468,10 @@ public class SiteRenderer : MonoBehaviour
         for (int k=0; k<data.spawns.Count; k++)
         {
             GameObject spawned = Spawn(data, data.spawns[k]);
+            if (spawned != null)
+            {
+                Debug.Log("Site spawned: " + spawned.name + " at " + SerializedData.BaseData.LoadVector3(data.spawns[k].position) + ", world " + spawned.transform.position);
+            }
         }
 
         Debug.Log("Site render complete");
