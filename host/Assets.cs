@@ -124,6 +124,9 @@ static class Assets {
 			airfoil.maxThrust = thrust;
 			airfoil.maxSpeed = thrust / 30f;
 			airfoil.stallAirspeed = 30f;
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			airfoil.afterburnerTrail = Child("afterburner", go).transform;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
 			go.AddComponent<Destroyable>().hitPoints = hitPoints;
