@@ -17,6 +17,8 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		// GameSettings.FatalError's stop: the build's last scene, only a camera.
+		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
 
 	static GameObject Obj(string name, Transform parent = null, bool active = true) {

@@ -72,7 +72,7 @@ public class FighterChooser : Chooser
 		PlayerSettings s = GameSettings.GetSettings(this.playerNumber);
 		s.lastFighterChoice = currentIndex;
 		s.currentLoadoutName = selAero;
-		s.Save (1); // (save next slot)
+		s.Save (this.playerNumber);
 		
 		if(parentMenu != null) {
 			// Inside a parent menu, the flag is cleared so the chooser can be used again.
