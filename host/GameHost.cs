@@ -1,5 +1,5 @@
 // The host's session: registers the game's assets and scenes, loads scene 0 and runs the typed
-// commands (wait, press, hold, release, axis, key, click, drag, screen, scene, quit) against the engine stand-in.
+// commands (wait, press, hold, release, axis, key, mouse, click, drag, screen, scene, quit) against the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,9 +24,11 @@ public class GameHost {
 	public void Boot() {
 		Directory.CreateDirectory(dir);
 		Engine.DataPath = Path.Combine(dir, "Data");
-		Assets.Register();
+		// The build's scenes exist before any asset loads: GameSettings' Awake may load "fatalerror",
+		// and a scene the assets' load asks for is where the player starts in place of scene 0.
 		Scenes.Register();
-		Engine.LoadScene(0);
+		Assets.Register();
+		if (!Engine.LoadPending) Engine.LoadScene(0);
 		Engine.Run(1f);
 	}
 
@@ -60,6 +62,10 @@ public class GameHost {
 				if (Enum.TryParse(words[i], true, out key)) Engine.PressKey(key);
 				else output.WriteLine("no script reads key " + words[i]);
 			}
+			Engine.Step();
+			break;
+		case "mouse":
+			Engine.MoveMouse(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
 			Engine.Step();
 			break;
 		case "click":
