@@ -40,7 +40,7 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
-			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000)));
+			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000, GuidanceAspect.Ground)));
 			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
 			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
