@@ -107,6 +107,7 @@ public class SkyRogueContinentGenerator : MonoBehaviour {
 		moistureGrid = LoadGrid(Path.Combine(dir, WorldData.moistureMapFilename));
 		width = grid.GetLength(0);
 		height = grid.GetLength(1);
+		Debug.Log("Continent loaded: " + dir + ", seed " + data.seed + ", " + width + "x" + height);
 	}
 
 	/// <summary>

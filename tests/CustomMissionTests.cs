@@ -12,8 +12,8 @@ public class CustomMissionTests {
 	const string Palette = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAAECAIAAADAusJtAAAAGElEQVR42mP4f+Y/Q5rxTAZj4zSG/2kMADs7Bi61NFcbAAAAAElFTkSuQmCC";
 	const string Pixel = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR42mNoaGgAAAMEAYF1LgG8AAAAAElFTkSuQmCC";
 	const string DuskApplied = "Environment Dusk: sunlight RGBA(1.000, 0.400, 0.000, 1.000), ambient RGBA(0.200, 0.200, 0.400, 1.000), fog RGBA(0.400, 0.200, 0.600, 1.000), clouds RGBA(1.000, 0.800, 1.000, 1.000), ground ground";
-	/// <summary>The flight model (issue 11) and the weapons (issue 12) still throw once flying; nothing else may.</summary>
-	static readonly string[] pending = { "FlightController.Update", "FlightCamera.FollowPuppet", "Airfoil.FixedUpdate", "WeaponsController.Update", "WeaponsController.OnSwitchWeaponEnd" };
+	/// <summary>The weapons (issue 12) still throw once flying; nothing else may.</summary>
+	static readonly string[] pending = { "WeaponsController.Update", "WeaponsController.OnSwitchWeaponEnd" };
 
 	static void Write(string dir, string path, string text, bool base64 = false) {
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, path)));
@@ -62,6 +62,7 @@ public class CustomMissionTests {
 		Assert.Single(Regex.Matches(output, "Game mode set to: CustomMission"));
 		Assert.Contains("Director/TweenText/Text: < " + second + " >", output);
 		Assert.Equal(sites[second].Select(s => "Site spawned: " + s), Regex.Matches(output, "Site spawned: .*").Select(m => m.Value.TrimEnd()));
+		Assert.Contains("Continent loaded: " + Path.Combine(dir, "Data/../Mod/Pack/Worlds/Rock") + ", seed 7, 4x4", output);
 		Assert.DoesNotContain("Continent generated", output);
 		Assert.Contains(DuskApplied, output);
 		Assert.EndsWith("scene 2 title", output.TrimEnd());
