@@ -331,7 +331,6 @@ static class Scenes {
 		GameObject directorObject = Obj("Director");
 		Director director = directorObject.AddComponent<Director>();
 		directorObject.AddComponent<AchievementTracker>();
-		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 		director.freeFlight = hangar;
 		GameObject white = Obj("WhiteIn", directorObject.transform, false);
 		white.AddComponent<Image>();
@@ -432,7 +431,7 @@ static class Scenes {
 	/// <summary>The pause screen (SkyRoguePlayer's, on the Director): while it shows, submit quits;
 	/// its restart button resumes time and reloads the island.</summary>
 	static Transform PauseMenu(Director director) {
-		SkyRoguePlayer player = director.GetComponent<SkyRoguePlayer>() ?? director.gameObject.AddComponent<SkyRoguePlayer>();
+		SkyRoguePlayer player = director.gameObject.AddComponent<SkyRoguePlayer>();
 		GameObject paused = Obj("Paused", director.transform, false);
 		player.pausedScreen = paused.transform;
 		Label("Title", paused.transform, "Paused");
