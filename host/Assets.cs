@@ -46,7 +46,7 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
-			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000)));
+			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000, GuidanceAspect.Ground)));
 			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
 			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
@@ -55,6 +55,8 @@ static class Assets {
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
 			PatrolZonePrefab = PatrolZone();
+			// The buildings a custom mission's file places by resource name (SpawnType.ModPrefab).
+			foreach (GameObject building in new[] { CommandCenterPrefab, AirbasePrefab, TowerPrefab }) Engine.RegisterResource("ModPrefabs/Buildings/" + building.name, building);
 			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
@@ -85,8 +87,9 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Lift rises with the angle of attack (0.1 a degree at first) to its best at 15°, falls off past it and is
-	/// gone side-on; the drag holds a 6000-thrust craft at full throttle near 200.</summary>
+	/// <summary>Lift rises with the angle of attack (0.1 a degree at first) to its best at 15°,
+	/// falls off past it and is gone side-on; the drag holds a 6000-thrust craft at full throttle
+	/// near 200.</summary>
 	static FlightModelSettings FlightModel() {
 		FlightModelSettings model = new FlightModelSettings();
 		model.dragCoefficient = 0.15f;
@@ -134,6 +137,9 @@ static class Assets {
 			airfoil.maxThrust = thrust;
 			airfoil.maxSpeed = thrust / 30f;
 			airfoil.stallAirspeed = 30f;
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			airfoil.afterburnerTrail = Child("afterburner", go).transform;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
 			Destroyable destroyable = go.AddComponent<Destroyable>();
@@ -286,11 +292,14 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Blank textures; the palette holds sunlight, ambient, fog and cloud colours.</summary>
+	/// <summary>A built-in environment (Resources "Environments"): its palette (sunlight, ambient,
+	/// fog and cloud colours) from Resources/Environments/NAME/environment.png when shipped, else
+	/// blank like its other textures.</summary>
 	static EnvironmentSettings Environment(string name) {
 		return Engine.LoadAsset<EnvironmentSettings>(name, e => {
+			Engine.RegisterResource("Environments/" + name, e);
 			e.environmentName = name;
-			e.environmentPalette = new Texture2D(1, 4);
+			e.environmentPalette = Resources.Load<Texture2D>("Environments/" + name + "/environment") ?? new Texture2D(1, 4);
 			e.groundPalette = new Texture2D(4, 4);
 			e.groundPalette.name = name + "_ground";
 			e.skyboxTexture = new Texture2D(1, 1);
@@ -403,7 +412,7 @@ static class Assets {
 	/// has no children: the file's graphics and hardpoints take their places.</summary>
 	static GameObject BaseAeroPrefab() {
 		return Engine.BuildPrefab("Aeroplane_base", go => {
-			go.AddComponent<Rigidbody>();
+			go.AddComponent<Rigidbody>().mass = 100f;
 			go.AddComponent<SphereCollider>().radius = 2f;
 			go.AddComponent<LockOn>();
 			go.AddComponent<Description>();
