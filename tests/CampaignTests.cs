@@ -16,7 +16,7 @@ public class CampaignTests {
 
 	/// <summary>A folder past the language menu and the tutorial, with island <paramref name="island"/>
 	/// reached and, when given, a command-centre mission of that seed.</summary>
-	static string Folder(int island, int? seed = null) {
+	internal static string Folder(int island, int? seed = null) {
 		string dir = HostRun.NewFolder();
 		string save = Path.Combine(dir, "Save");
 		Directory.CreateDirectory(save);
