@@ -133,7 +133,8 @@ static class Assets {
 	static GameObject Bullet(string name, int damage, float speed, float range, GuidanceAspect aspect = GuidanceAspect.None) {
 		return Engine.BuildPrefab(name, go => {
 			go.tag = "Bullet";
-			go.AddComponent<Rigidbody>();
+			// Only bombs fall (Bullet.isBomb: no speed, gravity).
+			go.AddComponent<Rigidbody>().useGravity = speed == 0;
 			go.AddComponent<SphereCollider>().isTrigger = true;
 			Bullet bullet = go.AddComponent<Bullet>();
 			bullet.damage = damage;
@@ -166,7 +167,7 @@ static class Assets {
 			weapon.bulletPrefab = bullet;
 			weapon.isGun = isGun;
 			weapon.rate = isGun ? 0.1f : 1f;
-			weapon.accuracy = isGun ? 2f : 0f;
+			weapon.accuracy = isGun ? 0.5f : 0f;
 			weapon.reloadRate = isGun ? 0f : 5f;
 			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
 			weapon.ammo = isGun ? 400 : 4;
@@ -285,7 +286,9 @@ static class Assets {
 			GameObject turret = Child("turret", go);
 			turret.AddComponent<SphereCollider>().radius = 3f;
 			turret.AddComponent<Destroyable>().hitPoints = 150;
-			turret.AddComponent<KillReward>().cash = 50;
+			KillReward reward = turret.AddComponent<KillReward>();
+			reward.cash = 50;
+			reward.techPoints = 1;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
 			Wreckage(turret);

@@ -404,14 +404,16 @@ static class Scenes {
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
 	}
 
-	/// <summary>What the weapons add to player 1's HUD: the gunsight, the weapon wheel, the scrap
-	/// and tech readouts, and the targeting, weapon and lock-on sounds.</summary>
+	/// <summary>What the weapons add to player 1's HUD: the gunsight, the weapon wheel, the lock-on
+	/// marker, the scrap and tech readouts, and the targeting, weapon and lock-on sounds.</summary>
 	static void WeaponHud(GameObject controlsObject) {
 		WeaponsController weapons = controlsObject.GetComponent<WeaponsController>();
 		Telemetry telemetry = controlsObject.GetComponent<Telemetry>();
 		Transform hud = telemetry.template.transform.parent;
 		weapons.gunsight = Obj("Gunsight", hud, false).transform;
 		weapons.weaponWheel = Obj("WeaponWheel", hud, false).AddComponent<HUDWeaponWheel>();
+		// The lock-on reticle's marker, which Telemetry shows on a lock.
+		Obj("marker", controlsObject.GetComponent<FlightController>().flightCamera.transform.Find("Reticles/reticle_lockon"), false);
 		weapons.targetSound = Clip("target");
 		weapons.weaponSelectSound = Clip("weapon_select");
 		telemetry.lockedOnSound = Clip("locked_on");
