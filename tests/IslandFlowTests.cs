@@ -1,10 +1,11 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class IslandFlowTests {
-	/// <summary>The flight model (issue 11) and the weapons (issue 12) still throw in these; nothing else may.</summary>
-	static readonly string[] pending = { "FlightController.Update", "FlightCamera.FollowPuppet", "Airfoil.FixedUpdate", "AIFlyer.FixedUpdate", "WeaponsController.Update", "WeaponsController.OnSwitchWeaponEnd" };
+	/// <summary>The weapons (issue 12) and the enemies (issue 13) still throw in these; nothing else may.</summary>
+	static readonly string[] pending = { "WeaponsController.OnSwitchWeaponEnd", "AIFlyer.FixedUpdate" };
 
 	static void NothingElseThrows(string output) {
 		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
@@ -24,7 +25,46 @@ public class IslandFlowTests {
 		return dir;
 	}
 
+	/// <summary>The title's debug key into the first island's scene, which launches at once.</summary>
 	const string Launch = "key LeftControl LeftAlt Alpha1";
+	/// <summary>Title → campaign → hangar → launch; 7 s later the player has the controls.</summary>
+	static readonly string[] hangarLaunch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
+
+	static string[] Move(string axis, int value) {
+		return new[] { "axis " + axis + " " + value, "wait 0.1", "axis " + axis + " 0", "wait 0.1" };
+	}
+
+	/// <summary>With 12 tech points (level 1 needs 10) the player dives into the ground: no one is
+	/// left, so the game is over; the count-up reaches level 1, submit opens the research, submit
+	/// picks the rocket pod, and the campaign hangar offers it for the second slot.</summary>
+	[Fact]
+	public void DeathWithNoOneLeftCountsUpResearchesAndTheHangarOffersIt() {
+		string dir = Folder();
+		File.WriteAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true,\"techPoints\":12}");
+		string[] commands = hangarLaunch.Concat(new[] { "axis Throttle 1", "axis Pitch -1", "wait 2", "axis Pitch 0" })
+			.Concat(Enumerable.Repeat(new[] { "wait 0.25", "screen" }, 16).SelectMany(c => c))
+			.Concat(new[] { "press UISubmit", "wait 1", "screen", "press UISubmit", "wait 2", "scene", "press UISubmit", "wait 0.5" })
+			.Concat(Move("UIVertical", -1)).Concat(Move("UIVertical", -1)).Concat(new[] { "press UISubmit", "wait 0.5" })
+			.Concat(Enumerable.Repeat(Move("UIHorizontal", 1), 3).SelectMany(c => c)).Concat(new[] { "screen" }).ToArray();
+		string output = HostRun.Run(dir, commands);
+
+		Assert.Contains("Director/TweenText/Text: You Died", output);
+		Assert.Contains("Director/GameOver/Scoreboard/left/KilledBy: F-1", output);
+		Assert.Contains("Director/GameOver/Scoreboard/left/Deaths: 1", output);
+		Assert.Contains("page=game_test category=islandNum_1 action=died", output);
+		int before = output.IndexOf("Director/GameOver/TechLevel/techlevel: 0"), after = output.IndexOf("Director/GameOver/TechLevel/techlevel: 1");
+		Assert.True(before >= 0 && after > before, "count-up from level 0 to 1");
+		Assert.Contains("Director/GameOver/TechLevel/next: Next: 20", output);
+		Assert.Contains("Director/GameOver/TechChooser/Name: RKT Rocket pod", output);
+		Assert.Contains("Tech chosen, levels remain: 0", output);
+		string permanent = File.ReadAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav"));
+		Assert.Contains("\"techNames\":[\"Rockets\"]", permanent);
+		Assert.Contains("\"deaths\":1", permanent);
+		Assert.Contains("\"unlockedWeaponNames\":[\"Rockets\"]", File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav")));
+		Assert.Contains("scene 3 campaign", output);
+		Assert.EndsWith("CampaignMenu/Loadout/Slots/ItemChooser/Name: RKT Rocket pod", Regex.Matches(output, "CampaignMenu/Loadout/Slots/ItemChooser/Name: .*").Last().Value.TrimEnd());
+		NothingElseThrows(output);
+	}
 
 	[Fact]
 	public void IslandEndsDebriefsAndTheNextIslandLoads() {
