@@ -11,7 +11,7 @@ static class Assets {
 	/// loads an asset) and the prefabs it refers to.</summary>
 	public static void Register() {
 		Engine.LoadAsset<GameSettings>("GameSettings", gs => {
-			gs.mixer = new AudioMixer();
+			gs.mixer = new AudioMixer("Flight", "Combat", "Transition");
 			gs.gameLevelPrefab = GameLevelPrefab();
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());

@@ -17,6 +17,7 @@ public class GameHost {
 	public GameHost(string dir, TextWriter output) {
 		this.dir = Path.GetFullPath(dir);
 		this.output = output;
+		Hearing.Attach(output);
 	}
 
 	/// <summary>Points the data folder at the session's folder, registers assets and scenes, loads

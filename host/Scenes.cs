@@ -12,6 +12,7 @@ static class Scenes {
 		Engine.RegisterScene(0, "loading", Loading);
 		Engine.RegisterScene(1, "language", Language);
 		Engine.RegisterScene(2, "title", Title);
+		Engine.RegisterScene(40, "gym_music", GymMusic);
 	}
 
 	static GameObject Obj(string name, Transform parent = null, bool active = true) {
@@ -86,13 +87,7 @@ static class Scenes {
 	static void Title() {
 		Camera();
 		GameSettings settings = GameSettings.Instance;
-		GameObject jukeboxObject = Obj("Jukebox");
-		Jukebox jukebox = jukeboxObject.AddComponent<Jukebox>();
-		jukeboxObject.AddComponent<AudioSource>();
-		jukeboxObject.AddComponent<AudioSource>();
-		jukebox.mixer = settings.mixer;
-		jukebox.menuMusic = AudioClip.Create("menu", 44100, 2, 44100, false);
-		jukebox.gameMusic = new List<AudioClip> { AudioClip.Create("title", 44100, 2, 44100, false) };
+		MusicBox("title");
 
 		GameObject canvas = Obj("Title");
 		canvas.AddComponent<Canvas>();
@@ -182,5 +177,51 @@ static class Scenes {
 		Label("Value", language.transform);
 		selector.arrows = Obj("Arrows", language.transform).transform;
 		o.languageSelector = selector;
+	}
+
+	/// <summary>A blank clip of that length.</summary>
+	static AudioClip Clip(string name, float seconds) {
+		return AudioClip.Create(name, (int)(seconds * 22050), 2, 22050, false);
+	}
+
+	/// <summary>The scene's Jukebox with its three sources (flight, combat, transition), the menu
+	/// music and the game playlist.</summary>
+	static Jukebox MusicBox(params string[] gameMusic) {
+		GameObject box = Obj("Jukebox");
+		Jukebox jukebox = box.AddComponent<Jukebox>();
+		box.AddComponent<AudioSource>();
+		box.AddComponent<AudioSource>();
+		jukebox.mixer = GameSettings.Instance.mixer;
+		jukebox.menuMusic = Clip("menu", 60);
+		jukebox.gameMusic = new List<AudioClip>();
+		foreach (string name in gameMusic) jukebox.gameMusic.Add(Clip(name, 90));
+		return jukebox;
+	}
+
+	/// <summary>A dynamic track: flight and combat layers of 60 s with a switch point every 15 s,
+	/// bridged by 2 s clips or cross-faded.</summary>
+	static DynamicMusicTrack DynamicTrack(string name, bool transitionClips) {
+		return Engine.LoadAsset<DynamicMusicTrack>(name, track => {
+			track.flightMusic = Clip(name + "_flight", 60);
+			track.combatMusic = Clip(name + "_combat", 60);
+			track.transitionTimes = new[] { 0f, 15f, 30f, 45f };
+			track.flightToCombatTransitions = new AudioClip[4];
+			track.combatToFlightTransitions = new AudioClip[4];
+			for (int i = 0; i < 4; i++) {
+				track.flightToCombatTransitions[i] = Clip(name + "_to_combat_" + i, 2);
+				track.combatToFlightTransitions[i] = Clip(name + "_to_flight_" + i, 2);
+			}
+			track.playTransitionClips = transitionClips;
+		});
+	}
+
+	/// <summary>"gym_music": MusicGym's buttons over a jukebox playing dynamic tracks.</summary>
+	static void GymMusic() {
+		Camera();
+		Jukebox jukebox = MusicBox();
+		MusicGym gym = Obj("MusicGym").AddComponent<MusicGym>();
+		gym.jukebox = jukebox;
+		gym.dynamicMusics = new[] { DynamicTrack("skies", false), DynamicTrack("storm", true) };
+		jukebox.dynamicMusic = gym.dynamicMusics[0];
 	}
 }

@@ -92,6 +92,7 @@ public class Jukebox : MonoBehaviour {
 			audioSources[1].Stop ();
 			// The combat track starts silent and is only faded in or scheduled by OnTransition.
 			audioSources[1].volume = 0;
+			audioSources[1].Play ();
 			audioSources[2].Stop ();
 		} else if (gameMusic.Count > 0) {
 			Debug.Log ("MUSIC: "+gameMusic[0].name);
@@ -105,6 +106,30 @@ public class Jukebox : MonoBehaviour {
 		GameSettings.Instance.LoadVolumeOptions();
 	}
 	
+	/// <summary>
+	/// The game playlist moves to its next track when a clip has ended, shuffled anew for each
+	/// round. Music left stopped stays so: a fade-out, a pause, music turned off, the last player's
+	/// death.
+	/// </summary>
+	void Update() {
+		AudioSource player = audioSources[0];
+		if(dynamicMusic != null || fadeOut || player.isPlaying || Time.timeScale == 0 || !isPlayingGameMusic || !GameSettings.options.IsMusicEnabled()) { return; }
+		if(Director.Instance != null && Director.Instance.PlayerCount <= 0) { return; }
+		currentGameMusicIndex++;
+		if(currentGameMusicIndex >= gameMusic.Count) {
+			currentGameMusicIndex = 0;
+			for(int i = gameMusic.Count - 1; i > 0; i--) {
+				int j = Random.Range(0, i + 1);
+				AudioClip swap = gameMusic[i];
+				gameMusic[i] = gameMusic[j];
+				gameMusic[j] = swap;
+			}
+		}
+		Debug.Log ("MUSIC: "+gameMusic[currentGameMusicIndex].name);
+		player.clip = gameMusic[currentGameMusicIndex];
+		player.Play();
+	}
+
 	void OnPlayerDeath(DamageEvent damageEvent) {
 		// only stop the music if there are no more players
 		if(Director.Instance.PlayerCount <= 0) {

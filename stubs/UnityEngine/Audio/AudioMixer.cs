@@ -6,7 +6,11 @@ namespace UnityEngine.Audio {
 		readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 		internal readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
 
-		public AudioMixer() { groups.Add(new AudioMixerGroup { name = "Master", path = "Master" }); }
+		/// <summary>A mixer with its Master group and the named groups under it.</summary>
+		public AudioMixer(params string[] groupNames) {
+			groups.Add(new AudioMixerGroup { name = "Master", path = "Master" });
+			foreach (string name in groupNames) groups.Add(new AudioMixerGroup { name = name, path = "Master/" + name });
+		}
 
 		public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioSource, AudioClip, AudioListener, AudioSettings and AudioType: no sound is made; a source's time runs with unscaled frame time × pitch and stops at the clip's length.
+// Stand-in for UnityEngine.AudioSource, AudioClip, AudioListener, AudioSettings and AudioType: no sound is made; a source's time runs with unscaled frame time × pitch and stops at the clip's length; the host hears what plays through Engine.Heard and OneShotPlayed.
 using System;
 using System.Collections.Generic;
 
@@ -29,8 +29,9 @@ namespace UnityEngine {
 		[NonSerialized] bool playing, paused;
 		[NonSerialized] double startDsp;
 		[NonSerialized] readonly List<float> oneShots = new List<float>();
+		float m_Volume = 1f;
 
-		public float volume { get; set; } = 1f;
+		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
@@ -81,10 +82,24 @@ namespace UnityEngine {
 
 		public void PlayOneShot(AudioClip clip) {
 			if (clip != null && clip.length > 0) oneShots.Add(clip.length);
+			if (clip != null) Engine.OnOneShot(this, clip);
 		}
 
 		public void Pause() { paused = true; }
 		public void UnPause() { paused = false; }
 		public void Stop() { playing = paused = false; m_Time = 0; oneShots.Clear(); }
+
+		/// <summary>Playing its clip now (started, not paused) above -60 dB.</summary>
+		internal bool Audible { get { return playing && !paused && m_Clip != null && AudioSettings.dspTime >= startDsp && m_Volume > 0.001f; } }
+	}
+
+	public static partial class Engine {
+		/// <summary>Raised by each PlayOneShot, with its source and clip.</summary>
+		public static event Action<AudioSource, AudioClip> OneShotPlayed;
+
+		internal static void OnOneShot(AudioSource source, AudioClip clip) { if (OneShotPlayed != null) OneShotPlayed(source, clip); }
+
+		/// <summary>The clip a listener hears from this source now, or null.</summary>
+		public static AudioClip Heard(AudioSource source) { return source.Audible ? source.clip : null; }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Networking.UnityWebRequest and DownloadHandlerAudioClip, for local files only: the clip's length comes from the real WAV header or Ogg Vorbis headers; other formats give a clip of length 0.
+// Stand-in for UnityEngine.Networking.UnityWebRequest and DownloadHandlerAudioClip, for local files only: the clip's length comes from the real WAV header, or from the Ogg Vorbis stream read by NVorbis; other formats give a clip of length 0.
 using System;
 using System.IO;
 using System.Text;
@@ -50,13 +50,11 @@ namespace UnityEngine.Networking {
 					else if (Tag(d, p, "data") && channels > 0 && bits >= 8) samples = Math.Min(size, d.Length - p - 8) / (channels * (bits / 8));
 					p += 8 + size + (size & 1);
 				}
-			} else if (Tag(d, 0, "OggS") && d.Length > 28) {
-				// The first page carries the Vorbis identification header: type 1, "vorbis", version, channels, rate.
-				int h = 27 + d[26];
-				if (d.Length > h + 16 && d[h] == 1 && Tag(d, h + 1, "vorbis")) { channels = d[h + 11]; freq = BitConverter.ToInt32(d, h + 12); }
-				// The granule position of the last page is the number of samples per channel.
-				for (int p = d.Length - 27; p >= 0; p--)
-					if (Tag(d, p, "OggS") && d[p + 4] == 0) { samples = BitConverter.ToInt64(d, p + 6); break; }
+			} else if (Tag(d, 0, "OggS")) {
+				// NVorbis reads the Vorbis headers; the last page's granule position gives the samples per channel.
+				try {
+					using (NVorbis.VorbisReader reader = new NVorbis.VorbisReader(new MemoryStream(d), true)) { channels = reader.Channels; freq = reader.SampleRate; samples = reader.TotalSamples; }
+				} catch (Exception e) when (e is ArgumentException || e is InvalidDataException || e is EndOfStreamException) { }
 			}
 			return AudioClip.Create(name, (int)Math.Max(0, samples), channels, freq, false);
 		}
