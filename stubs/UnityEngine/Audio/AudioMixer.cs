@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored; the mixer's one group is "Master".
+// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored (a change is logged); the mixer's one group is "Master".
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio {
@@ -12,7 +12,13 @@ namespace UnityEngine.Audio {
 			foreach (string name in groupNames) groups.Add(new AudioMixerGroup { name = name, path = "Master/" + name });
 		}
 
-		public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+		/// <summary>Stores the parameter; a change is logged, as nothing is heard.</summary>
+		public bool SetFloat(string name, float value) {
+			float old;
+			if (!parameters.TryGetValue(name, out old) || old != value) Debug.Log("AudioMixer: " + name + " = " + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			parameters[name] = value;
+			return true;
+		}
 
 		/// <summary>The groups whose path ("Master/Name") contains subPath, Master first.</summary>
 		public AudioMixerGroup[] FindMatchingGroups(string subPath) {
