@@ -333,6 +333,8 @@ static class Scenes {
 		director.tweenTexts = new[] { tween };
 		director.scoreDisplays = new Transform[0];
 		director.debriefing = Obj("Debriefing", directorObject.transform, false).transform;
+		// The pause, the debug menus and the tech-level curve ride on the Director.
+		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 
 		// Player 1's controls: they ride in the fighter once it is launched.
 		GameObject controlsObject = Obj("Controls");

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored (a change is logged); the mixer's one group is "Master".
+// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored (a change is logged); the groups are "Master" and those named when the mixer is made.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio {
