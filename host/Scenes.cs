@@ -95,7 +95,7 @@ static class Scenes {
 	static void Title() {
 		Camera();
 		GameSettings settings = GameSettings.Instance;
-		MusicBox("title");
+		MusicBox(null, "title");
 
 		GameObject canvas = Obj("Title");
 		canvas.AddComponent<Canvas>();
@@ -241,12 +241,10 @@ static class Scenes {
 		Teams();
 		// The campaign's hangar opens on the menu music, held by the jukebox's source, and its island
 		// plays the game playlist; the island scenes play a dynamic track.
-		Jukebox jukebox = MusicBox("flight_1", "flight_2", "flight_3");
+		Jukebox jukebox = MusicBox(hangar ? null : DynamicTrack("skies", false), "flight_1", "flight_2", "flight_3");
 		if (hangar) {
 			jukebox.GetComponent<AudioSource>().clip = jukebox.menuMusic;
 			jukebox.GetComponent<AudioSource>().loop = true;
-		} else {
-			jukebox.dynamicMusic = DynamicTrack("skies", false);
 		}
 		PaletteTexture palette = Obj("Palette").AddComponent<PaletteTexture>();
 		palette.palette = new Texture2D(4, 4);
@@ -503,8 +501,8 @@ static class Scenes {
 	}
 
 	/// <summary>The scene's Jukebox with its three sources (flight, combat, transition), the menu
-	/// music and the game playlist.</summary>
-	static Jukebox MusicBox(params string[] gameMusic) {
+	/// music, the game playlist and the dynamic track, if any, whose two layers loop.</summary>
+	static Jukebox MusicBox(DynamicMusicTrack dynamicMusic, params string[] gameMusic) {
 		GameObject box = Obj("Jukebox");
 		Jukebox jukebox = box.AddComponent<Jukebox>();
 		box.AddComponent<AudioSource>();
@@ -513,6 +511,11 @@ static class Scenes {
 		jukebox.menuMusic = Clip("menu", 60);
 		jukebox.gameMusic = new List<AudioClip>();
 		foreach (string name in gameMusic) jukebox.gameMusic.Add(Clip(name, 90));
+		jukebox.dynamicMusic = dynamicMusic;
+		if (dynamicMusic != null) {
+			AudioSource[] sources = box.GetComponents<AudioSource>();
+			sources[0].loop = sources[1].loop = true;
+		}
 		return jukebox;
 	}
 
@@ -536,11 +539,9 @@ static class Scenes {
 	/// <summary>"gym_music": MusicGym's buttons over a jukebox playing dynamic tracks.</summary>
 	static void GymMusic() {
 		Camera();
-		Jukebox jukebox = MusicBox();
 		MusicGym gym = Obj("MusicGym").AddComponent<MusicGym>();
-		gym.jukebox = jukebox;
 		gym.dynamicMusics = new[] { DynamicTrack("skies", false), DynamicTrack("storm", true) };
-		jukebox.dynamicMusic = gym.dynamicMusics[0];
+		gym.jukebox = MusicBox(gym.dynamicMusics[0]);
 	}
 }
 

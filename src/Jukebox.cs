@@ -99,6 +99,8 @@ public class Jukebox : MonoBehaviour {
 			AudioSource player = audioSources[0];
 			player.Stop ();
 			player.clip = gameMusic[0];
+			// The playlist moves on when a clip ends, so a loop left by the menu music is undone.
+			player.loop = false;
 			player.volume = 1;
 			player.Play();
 		}
