@@ -319,6 +319,7 @@ static class Scenes {
 		GameObject directorObject = Obj("Director");
 		Director director = directorObject.AddComponent<Director>();
 		directorObject.AddComponent<AchievementTracker>();
+		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 		director.freeFlight = hangar;
 		GameObject white = Obj("WhiteIn", directorObject.transform, false);
 		white.AddComponent<Image>();
@@ -331,8 +332,6 @@ static class Scenes {
 		director.tweenTexts = new[] { tween };
 		director.scoreDisplays = new Transform[0];
 		director.debriefing = Obj("Debriefing", directorObject.transform, false).transform;
-		// The pause, the debug menus and the tech-level curve ride on the Director.
-		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 
 		// Player 1's controls: they ride in the fighter once it is launched.
 		GameObject controlsObject = Obj("Controls");
