@@ -3,14 +3,54 @@ using Xunit;
 
 public class MusicTests {
 	[Fact]
-	public void GymCombatLayerRisesAndFallsAtTheTransitionPoints() {
-		string dir = HostRun.NewFolder();
-		string output = HostRun.Run(dir, "press UISubmit", "wait 1", "key LeftControl LeftAlt M", "wait 1", "scene",
-			"click Transition NOW", "wait 10", "screen", "wait 6", "screen", "click Transition NOW", "wait 16", "screen");
+	public void CombatLayerRisesWhileEnemiesAreDetectedAndFallsAfterTheCooldown() {
+		// Island 1 launches the player north from the carrier at once; the danger met beside the
+		// carrier ends once he is out of radar range, then a half turn brings him back over the
+		// island and on south, out of range again. Each `scene` marks a stage.
+		string output = HostRun.Run(CampaignTests.Folder(1, 42), "key LeftControl LeftAlt Alpha1", "wait 32", "scene", "key F10",
+			"axis Yaw 1", "wait 6", "axis Yaw 0", "scene", "wait 31", "scene", "screen", "wait 65", "scene", "screen");
+		string[] stages = output.Split("scene 4 island_1_blue");
+		Assert.Equal(5, stages.Length);
+		Assert.Contains("audio: music plays skies_flight", stages[0]);
+		// Back in range: Director's danger brings the combat layer in at the track's next switch point.
+		Assert.DoesNotContain("skies_combat", stages[1]);
+		Assert.Contains("audio: music plays skies_combat", stages[2]);
+		Assert.Contains("audio: music stops skies_flight", stages[2]);
+		Assert.Contains("gui: music: DANGER", stages[3]);
+		// Out of range: after the cooldown the flight layer takes over again.
+		Assert.Contains("audio: music plays skies_flight", stages[3]);
+		Assert.Contains("audio: music stops skies_combat", stages[3]);
+		Assert.Contains("gui: music: chill", stages[4]);
+		CampaignTests.NothingElseThrows(output);
+	}
+
+	[Fact]
+	public void PlaylistStartsItsNextTrackWhenAClipEndsUnlessMusicIsOff() {
+		string output = HostRun.Run(HostRun.NewFolder(), "press UISubmit", "wait 1", "press UISubmit", "wait 1", "axis UIVertical -1", "axis UIVertical 0",
+			"wait 85", "scene", "wait 4");
+		string[] parts = output.Split("scene 2 title");
+		// The title's one 90 s track ends and the playlist starts it again, with no gap.
+		Assert.Single(Regex.Matches(parts[0], "MUSIC: title"));
+		Assert.Contains("audio: GUIAudio Move", parts[0]);
+		Assert.Single(Regex.Matches(parts[1], "MUSIC: title"));
+		Assert.DoesNotContain("audio: music stops", output);
+
+		// With the music turned off in the options the track stops, and its end starts nothing.
+		string off = HostRun.Run(HostRun.NewFolder(), "press UISubmit", "wait 1", "press UISubmit", "wait 1", "click Options", "wait 1",
+			"drag music_volume 0", "wait 95");
+		Assert.Contains("AudioMixer: MusicVolume = -80", off);
+		Assert.Contains("audio: music stops title", off);
+		Assert.Single(Regex.Matches(off, "MUSIC: title"));
+	}
+
+	[Fact]
+	public void GymButtonsSwitchTheTrackAndItsLayers() {
+		string output = HostRun.Run(HostRun.NewFolder(), "press UISubmit", "wait 1", "key LeftControl LeftAlt M", "wait 1", "scene",
+			"click Transition NOW", "wait 10", "screen", "wait 6", "screen", "click Transition NOW", "wait 16", "screen", "click storm", "wait 1", "screen");
 		Assert.Contains("scene 40 gym_music", output);
 		Assert.DoesNotContain("[Exception]", output);
-		// The layers switch at the next transition point (15 s, then 30 s into the loop), cross-fading.
 		// Each screen starts with "Music Gym!"; the log between two screens is what played meanwhile.
+		// The layers cross-fade at the next switch point (15 s, then 30 s into the loop).
 		string[] parts = Regex.Split(output, "gui: Music Gym!");
 		Assert.DoesNotContain("audio: music plays skies_combat", parts[0]);
 		Assert.Contains("gui: Current mode: Combat", parts[1]);
@@ -19,16 +59,8 @@ public class MusicTests {
 		Assert.Contains("audio: music plays skies_flight", parts[2]);
 		Assert.Contains("audio: music stops skies_combat", parts[2]);
 		Assert.Contains("gui: Current mode: Flight", parts[3]);
-	}
-
-	[Fact]
-	public void PlaylistStartsItsNextTrackWhenAClipEnds() {
-		string dir = HostRun.NewFolder();
-		string output = HostRun.Run(dir, "press UISubmit", "wait 88", "scene", "wait 4");
-		string[] parts = output.Split("scene 2 title");
-		// The title's one 90 s track ends and the playlist starts it again, with no gap.
-		Assert.Single(Regex.Matches(parts[0], "MUSIC: title"));
-		Assert.Single(Regex.Matches(parts[1], "MUSIC: title"));
-		Assert.DoesNotContain("audio: music stops", output);
+		Assert.Contains("audio: music stops skies_flight", parts[3]);
+		Assert.Contains("audio: music plays storm_flight", parts[3]);
+		Assert.Contains("gui: storm", parts[4]);
 	}
 }
