@@ -5,7 +5,7 @@ using Xunit;
 public class FlightTests {
 	/// <summary>From a folder past the tutorial on island 1 (seed 42): title → campaign → hangar → launch
 	/// of the default Falcon from the carrier; 7 s later the player has the controls.</summary>
-	static readonly string[] launch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
+	internal static readonly string[] launch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
 
 	static string Fly(params string[] commands) {
 		string dir = CampaignTests.Folder(1, 42);

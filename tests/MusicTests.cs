@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -26,18 +27,23 @@ public class MusicTests {
 
 	[Fact]
 	public void PlaylistStartsItsNextTrackWhenAClipEndsUnlessMusicIsOff() {
-		string output = HostRun.Run(HostRun.NewFolder(), "press UISubmit", "wait 1", "press UISubmit", "wait 1", "axis UIVertical -1", "axis UIVertical 0",
-			"wait 85", "scene", "wait 4");
-		string[] parts = output.Split("scene 2 title");
-		// The title's one 90 s track ends and the playlist starts it again, with no gap.
-		Assert.Single(Regex.Matches(parts[0], "MUSIC: title"));
-		Assert.Contains("audio: GUIAudio Move", parts[0]);
-		Assert.Single(Regex.Matches(parts[1], "MUSIC: title"));
-		Assert.DoesNotContain("audio: music stops", output);
+		// The hangar plays the menu music until the launch; the island then plays the game playlist.
+		string output = HostRun.Run(CampaignTests.Folder(1, 42), FlightTests.launch.Concat(new[] { "scene", "wait 80", "scene", "wait 15" }).ToArray());
+		string[] stages = output.Split("scene 3 campaign");
+		Assert.Contains("audio: music plays menu", stages[0]);
+		Assert.Contains("audio: music stops menu", stages[0]);
+		Assert.Contains("MUSIC: flight_1", stages[0]);
+		Assert.DoesNotContain("MUSIC: flight_2", stages[1]);
+		// The 90 s track ends and the next one starts, with no gap.
+		Assert.Contains("MUSIC: flight_2", stages[2]);
+		Assert.Contains("audio: music stops flight_1", stages[2]);
+		Assert.Contains("audio: music plays flight_2", stages[2]);
 
-		// With the music turned off in the options the track stops, and its end starts nothing.
-		string off = HostRun.Run(HostRun.NewFolder(), "press UISubmit", "wait 1", "press UISubmit", "wait 1", "click Options", "wait 1",
-			"drag music_volume 0", "wait 95");
+		// On the title, with the music turned off in the options, the track stops and its end
+		// starts nothing; a menu move still sounds.
+		string off = HostRun.Run(HostRun.NewFolder(), "press UISubmit", "wait 1", "press UISubmit", "wait 1", "axis UIVertical -1", "axis UIVertical 0",
+			"click Options", "wait 1", "drag music_volume 0", "wait 95");
+		Assert.Contains("audio: GUIAudio Move", off);
 		Assert.Contains("AudioMixer: MusicVolume = -80", off);
 		Assert.Contains("audio: music stops title", off);
 		Assert.Single(Regex.Matches(off, "MUSIC: title"));
