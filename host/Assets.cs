@@ -41,12 +41,17 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
+			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000, GuidanceAspect.Ground)));
+			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
+			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
 			TowerPrefab = Tower();
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
 			PatrolZonePrefab = PatrolZone();
+			// The buildings a custom mission's file places by resource name (SpawnType.ModPrefab).
+			foreach (GameObject building in new[] { CommandCenterPrefab, AirbasePrefab, TowerPrefab }) Engine.RegisterResource("ModPrefabs/Buildings/" + building.name, building);
 			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
@@ -236,11 +241,14 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Blank textures; the palette holds sunlight, ambient, fog and cloud colours.</summary>
+	/// <summary>A built-in environment (Resources "Environments"): its palette (sunlight, ambient,
+	/// fog and cloud colours) from Resources/Environments/NAME/environment.png when shipped, else
+	/// blank like its other textures.</summary>
 	static EnvironmentSettings Environment(string name) {
 		return Engine.LoadAsset<EnvironmentSettings>(name, e => {
+			Engine.RegisterResource("Environments/" + name, e);
 			e.environmentName = name;
-			e.environmentPalette = new Texture2D(1, 4);
+			e.environmentPalette = Resources.Load<Texture2D>("Environments/" + name + "/environment") ?? new Texture2D(1, 4);
 			e.groundPalette = new Texture2D(4, 4);
 			e.groundPalette.name = name + "_ground";
 			e.skyboxTexture = new Texture2D(1, 1);
@@ -286,6 +294,12 @@ static class Assets {
 			trees.randomOffset = new Vector3(20, 0, 20);
 			trees.prefabs = new[] { Engine.BuildPrefab("Tree", tree => Graphics(tree)) };
 		});
+	}
+
+	/// <summary>A research (Resources/Techs) that unlocks the prefab.</summary>
+	static GameObject Tech(string name, GameObject prefab) {
+		Engine.RegisterResource("Techs/" + name, Engine.LoadAsset<Tech>(name, t => t.prefab = prefab));
+		return prefab;
 	}
 
 	static GameObject PatrolZone() {
