@@ -12,8 +12,6 @@ static class Assets {
 	public static EnemyDescription FighterDescription;
 	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
 	public static EnvironmentSettings[] Environments;
-	/// <summary>The explosion a death or a bomb leaves.</summary>
-	public static GameObject BoomPrefab;
 
 	/// <summary>Loads the GameSettings asset (its Awake runs once its fields are in place, as Unity
 	/// loads an asset) and the prefabs it refers to.</summary>
@@ -24,8 +22,6 @@ static class Assets {
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			BoomPrefab = Boom();
-			gs.defaultDeathFX = new DeathFXSettings { boomPrefab = BoomPrefab };
 			gs.aeroDodgePrefab = AeroDodge();
 			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 15000, 1500),
 				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
@@ -34,6 +30,7 @@ static class Assets {
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
+			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = Effect("Boom", false), trailPrefab = Effect("SmokeTrail", true) };
 			gs.startingAeros = new List<GameObject> {
 				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
 				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
@@ -65,7 +62,30 @@ static class Assets {
 			gs.islandNamesFilePerBiome = new[] { Text("island_names_blue"), Text("island_names_arid"), Text("island_names_snow") };
 			gs.operationAdjectivesFile = Text("operation_adjectives");
 			gs.operationNounsFile = Text("operation_nouns");
+			gs.baseAeroPrefab = BaseAeroPrefab();
+			gs.baseSkinPrefab = BaseSkinPrefab();
+			gs.flightModel = FlightModel();
 		});
+	}
+
+	static DeathFXSettings DeathFX;
+
+	/// <summary>A blank particle effect that removes itself (a boom) or lasts until released (a trail).</summary>
+	static GameObject Effect(string name, bool loop) {
+		return Engine.BuildPrefab(name, go => {
+			go.AddComponent<ParticleSystem>().loop = loop;
+			go.AddComponent<ParticleAutodestruct>();
+		});
+	}
+
+	/// <summary>Lift rises with the angle of attack (0.1 a degree at first) to its best at 15°,
+	/// falls off past it and is gone side-on; the drag holds a 6000-thrust craft at full throttle
+	/// near 200.</summary>
+	static FlightModelSettings FlightModel() {
+		FlightModelSettings model = new FlightModelSettings();
+		model.dragCoefficient = 0.15f;
+		model.liftCoefficient = new AnimationCurve(new Keyframe(0, 0, 0.1f, 0.1f), new Keyframe(15, 1.2f), new Keyframe(40, 0.8f), new Keyframe(90, 0));
+		return model;
 	}
 
 	static TextAsset Text(string name) {
@@ -102,16 +122,21 @@ static class Assets {
 	/// (primary with two hardpoints) and a collider.</summary>
 	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics, System.Action<GameObject> more = null) {
 		return Engine.BuildPrefab(name, go => {
-			go.AddComponent<Rigidbody>();
+			go.AddComponent<Rigidbody>().mass = 100f;
 			go.AddComponent<SphereCollider>().radius = 2f;
 			Airfoil airfoil = go.AddComponent<Airfoil>();
 			airfoil.maxThrust = thrust;
+			airfoil.maxSpeed = thrust / 30f;
+			airfoil.stallAirspeed = 30f;
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			airfoil.afterburnerTrail = Child("afterburner", go).transform;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
 			Destroyable destroyable = go.AddComponent<Destroyable>();
 			destroyable.hitPoints = hitPoints;
 			destroyable.isAirTarget = true;
-			go.AddComponent<Fighter>().deathFX = new DeathFXSettings { boomPrefab = BoomPrefab };
+			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
 			Describe(go, shortName, fullName);
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();
@@ -227,9 +252,9 @@ static class Assets {
 	/// <summary>What a target shows of its hit points (HealthBar, a sprite per fifth) and leaves
 	/// when it dies (its boom, and more booms around it: BoomSpawner).</summary>
 	static void Wreckage(GameObject go) {
-		go.GetComponent<Destroyable>().boom = BoomPrefab;
+		go.GetComponent<Destroyable>().boom = DeathFX.boomPrefab;
 		BoomSpawner booms = go.AddComponent<BoomSpawner>();
-		booms.prefab = BoomPrefab;
+		booms.prefab = DeathFX.boomPrefab;
 		booms.boomAreaRadius = 5f;
 		booms.boomCount = 3;
 		GameObject bar = Child("HealthBar", go);
@@ -238,15 +263,6 @@ static class Assets {
 		health.destroyable = go.GetComponent<Destroyable>();
 		health.barTextures = new Sprite[5];
 		for (int i = 0; i < 5; i++) health.barTextures[i] = new Sprite { name = "health " + (i + 1) + "/5" };
-	}
-
-	static GameObject Boom() {
-		return Engine.BuildPrefab("Boom", go => {
-			ParticleSystem particles = go.AddComponent<ParticleSystem>();
-			particles.loop = false;
-			particles.duration = 1f;
-			go.AddComponent<ParticleAutodestruct>();
-		});
 	}
 
 	/// <summary>The dodge every aircraft gets (Fighter adds it): two charges, one back every 3 s.</summary>
@@ -364,6 +380,43 @@ static class Assets {
 			string[] keys = System.Enum.GetNames(typeof(GUIAudioKey));
 			audio.sounds = new AudioClip[keys.Length];
 			for (int i = 0; i < keys.Length; i++) audio.sounds[i] = AudioClip.Create(keys[i], 4410, 1, 44100, false);
+		});
+	}
+
+	/// <summary>The aircraft a mod's aero.json is built on: the components ModLoader.LoadAeroFile
+	/// fills (flight model with its two engine sounds, hit points, chassis, five weapon groups). It
+	/// has no children: the file's graphics and hardpoints take their places.</summary>
+	static GameObject BaseAeroPrefab() {
+		return Engine.BuildPrefab("Aeroplane_base", go => {
+			go.AddComponent<Rigidbody>().mass = 100f;
+			go.AddComponent<SphereCollider>().radius = 2f;
+			go.AddComponent<LockOn>();
+			go.AddComponent<Description>();
+			go.AddComponent<Destroyable>();
+			Airfoil airfoil = go.AddComponent<Airfoil>();
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			go.AddComponent<Fighter>();
+			go.AddComponent<LoadoutChassis>();
+			go.AddComponent<AeroUpgrader>();
+			WeaponSpawner spawner = go.AddComponent<WeaponSpawner>();
+			spawner.weaponGroups = new WeaponGroupData[5];
+			for (int i = 0; i < spawner.weaponGroups.Length; i++) spawner.weaponGroups[i] = new WeaponGroupData();
+		});
+	}
+
+	/// <summary>The skin item a mod's PNG is painted on: "graphics" takes the texture, "decals" the
+	/// _DECAL image.</summary>
+	static GameObject BaseSkinPrefab() {
+		return Engine.BuildPrefab("Skin_base", go => {
+			go.AddComponent<Description>();
+			go.AddComponent<AircraftItem>().slot = AircraftSlot.Skin;
+			foreach (string part in new[] { "graphics", "decals" }) {
+				GameObject child = new GameObject(part);
+				child.transform.SetParent(go.transform, false);
+				child.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+				child.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("skin"));
+			}
 		});
 	}
 }

@@ -1,5 +1,5 @@
 // The host's session: registers the game's assets and scenes, loads scene 0 and runs the typed
-// commands (wait, press, hold, release, axis, key, click, drag, screen, scene, quit) against the engine stand-in.
+// commands (wait, press, hold, release, axis, key, mouse, click, drag, screen, scene, quit) against the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,9 +24,11 @@ public class GameHost {
 	public void Boot() {
 		Directory.CreateDirectory(dir);
 		Engine.DataPath = Path.Combine(dir, "Data");
-		Assets.Register();
+		// The build's scenes exist before any asset loads: GameSettings' Awake may load "fatalerror",
+		// and a scene the assets' load asks for is where the player starts in place of scene 0.
 		Scenes.Register();
-		Engine.LoadScene(0);
+		Assets.Register();
+		if (!Engine.LoadPending) Engine.LoadScene(0);
 		Engine.Run(1f);
 	}
 
@@ -62,6 +64,10 @@ public class GameHost {
 			}
 			Engine.Step();
 			break;
+		case "mouse":
+			Engine.MoveMouse(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+			Engine.Step();
+			break;
 		case "click":
 			Click(line.Trim().Substring(5).Trim());
 			break;
@@ -90,12 +96,14 @@ public class GameHost {
 		return words.Length > index ? int.Parse(words[index]) : 0;
 	}
 
-	/// <summary>Every active text with its object's path (an image shows its sprite's name), then the
-	/// texts the immediate-mode GUI drew.</summary>
+	/// <summary>Every active text with its object's path (a control that takes no input is marked
+	/// greyed out; an image shows its sprite's name), then the texts the immediate-mode GUI drew.</summary>
 	public static List<string> Screen() {
 		List<string> lines = new List<string>();
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
 			string text = TextOf(go);
+			Selectable control = go.GetComponent<Selectable>();
+			if (control != null && !control.interactable && !string.IsNullOrEmpty(text)) text += " (greyed out)";
 			if (!string.IsNullOrEmpty(text)) lines.Add(Engine.PathOf(go.transform) + ": " + text.Replace("\n", " | ") + WidgetState(go));
 		}
 		foreach (string text in GUI.drawn) lines.Add("gui: " + text);

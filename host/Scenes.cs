@@ -17,6 +17,8 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		// GameSettings.FatalError's stop: the build's last scene, only a camera.
+		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
 
 	static GameObject Obj(string name, Transform parent = null, bool active = true) {
@@ -257,11 +259,19 @@ static class Scenes {
 		// The player's carrier, moved along the south shore by SiteRenderer.
 		GameObject carrier = Obj("Carrier");
 		carrier.AddComponent<AirbaseLanding>();
+		SphereCollider landingZone = carrier.AddComponent<SphereCollider>();
+		landingZone.isTrigger = true;
+		landingZone.radius = 150f;
 		Blank("graphics", carrier.transform);
 		GameObject spawn = Obj("SpawnPoint", carrier.transform);
 		spawn.tag = "Respawn";
 		spawn.transform.localPosition = new Vector3(0, 20, 0);
 		spawn.AddComponent<PlayerSpawnPoint>();
+
+		// The ground and the sea's surface, flat at y = 0 (the hex terrain's pieces are art).
+		UnityEngine.Mesh flat = new UnityEngine.Mesh();
+		flat.bounds = new Bounds(new Vector3(1000, -10, 1000), new Vector3(20000, 20, 20000));
+		Obj("Ground").AddComponent<MeshCollider>().sharedMesh = flat;
 
 		GameObject island = Obj("Island");
 		SkyRogueContinentGenerator continent = island.AddComponent<SkyRogueContinentGenerator>();
@@ -321,6 +331,7 @@ static class Scenes {
 		GameObject directorObject = Obj("Director");
 		Director director = directorObject.AddComponent<Director>();
 		directorObject.AddComponent<AchievementTracker>();
+		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 		director.freeFlight = hangar;
 		GameObject white = Obj("WhiteIn", directorObject.transform, false);
 		white.AddComponent<Image>();
@@ -338,6 +349,7 @@ static class Scenes {
 		GameObject controlsObject = Obj("Controls");
 		FlightController controls = controlsObject.AddComponent<FlightController>();
 		controls.flightCamera = flightCamera;
+		controlsObject.AddComponent<LockedMouse>();
 		PlayerControls playerControls = controlsObject.AddComponent<PlayerControls>();
 		playerControls.pausedScreen = Obj("Paused", controlsObject.transform, false).transform;
 		GameObject map = Obj("Minimap", controlsObject.transform, false);
@@ -350,7 +362,7 @@ static class Scenes {
 			go.AddComponent<MeshFilter>().sharedMesh = new UnityEngine.Mesh();
 			go.AddComponent<MeshRenderer>();
 		});
-		controlsObject.AddComponent<WeaponsController>();
+		controlsObject.AddComponent<WeaponsController>().gunsight = Obj("Gunsight", controlsObject.transform, false).transform;
 		controlsObject.AddComponent<InteractController>();
 		Hud(controlsObject, flightCamera);
 		WeaponHud(controlsObject);
@@ -383,6 +395,12 @@ static class Scenes {
 		foreach (string name in new[] { "aero_name", "airspeed", "altitude", "weapon_shortName", "weapon_ammo", "weapon_upgrade", "special_name", "scrap_up", "tech_up" }) {
 			Mesh(name, template.transform);
 		}
+		Mesh("throttle", template.transform);
+		Mesh("heading", template.transform);
+		Mesh("text", template.transform.Find("indicator_stall"), "STALL");
+		Mesh("text", template.transform.Find("indicator_divewarning"), "PULL UP");
+		telemetry.compassBlipPrefab = Engine.BuildPrefab("CompassBlip", null);
+		telemetry.compassBlipTargetPrefab = Engine.BuildPrefab("CompassBlipTarget", null);
 		GameObject arrow = Obj("indicator_targetDirection", template.transform);
 		arrow.AddComponent<GUITemplate>();
 		Mesh("Name", arrow.transform);
@@ -404,13 +422,12 @@ static class Scenes {
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
 	}
 
-	/// <summary>What the weapons add to player 1's HUD: the gunsight, the weapon wheel, the lock-on
-	/// marker, the scrap and tech readouts, and the targeting, weapon and lock-on sounds.</summary>
+	/// <summary>What the weapons add to player 1's HUD: the weapon wheel, the lock-on marker, the
+	/// scrap and tech readouts, and the targeting, weapon and lock-on sounds.</summary>
 	static void WeaponHud(GameObject controlsObject) {
 		WeaponsController weapons = controlsObject.GetComponent<WeaponsController>();
 		Telemetry telemetry = controlsObject.GetComponent<Telemetry>();
 		Transform hud = telemetry.template.transform.parent;
-		weapons.gunsight = Obj("Gunsight", hud, false).transform;
 		weapons.weaponWheel = Obj("WeaponWheel", hud, false).AddComponent<HUDWeaponWheel>();
 		// The lock-on reticle's marker, which Telemetry shows on a lock.
 		Obj("marker", controlsObject.GetComponent<FlightController>().flightCamera.transform.Find("Reticles/reticle_lockon"), false);

@@ -44,6 +44,10 @@ public static class Localization {
             return;
         }
         localizationFilePaths.Add(path);
+        if (data == fallbackData && path.EndsWith(currentLanguage + extension))
+        {
+            SetLanguage(currentLanguage);
+        }
     }
 
     static void LoadFallbackLanguage()
@@ -155,8 +159,14 @@ public static class Localization {
         {
             LoadFallbackLanguage();
         }
-        // If parsing failed, data becomes null and the Count in the log line throws.
         data = LoadLanguage(code);
+        // A mod language saved on an earlier start is not known until the mods load, and
+        // AddLocalizationFile sets it then. Until then, or if its mod is gone, the fallback shows.
+        if (data == null)
+        {
+            data = fallbackData;
+            return;
+        }
         Debug.Log(string.Format("successfully loaded localization for {0} entries: {1}", code, data.Count.ToString()));
 	}
 	

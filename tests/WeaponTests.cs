@@ -3,36 +3,68 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
+/// <summary>On island 1 of seed 42 (CampaignTests.Folder), launched from the carrier heading north at
+/// 200: a turret lies 3° left and 1° low, 1100 ahead, another 90 beyond it; on the fighter-wing
+/// mission the wing falls in the north-west sky, 60° left and 45° up.</summary>
 public class WeaponTests {
-	/// <summary>A folder past the language menu and the tutorial, on island 1 with a mission of
-	/// that target and seed.</summary>
-	static string Folder(string target, int seed) {
-		string dir = HostRun.NewFolder();
-		string save = Path.Combine(dir, "Save");
-		Directory.CreateDirectory(save);
-		File.WriteAllText(Path.Combine(save, "GameOptions.sav"), "{\"language\":\"en\"}");
-		File.WriteAllText(Path.Combine(save, "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true}");
-		File.WriteAllText(Path.Combine(save, "PlayerProgress_1.sav"), "{\"islandNum\":1,\"currentGameMode\":0,\"currentMission\":{\"targetDescriptionName\":\"" + target + "\",\"difficulty\":3,\"targetCount\":1,\"seed\":" + seed + "}}");
-		return dir;
-	}
-
-	/// <summary>Title → campaign → hangar → launch of the default loadout (Falcon: gun, missiles),
-	/// up to the moment the weapons are live.</summary>
+	/// <summary>Title → campaign → hangar → launch; 7 s later the weapons are live.</summary>
 	static readonly string[] launch = {
 		"press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5",
 		"press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7"
 	};
 
+	/// <summary>The nose put on the near turret: a touch of left yaw and of down pitch.</summary>
+	static readonly string[] aimAtTurret = { "axis Yaw -1", "wait 0.07", "axis Yaw 0", "axis Pitch -1", "wait 0.05", "axis Pitch 0" };
+
+	static readonly string[] pullUp = { "axis Pitch 1", "wait 1", "axis Pitch 0", "wait 1" };
+
 	static string Run(string dir, params string[] commands) {
-		return HostRun.Run(dir, launch.Concat(commands).ToArray());
+		string output = HostRun.Run(dir, launch.Concat(commands).ToArray());
+		CampaignTests.NothingElseThrows(output);
+		return output;
+	}
+
+	[Fact]
+	public void GunShotsLowerATurretsHealthKillItAndPayScrapAndTech() {
+		string output = Run(CampaignTests.Folder(1, 42), aimAtTurret.Concat(new[] { "wait 0.8", "screen", "hold Gun", "wait 2.3", "screen", "release Gun" }).Concat(pullUp).Concat(new[] { "screen" }).ToArray());
+		int[] ammo = Regex.Matches(output, "HUD/Telemetry/weapon_ammo: (\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+		Assert.True(ammo[ammo.Length - 3] == 800 && ammo[ammo.Length - 2] < 800, string.Join(",", ammo));
+		Assert.Matches("Island/Scenery/Tower/turret/HealthBar: \\[health \\d/5\\]", output);
+		Assert.Contains("KILL: Player destroyed turret", output);
+		string after = output.Substring(output.IndexOf("KILL:"));
+		Assert.Contains("HUD/Telemetry/scrap_up: +50", after);
+		Assert.Contains("HUD/Telemetry/scrap: 50", after);
+		Assert.Contains("HUD/Telemetry/tech: 1", after);
+	}
+
+	[Fact]
+	public void TargetLocksAnEnemyFighterAndTheMissileFliesToItAndDowns() {
+		string dir = CampaignTests.Folder(1, 42);
+		string progress = Path.Combine(dir, "Save", "PlayerProgress_1.sav");
+		File.WriteAllText(progress, File.ReadAllText(progress).Replace("\"command_center\",\"difficulty\":3,\"targetCount\":2", "\"fighter_wing\",\"difficulty\":3,\"targetCount\":1"));
+		string output = Run(dir, "axis Yaw -1", "axis Pitch 1", "wait 1", "axis Pitch 0", "wait 1", "axis Yaw 0",
+			"press Weapon2", "press Target", "wait 1.5", "screen", "press Fire", "wait 8");
+		Assert.Contains("HUD/Telemetry/weapon_shortName: MSL", output);
+		Assert.Contains("KILL: Player destroyed EnemyFighter", output);
+		Assert.Contains("Bandit down! : EnemyFighter", output);
+	}
+
+	[Fact]
+	public void ABombsBlastDestroysTheTurretItFallsBesideNotTheOneBeyondItsRadius() {
+		string dir = CampaignTests.Folder(1, 42);
+		File.WriteAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav"), "{\"loadouts\":{\"Falcon\":\"{\\\"aeroName\\\":\\\"Falcon\\\",\\\"slotPrefabNames\\\":[\\\"Gun\\\",\\\"Bomb\\\",null,null,null,\\\"Skin_Grey\\\",null]}\"},\"currentLoadoutName\":\"Falcon\"}");
+		string output = Run(dir, new[] { "press Weapon2" }.Concat(aimAtTurret).Concat(new[] { "wait 4.4", "press Fire" }).Concat(pullUp).Concat(new[] { "screen" }).ToArray());
+		Assert.Contains("HUD/Telemetry/weapon_shortName: BMB", output);
+		Assert.Single(Regex.Matches(output, "KILL: Player destroyed turret"));
+		// The other turret, 90 away, has its full health: no health bar shows.
+		Assert.DoesNotContain("HealthBar", output);
 	}
 
 	[Fact]
 	public void Weapon2AndChangeWeaponSwitchTheWeaponOnTheHud() {
-		string output = Run(Folder("command_center", 42), "screen", "press Weapon2", "wait 0.2", "screen",
+		string output = Run(CampaignTests.Folder(1, 42), "screen", "press Weapon2", "wait 0.2", "screen",
 			"press ChangeWeapon", "wait 0.2", "screen", "hold ChangeWeapon", "wait 0.5", "release ChangeWeapon", "wait 0.2", "screen");
 		string[] shown = Regex.Matches(output, "HUD/Telemetry/weapon_shortName: (.*)").Select(m => m.Groups[1].Value).ToArray();
 		Assert.Equal(new[] { "GUN", "MSL", "GUN", "MSL" }, shown.Skip(shown.Length - 4));
-		CampaignTests.NothingElseThrows(output);
 	}
 }
