@@ -12,8 +12,6 @@ static class Assets {
 	public static EnemyDescription FighterDescription;
 	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
 	public static EnvironmentSettings[] Environments;
-	/// <summary>The explosion a death or a bomb leaves.</summary>
-	public static GameObject BoomPrefab;
 
 	/// <summary>Loads the GameSettings asset (its Awake runs once its fields are in place, as Unity
 	/// loads an asset) and the prefabs it refers to.</summary>
@@ -24,8 +22,6 @@ static class Assets {
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			BoomPrefab = Boom();
-			gs.defaultDeathFX = new DeathFXSettings { boomPrefab = BoomPrefab };
 			gs.aeroDodgePrefab = AeroDodge();
 			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 15000, 1500),
 				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
@@ -261,9 +257,9 @@ static class Assets {
 	/// <summary>What a target shows of its hit points (HealthBar, a sprite per fifth) and leaves
 	/// when it dies (its boom, and more booms around it: BoomSpawner).</summary>
 	static void Wreckage(GameObject go) {
-		go.GetComponent<Destroyable>().boom = BoomPrefab;
+		go.GetComponent<Destroyable>().boom = DeathFX.boomPrefab;
 		BoomSpawner booms = go.AddComponent<BoomSpawner>();
-		booms.prefab = BoomPrefab;
+		booms.prefab = DeathFX.boomPrefab;
 		booms.boomAreaRadius = 5f;
 		booms.boomCount = 3;
 		GameObject bar = Child("HealthBar", go);
@@ -272,15 +268,6 @@ static class Assets {
 		health.destroyable = go.GetComponent<Destroyable>();
 		health.barTextures = new Sprite[5];
 		for (int i = 0; i < 5; i++) health.barTextures[i] = new Sprite { name = "health " + (i + 1) + "/5" };
-	}
-
-	static GameObject Boom() {
-		return Engine.BuildPrefab("Boom", go => {
-			ParticleSystem particles = go.AddComponent<ParticleSystem>();
-			particles.loop = false;
-			particles.duration = 1f;
-			go.AddComponent<ParticleAutodestruct>();
-		});
 	}
 
 	/// <summary>The dodge every aircraft gets (Fighter adds it): two charges, one back every 3 s.</summary>
