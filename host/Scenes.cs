@@ -416,7 +416,7 @@ static class Scenes {
 			go.AddComponent<MeshFilter>().sharedMesh = new UnityEngine.Mesh();
 			go.AddComponent<MeshRenderer>();
 		});
-		controlsObject.AddComponent<WeaponsController>();
+		controlsObject.AddComponent<WeaponsController>().gunsight = Obj("Gunsight", controlsObject.transform, false).transform;
 		controlsObject.AddComponent<InteractController>();
 		Hud(controlsObject, flightCamera);
 		WeaponHud(controlsObject);
@@ -450,7 +450,7 @@ static class Scenes {
 		playerControls.pausedScreen = director.GetComponent<SkyRoguePlayer>().pausedScreen;
 		playerControls.minimapRoot = Obj("Minimap", controlsObject.transform, false).transform;
 		playerControls.wingmen = new Fighter[0];
-		controlsObject.AddComponent<WeaponsController>();
+		controlsObject.AddComponent<WeaponsController>().gunsight = Obj("Gunsight", controlsObject.transform, false).transform;
 		controlsObject.AddComponent<InteractController>();
 		Hud(controlsObject, null);
 		WeaponHud(controlsObject);
