@@ -429,7 +429,8 @@ static class Scenes {
 	/// <summary>Player 2 of a splitscreen game: Splitscreen on the Director (it wakes first, clones
 	/// player 1's rig and GUI camera and wires the clone to player 2's controls), a second spawn
 	/// point (beside player 1's, or in PvP ahead of it, both high up), and under "Player2" (P2Stuff,
-	/// HackMenuPlayer 2) their controls, HUD, intro text and, in the campaign, their hangar.</summary>
+	/// HackMenuPlayer 2) their controls, HUD, intro text and, in the campaign, their hangar; their
+	/// scoreboard is a copy of player 1's.</summary>
 	static void Player2(Director director, FlightCamera flightCamera, Transform spawn, bool hangar, bool pvp) {
 		GameObject guiCamera = Obj("GUICamera");
 		guiCamera.AddComponent<Camera>();
@@ -460,6 +461,9 @@ static class Scenes {
 		tween.waveDisplay = Mesh("Text", tween.transform);
 		tween.waveDisplay.gameObject.SetActive(false);
 		director.tweenTexts = new[] { director.tweenTexts[0], tween };
+		Transform scores = Object.Instantiate(director.scoreDisplays[0], director.scoreDisplays[0].parent);
+		scores.name = "Scoreboard_2";
+		director.scoreDisplays = new[] { director.scoreDisplays[0], scores };
 		director.playerControls = new[] { director.playerControls[0], controls };
 		if (hangar) Hangar(controls, root.transform);
 
