@@ -15,19 +15,16 @@ static class Assets {
 	public static GameObject DronePrefab;
 	/// <summary>The three biomes' environments, in GameSettings.islandNamesFilePerBiome order.</summary>
 	public static EnvironmentSettings[] Environments;
-	/// <summary>The explosion a death or a bomb leaves.</summary>
-	public static GameObject BoomPrefab;
 
 	/// <summary>Loads the GameSettings asset (its Awake runs once its fields are in place, as Unity
 	/// loads an asset) and the prefabs it refers to.</summary>
 	public static void Register() {
 		Engine.LoadAsset<GameSettings>("GameSettings", gs => {
-			gs.mixer = new AudioMixer();
+			gs.mixer = new AudioMixer("Flight", "Combat", "Transition");
 			gs.gameLevelPrefab = GameLevelPrefab();
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			BoomPrefab = Boom();
 			gs.aeroDodgePrefab = AeroDodge();
 			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 15000, 1500),
 				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
@@ -36,7 +33,7 @@ static class Assets {
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
-			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = BoomPrefab, trailPrefab = Effect("SmokeTrail", true) };
+			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = Effect("Boom", false), trailPrefab = Effect("SmokeTrail", true) };
 			gs.startingAeros = new List<GameObject> {
 				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
 				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
@@ -48,7 +45,7 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
-			GameObject rockets = Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000)));
+			GameObject rockets = Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000, GuidanceAspect.Ground)));
 			TutorialLoadout = new Loadout { aeroPrefab = gs.startingAeros[0] };
 			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
@@ -56,7 +53,7 @@ static class Assets {
 			TutorialLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
 			DronePrefab = Aero("TargetDrone", "DRN", "Target drone", 20, 0, 0, 0, 0, 0, go => {
 				go.GetComponent<Rigidbody>().isKinematic = true;
-				go.GetComponent<SphereCollider>().radius = 5f;
+				go.GetComponent<SphereCollider>().radius = 10f;
 				go.GetComponent<Destroyable>().team = 2;
 			});
 			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
@@ -67,6 +64,8 @@ static class Assets {
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
 			PatrolZonePrefab = PatrolZone();
+			// The buildings a custom mission's file places by resource name (SpawnType.ModPrefab).
+			foreach (GameObject building in new[] { CommandCenterPrefab, AirbasePrefab, TowerPrefab }) Engine.RegisterResource("ModPrefabs/Buildings/" + building.name, building);
 			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
@@ -97,8 +96,9 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Lift rises with the angle of attack (0.1 a degree at first) to its best at 15°, falls off past it and is
-	/// gone side-on; the drag holds a 6000-thrust craft at full throttle near 200.</summary>
+	/// <summary>Lift rises with the angle of attack (0.1 a degree at first) to its best at 15°,
+	/// falls off past it and is gone side-on; the drag holds a 6000-thrust craft at full throttle
+	/// near 200.</summary>
 	static FlightModelSettings FlightModel() {
 		FlightModelSettings model = new FlightModelSettings();
 		model.dragCoefficient = 0.15f;
@@ -146,6 +146,9 @@ static class Assets {
 			airfoil.maxThrust = thrust;
 			airfoil.maxSpeed = thrust / 30f;
 			airfoil.stallAirspeed = 30f;
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			airfoil.afterburnerTrail = Child("afterburner", go).transform;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
 			Destroyable destroyable = go.AddComponent<Destroyable>();
@@ -173,7 +176,8 @@ static class Assets {
 	static GameObject Bullet(string name, int damage, float speed, float range, GuidanceAspect aspect = GuidanceAspect.None) {
 		return Engine.BuildPrefab(name, go => {
 			go.tag = "Bullet";
-			go.AddComponent<Rigidbody>();
+			// Only bombs fall (Bullet.isBomb: no speed, gravity).
+			go.AddComponent<Rigidbody>().useGravity = speed == 0;
 			go.AddComponent<SphereCollider>().isTrigger = true;
 			Bullet bullet = go.AddComponent<Bullet>();
 			bullet.damage = damage;
@@ -206,7 +210,7 @@ static class Assets {
 			weapon.bulletPrefab = bullet;
 			weapon.isGun = isGun;
 			weapon.rate = isGun ? 0.1f : 1f;
-			weapon.accuracy = isGun ? 2f : 0f;
+			weapon.accuracy = isGun ? 0.5f : 0f;
 			weapon.reloadRate = isGun ? 0f : 5f;
 			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
 			weapon.ammo = isGun ? 400 : 4;
@@ -266,9 +270,9 @@ static class Assets {
 	/// <summary>What a target shows of its hit points (HealthBar, a sprite per fifth) and leaves
 	/// when it dies (its boom, and more booms around it: BoomSpawner).</summary>
 	static void Wreckage(GameObject go) {
-		go.GetComponent<Destroyable>().boom = BoomPrefab;
+		go.GetComponent<Destroyable>().boom = DeathFX.boomPrefab;
 		BoomSpawner booms = go.AddComponent<BoomSpawner>();
-		booms.prefab = BoomPrefab;
+		booms.prefab = DeathFX.boomPrefab;
 		booms.boomAreaRadius = 5f;
 		booms.boomCount = 3;
 		GameObject bar = Child("HealthBar", go);
@@ -277,15 +281,6 @@ static class Assets {
 		health.destroyable = go.GetComponent<Destroyable>();
 		health.barTextures = new Sprite[5];
 		for (int i = 0; i < 5; i++) health.barTextures[i] = new Sprite { name = "health " + (i + 1) + "/5" };
-	}
-
-	static GameObject Boom() {
-		return Engine.BuildPrefab("Boom", go => {
-			ParticleSystem particles = go.AddComponent<ParticleSystem>();
-			particles.loop = false;
-			particles.duration = 1f;
-			go.AddComponent<ParticleAutodestruct>();
-		});
 	}
 
 	/// <summary>The dodge every aircraft gets (Fighter adds it): two charges, one back every 3 s.</summary>
@@ -298,11 +293,14 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Blank textures; the palette holds sunlight, ambient, fog and cloud colours.</summary>
+	/// <summary>A built-in environment (Resources "Environments"): its palette (sunlight, ambient,
+	/// fog and cloud colours) from Resources/Environments/NAME/environment.png when shipped, else
+	/// blank like its other textures.</summary>
 	static EnvironmentSettings Environment(string name) {
 		return Engine.LoadAsset<EnvironmentSettings>(name, e => {
+			Engine.RegisterResource("Environments/" + name, e);
 			e.environmentName = name;
-			e.environmentPalette = new Texture2D(1, 4);
+			e.environmentPalette = Resources.Load<Texture2D>("Environments/" + name + "/environment") ?? new Texture2D(1, 4);
 			e.groundPalette = new Texture2D(4, 4);
 			e.groundPalette.name = name + "_ground";
 			e.skyboxTexture = new Texture2D(1, 1);
@@ -325,7 +323,9 @@ static class Assets {
 			GameObject turret = Child("turret", go);
 			turret.AddComponent<SphereCollider>().radius = 3f;
 			turret.AddComponent<Destroyable>().hitPoints = 150;
-			turret.AddComponent<KillReward>().cash = 50;
+			KillReward reward = turret.AddComponent<KillReward>();
+			reward.cash = 50;
+			reward.techPoints = 1;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
 			Wreckage(turret);
@@ -415,7 +415,7 @@ static class Assets {
 	/// has no children: the file's graphics and hardpoints take their places.</summary>
 	static GameObject BaseAeroPrefab() {
 		return Engine.BuildPrefab("Aeroplane_base", go => {
-			go.AddComponent<Rigidbody>();
+			go.AddComponent<Rigidbody>().mass = 100f;
 			go.AddComponent<SphereCollider>().radius = 2f;
 			go.AddComponent<LockOn>();
 			go.AddComponent<Description>();

@@ -25,7 +25,7 @@ public class TutorialTests {
 		"wait 1.5", "axis Pitch -1", "wait 1.1", "axis Pitch 0", "axis Yaw -1",
 		"press Target", "screen", "wait 1.5", "press Weapon3", "screen", "wait 1.5", "press Special", "screen", "wait 1.5", "press Dodge", "screen", "wait 1.5",
 		"press TrackTarget", "wait 0.2", "press TrackTarget", "screen", "hold Gun", "axis Yaw -0.4", "wait 1.4", "screen", "axis Yaw -1", "wait 1.5", "release Gun",
-		"axis Yaw 1", "wait 2.3", "axis Yaw 0", "axis Pitch -1", "wait 0.7", "axis Pitch 0", "wait 6.9", "screen", "hold Gun", "wait 2.5", "screen", "release Gun",
+		"axis Yaw 1", "wait 2.3", "axis Yaw 0", "axis Pitch -1", "wait 0.72", "axis Pitch 0", "wait 6.9", "screen", "hold Gun", "wait 2.5", "screen", "release Gun",
 		"axis Pitch 1", "axis Throttle -1", "wait 0.6", "axis Pitch 0", "wait 0.2", "screen", "wait 0.3", "screen", "wait 0.3", "screen", "wait 0.3", "screen", "wait 4", "screen", "wait 24", "scene"
 	};
 
