@@ -43,8 +43,8 @@ public class Bullet : MonoBehaviour {
     float travelled;
 
     /// <summary>
-    /// A bomb has zero speed and uses gravity. actualSpeed is copied from speed in Awake; only an
-    /// upgrade changes it later.
+    /// A bomb has zero speed and uses gravity. actualSpeed is copied from speed in Awake, so later
+    /// speed changes never alter this or the thrust.
     /// </summary>
     public bool isBomb { get { return actualSpeed == 0 && rigidbody.useGravity; } }
 
@@ -371,7 +371,6 @@ public class Bullet : MonoBehaviour {
     {
         damage += upgrade.damage;
         speed += upgrade.speed;
-        actualSpeed += upgrade.speed;
         range += upgrade.range;
 
         Weapon wep = GetComponent<Weapon>();
