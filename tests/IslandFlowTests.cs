@@ -4,8 +4,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 public class IslandFlowTests {
-	/// <summary>The weapons (issue 12) and the enemies (issue 13) still throw in these; nothing else may.</summary>
-	static readonly string[] pending = { "WeaponsController.OnSwitchWeaponEnd", "AIFlyer.FixedUpdate" };
+	/// <summary>The enemies (issue 13) still throw in these; nothing else may.</summary>
+	static readonly string[] pending = { "AIFlyer.FixedUpdate" };
 
 	static void NothingElseThrows(string output) {
 		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
@@ -14,14 +14,14 @@ public class IslandFlowTests {
 	}
 
 	/// <summary>A folder past the tutorial on island 1 ("Nowhere Island", a name no biome list holds)
-	/// with a command-centre mission.</summary>
-	static string Folder() {
+	/// with a command-centre mission of that seed and count.</summary>
+	static string Folder(int seed = 42, int targets = 2) {
 		string dir = HostRun.NewFolder();
 		string save = Path.Combine(dir, "Save");
 		Directory.CreateDirectory(save);
 		File.WriteAllText(Path.Combine(save, "GameOptions.sav"), "{\"language\":\"en\"}");
 		File.WriteAllText(Path.Combine(save, "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true}");
-		File.WriteAllText(Path.Combine(save, "PlayerProgress_1.sav"), "{\"islandNum\":1,\"islandName\":\"Nowhere Island\",\"operationName\":\"Operation Red Anvil\",\"currentGameMode\":0,\"currentMission\":{\"targetDescriptionName\":\"command_center\",\"difficulty\":3,\"targetCount\":2,\"seed\":42}}");
+		File.WriteAllText(Path.Combine(save, "PlayerProgress_1.sav"), "{\"islandNum\":1,\"islandName\":\"Nowhere Island\",\"operationName\":\"Operation Red Anvil\",\"currentGameMode\":0,\"currentMission\":{\"targetDescriptionName\":\"command_center\",\"difficulty\":3,\"targetCount\":" + targets + ",\"seed\":" + seed + "}}");
 		return dir;
 	}
 
@@ -66,13 +66,25 @@ public class IslandFlowTests {
 		NothingElseThrows(output);
 	}
 
+	/// <summary>With the rocket pod researched and on the Falcon, the player turns back to the carrier
+	/// while targeting ground targets (Weapon2, Target) and destroying each with the debug key
+	/// (Ctrl+K); the eleventh is the island's one command centre. The landing then ends the island.</summary>
 	[Fact]
-	public void IslandEndsDebriefsAndTheNextIslandLoads() {
-		string dir = Folder();
-		string output = HostRun.Run(dir, Launch, "wait 7", "key F10", "wait 0.1", "click I R WINNAR!", "wait 2", "screen", "press UISubmit", "wait 2", "scene", "screen");
+	public void CommandCentreDownALandingEndsTheIslandIntoTheDebriefingAndTheNextIsland() {
+		string dir = Folder(10, 1);
+		File.WriteAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true,\"techNames\":[\"Rockets\"],\"itemNames\":{\"Rockets\":1}}");
+		File.WriteAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav"), "{\"currentLoadoutName\":\"Falcon\",\"loadouts\":{\"Falcon\":\"{\\\"aeroName\\\":\\\"Falcon\\\",\\\"slotPrefabNames\\\":[\\\"Gun\\\",\\\"Rockets\\\",null,null,null,\\\"Skin_Grey\\\",null]}\"}}");
+		string[] commands = hangarLaunch.Concat(new[] { "axis Throttle -1", "axis Yaw 1", "press Weapon2", "wait 0.1" })
+			.Concat(Enumerable.Repeat(new[] { "press Target", "wait 0.2", "key LeftControl K" }, 11).SelectMany(c => c))
+			.Concat(new[] { "screen", "wait 5.2", "axis Yaw 0", "axis Throttle 1", "wait 0.2", "axis Throttle 0", "wait 16", "screen", "press UISubmit", "wait 2", "scene", "screen" }).ToArray();
+		string output = HostRun.Run(dir, commands);
 
+		Assert.Contains("KILL: Player destroyed CommandCenter", output);
+		Assert.Contains("Director/TweenText/Text: Mission Complete", output);
+		Assert.Contains("Player successfully landed", output);
+		Assert.Single(Regex.Matches(output, "launching Player"));
 		Assert.Contains("Director/Debriefing/IslandNum/Text: Day 1 : Nowhere Island", output);
-		Assert.Contains("Director/Debriefing/Details/Kills: 0", output);
+		Assert.Matches("Director/Debriefing/Details/KillList: .*x1 HQ", output);
 		Assert.Contains("Achievement unlocked: island_1", output);
 		Assert.Contains("scene 3 campaign", output);
 		string progress = File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav"));
