@@ -64,6 +64,22 @@ public class IslandFlowTests {
 		Assert.Contains("scene 3 campaign", output);
 		Assert.EndsWith("CampaignMenu/Loadout/Slots/ItemChooser/Name: RKT Rocket pod", Regex.Matches(output, "CampaignMenu/Loadout/Slots/ItemChooser/Name: .*").Last().Value.TrimEnd());
 		NothingElseThrows(output);
+
+		// Co-op (a gamepad for player 2): player 1's crash leaves player 2 flying, whose crash then ends the game.
+		string[] coop = { "press UISubmit", "wait 1.5", "axis UIVertical -1", "wait 0.1", "axis UIVertical 0", "wait 0.1", "axis UIVertical -1", "wait 0.1", "axis UIVertical 0", "wait 0.1",
+			"press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit 1", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit 1", "wait 8" };
+		string both = HostRun.Run(Folder(), null, 1, coop.Concat(new[] { "axis Throttle 1", "axis Pitch -1", "wait 2", "axis Pitch 0", "wait 4", "screen",
+			"axis Throttle 1 1", "axis Pitch -1 1", "wait 2", "axis Pitch 0 1", "wait 4", "screen" }).ToArray());
+		string[] deaths = both.Split("Player Died :(");
+		Assert.Equal(3, deaths.Length);
+		Assert.DoesNotContain("action=died", deaths[1]);
+		Assert.Contains("Director/TweenText/Text: You Died", deaths[1]);
+		Assert.Contains("Player2/HUD/Telemetry/aero_name: F-1", deaths[1]);
+		Assert.Contains("action=died", deaths[2]);
+		Assert.Contains("Player2/TweenText/Text: You Died", deaths[2]);
+		Assert.Contains("Director/GameOver/Scoreboard_2/left/KilledBy: F-1", deaths[2]);
+		Assert.Contains("Director/GameOver/TechLevel/techlevel: 0", deaths[2]);
+		NothingElseThrows(both);
 	}
 
 	/// <summary>With the rocket pod researched and on the Falcon, the player turns back to the carrier
