@@ -43,6 +43,8 @@ public class TutorialTests {
 		Assert.Contains("scene 4 island_1_blue", output);
 		Assert.Contains("\"tutorialComplete\":true", File.ReadAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav")));
 		Assert.DoesNotContain("current mission because it's null", output);
+		// The welcome box is gone once submit (the assisted-flight answer) slid it out.
+		Assert.DoesNotContain("Welcome/tutorial_welcome", output);
 		CampaignTests.NothingElseThrows(output);
 
 		string again = HostRun.Run(dir, "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "scene");
