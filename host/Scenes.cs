@@ -17,8 +17,8 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
-		// The splitscreen PvP island (TitleMenu's PvP_Splitscreen mode).
 		Engine.RegisterScene(7, "island_tutorial", () => Island("island_tutorial"));
+		// The splitscreen PvP island (TitleMenu's PvP_Splitscreen mode).
 		Engine.RegisterScene(10, "island_pvp", () => Island("island_pvp"));
 		Engine.RegisterScene(40, "gym_music", GymMusic);
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
