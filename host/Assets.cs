@@ -69,6 +69,8 @@ static class Assets {
 			gs.baseAeroPrefab = BaseAeroPrefab();
 			gs.baseSkinPrefab = BaseSkinPrefab();
 			gs.flightModel = FlightModel();
+			// The fades OverworldController lays over the screen: each removes itself.
+			foreach (string fade in new[] { "fromblack", "black" }) Engine.RegisterResource("Effects/effect_fullscreenfade_" + fade, Engine.BuildPrefab("effect_fullscreenfade_" + fade, go => go.AddComponent<DestroyTimer>().lifetime = 1f));
 		});
 	}
 
@@ -256,7 +258,15 @@ static class Assets {
 		});
 	}
 
-	static GameObject CommandCenter() { return Building("CommandCenter", "HQ", 800, 500); }
+	/// <summary>The headquarters, its name kept on screen (GUIWorldToScreen: pinned to the edge when out of view).</summary>
+	static GameObject CommandCenter() {
+		return Building("CommandCenter", "HQ", 800, 500, go => {
+			GameObject label = Child("Label", go);
+			label.transform.localPosition = new Vector3(0, 30, 0);
+			label.AddComponent<GUIText>().text = "HQ";
+			label.AddComponent<GUIWorldToScreen>().clampToEdge = true;
+		});
+	}
 
 	static GameObject Airbase() { return Building("Airbase", "AB", 600, 300, go => go.AddComponent<AirbaseSpawner>()); }
 

@@ -17,6 +17,8 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		// The test level (Ctrl+Alt+` on the title).
+		Engine.RegisterScene(41, "gym", Gym);
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
 		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
@@ -75,6 +77,56 @@ static class Scenes {
 		teams.teamDecalMaterials = new[] { new Material(Shader.Find("decal0")), new Material(Shader.Find("decal1")), new Material(Shader.Find("decal2")) };
 	}
 
+	/// <summary>"gym": the test level of the scripts no other scene holds. The overworld character
+	/// (OverworldController) under the day-night cycle, whose clock shows on a GUIText, with the
+	/// legacy GUITexture buttons that send it OnSaveGame and LoadLevel("title"); the campaign map's
+	/// island grid, a noise terrain (LoadHeightmap) and a midpoint-displacement texture (RMDTexture).</summary>
+	static void Gym() {
+		Camera();
+		RenderSettings.skybox = new Material(Shader.Find("sky"));
+		GameObject dayNightObject = Obj("DayNight");
+		DayNightCycle dayNight = dayNightObject.AddComponent<DayNightCycle>();
+		dayNight.sunlight = Obj("Sun", dayNightObject.transform).AddComponent<Light>();
+		dayNight.sunlightColors = new[] { new Color(1f, 0.6f, 0.3f, 1f), Color.white, new Color(1f, 0.5f, 0.3f, 1f) };
+		dayNight.moonlightColors = new Color[0];
+		dayNight.timeDisplay = Obj("Clock", dayNightObject.transform).AddComponent<GUIText>();
+
+		GameObject island = Obj("Overworld");
+		SkyRogueContinentGenerator continent = island.AddComponent<SkyRogueContinentGenerator>();
+		continent.width = continent.height = 32;
+		Overworld overworld = island.AddComponent<Overworld>();
+		overworld.continentGen = continent;
+		overworld.daynight = dayNight;
+		GameObject character = Obj("Character");
+		OverworldController controller = character.AddComponent<OverworldController>();
+		controller.overworld = overworld;
+		controller.dayNight = dayNight;
+		controller.data = new Calnolor.Data.CharacterData { name = "gym" };
+		LegacyButton("SaveButton", 0.5f, controller.transform, "OnSaveGame", null);
+		LegacyButton("ExitButton", 0.2f, controller.transform, "LoadLevel", "title");
+
+		Obj("CampaignMap").AddComponent<CampaignMap>().islandPrefab = Engine.BuildPrefab("MapIsland", go => Blank("graphics", go.transform));
+		GameObject terrain = Obj("Terrain");
+		terrain.AddComponent<Terrain>().terrainData = new TerrainData();
+		terrain.AddComponent<LoadHeightmap>();
+		Blank("RMDTexture", null).AddComponent<RMDTexture>();
+	}
+
+	/// <summary>A GUITexture button (GUIControl, GUITextureButton) at the screen's centre column,
+	/// <paramref name="y"/> up the viewport; its click sends the message to the recipient.</summary>
+	static void LegacyButton(string name, float y, Transform recipient, string message, string argument) {
+		GameObject button = Obj(name);
+		button.transform.position = new Vector3(0.5f, y, 0f);
+		button.transform.localScale = new Vector3(0.2f, 0.1f, 1f);
+		button.AddComponent<GUITexture>();
+		button.AddComponent<GUIControl>();
+		button.AddComponent<GUITextureButton>();
+		GUITriggeredSender sender = button.AddComponent<GUITriggeredSender>();
+		sender.recipient = recipient;
+		sender.message = message;
+		sender.argument = argument;
+	}
+
 	/// <summary>1: the language list, on the first start only.</summary>
 	static void Language() {
 		Camera();
@@ -111,6 +163,7 @@ static class Scenes {
 		GameObject canvas = Obj("Title");
 		canvas.AddComponent<Canvas>();
 		TitleMenu title = canvas.AddComponent<TitleMenu>();
+		canvas.AddComponent<SteamOverlayHack>();
 		OptionsMenu options = canvas.AddComponent<OptionsMenu>();
 		options.mixer = settings.mixer;
 		title.titleLogo = Obj("TitleLogo", canvas.transform).transform;
@@ -296,7 +349,12 @@ static class Scenes {
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
+		cam.AddComponent<Shake>();
 		Obj("EventSystem").AddComponent<EventSystem>();
+		// Initialises the game when the scene is the first one played (it is already, past scene 0).
+		GameObject loader = Obj("GameSettingsLoader", null, false);
+		loader.AddComponent<GameSettingsLoader>().gameSettingsFile = settings;
+		loader.SetActive(true);
 		Teams();
 		JukeboxObject("flight");
 		PaletteTexture palette = Obj("Palette").AddComponent<PaletteTexture>();
@@ -311,7 +369,9 @@ static class Scenes {
 		SphereCollider landingZone = carrier.AddComponent<SphereCollider>();
 		landingZone.isTrigger = true;
 		landingZone.radius = 150f;
-		Blank("graphics", carrier.transform);
+		GameObject carrierGraphics = Blank("graphics", carrier.transform, false);
+		carrierGraphics.AddComponent<PaletteColorizer>().palette = palette;
+		carrierGraphics.SetActive(true);
 		GameObject spawn = Obj("SpawnPoint", carrier.transform);
 		spawn.tag = "Respawn";
 		spawn.transform.localPosition = new Vector3(0, 20, 0);
@@ -373,8 +433,12 @@ static class Scenes {
 		environment.sun = Obj("Sun", environment.transform).AddComponent<Light>();
 		environment.waterRoot = Obj("Water", environment.transform).transform;
 		Blank("Ocean", environment.waterRoot);
+		OceanWrapper ocean = environment.waterRoot.gameObject.AddComponent<OceanWrapper>();
+		ocean.puppet = rig.transform;
+		ocean.boundsZ = 1000f;
 		environment.skySphere = Blank("Sky", environment.transform).transform;
 		environment.clouds = Obj("Clouds", environment.transform).AddComponent<CloudSpawner>();
+		Blank("Cloud", environment.clouds.transform).AddComponent<BackfaceMesh>();
 		environment.overworld = overworld;
 		environment.hexTerrain = overworld.hexGrid;
 		environment.waterBaseMaterial = new Material(Shader.Find("water"));

@@ -44,5 +44,6 @@ public class CampaignMap : MonoBehaviour
         // Islands are parented first, so this turns the whole grid into a diamond around this
         // object.
         t.Rotate(0, 45, 0);
+        Debug.Log("CampaignMap: " + t.childCount + " islands, " + span + " x " + span + " turned 45 degrees");
     }
 }

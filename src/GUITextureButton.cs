@@ -11,7 +11,7 @@ public class GUITextureButton : MonoBehaviour {
 	    if(GetComponent<GUITexture>().GetScreenRect().Contains(Input.mousePosition)){	     
 	      Debug.Log("Clicked "+gameObject.name);
 	      gameObject.BroadcastMessage("OnClicked");
-	      gameObject.BroadcastMessage("OnGUISubmit");
+	      gameObject.BroadcastMessage("OnGUISubmit", SendMessageOptions.DontRequireReceiver);
 	    }
 	  }
 	}

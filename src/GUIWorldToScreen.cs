@@ -42,9 +42,9 @@ public class GUIWorldToScreen : MonoBehaviour {
 			// directly as this transform's position.
 			targetPos = cam.WorldToViewportPoint(transform.parent.position+offset);
 			
-			// Don't show anything behind the camera
+			// Don't show anything behind the camera: a target behind it is pinned to the screen's edge
 			if(clampToEdge) {
-				if(Vector3.Dot(cam.transform.forward, direction) > 0) {
+				if(Vector3.Dot(cam.transform.forward, direction) < 0) {
 					if(targetPos.x > targetPos.y) {
 						targetPos.x = 1;
 					} else {

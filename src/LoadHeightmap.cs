@@ -14,5 +14,6 @@ public class LoadHeightmap : MonoBehaviour {
 			}
 		}
 		terrainData.SetHeights(0, 0, heights);
+		Debug.Log("LoadHeightmap: " + terrainData.heightmapWidth + " x " + terrainData.heightmapHeight + " heights of noise");
 	}
 }

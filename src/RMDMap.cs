@@ -39,7 +39,7 @@ public class RMDMap {
 
     /// <summary>
     /// Each level splits a square into four quads, so n iterations return 4^n leaf quads of four
-    /// points each; 4 iterations give 256 quads and 1024 points, which is 32x32, not 64x64.
+    /// points each; 4 iterations give 256 quads and 1024 points, which is 32x32; 5 give 64x64.
     /// </summary>
     public List<Vector3> RMDFunction(List<Vector3> originalPoints, int iterations)
     {

@@ -3,7 +3,8 @@ using UnityEngine;
 public class RMDTexture : MonoBehaviour {
 	private float mapSize = 64f;
 	private float height = 1;
-	private int mapIterations = 4;
+	// 5 iterations give 4^5 quads of 4 points: 4096, one a pixel.
+	private int mapIterations = 5;
 
     // Use this for initialization
     void Start() {
@@ -23,5 +24,6 @@ public class RMDTexture : MonoBehaviour {
 		tex.SetPixels(pixels);
 		tex.Apply();
 		GetComponent<Renderer>().material.mainTexture = tex;
+		Debug.Log("RMDTexture: " + list.Length + " points on a " + tex.width + " x " + tex.height + " texture");
     }
 }
