@@ -17,6 +17,7 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		Engine.RegisterScene(40, "gym_music", GymMusic);
 		// The test level (Ctrl+Alt+` on the title).
 		Engine.RegisterScene(41, "gym", Gym);
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
@@ -144,21 +145,11 @@ static class Scenes {
 		languages.buttonList = list;
 	}
 
-	static void JukeboxObject(string gameMusic) {
-		GameObject jukeboxObject = Obj("Jukebox");
-		Jukebox jukebox = jukeboxObject.AddComponent<Jukebox>();
-		jukeboxObject.AddComponent<AudioSource>();
-		jukeboxObject.AddComponent<AudioSource>();
-		jukebox.mixer = GameSettings.Instance.mixer;
-		jukebox.menuMusic = AudioClip.Create("menu", 44100, 2, 44100, false);
-		jukebox.gameMusic = new List<AudioClip> { AudioClip.Create(gameMusic, 44100, 2, 44100, false) };
-	}
-
 	/// <summary>2: the title, with the main, options and booth menus.</summary>
 	static void Title() {
 		Camera();
 		GameSettings settings = GameSettings.Instance;
-		JukeboxObject("title");
+		MusicBox(null, "title");
 
 		GameObject canvas = Obj("Title");
 		canvas.AddComponent<Canvas>();
@@ -324,8 +315,9 @@ static class Scenes {
 		return go;
 	}
 
-	static AudioClip Clip(string name) {
-		return AudioClip.Create(name, 4410, 1, 44100, false);
+	/// <summary>A blank clip of that length.</summary>
+	static AudioClip Clip(string name, float seconds = 0.1f) {
+		return AudioClip.Create(name, (int)(seconds * 22050), 2, 22050, false);
 	}
 
 	/// <summary>3 "campaign" and the island scenes: the island of the level's biome (the campaign
@@ -356,7 +348,13 @@ static class Scenes {
 		loader.AddComponent<GameSettingsLoader>().gameSettingsFile = settings;
 		loader.SetActive(true);
 		Teams();
-		JukeboxObject("flight");
+		// The campaign's hangar opens on the menu music, held by the jukebox's source, and its island
+		// plays the game playlist; the island scenes play a dynamic track.
+		Jukebox jukebox = MusicBox(hangar ? null : DynamicTrack("skies", false), "flight_1", "flight_2", "flight_3");
+		if (hangar) {
+			jukebox.GetComponent<AudioSource>().clip = jukebox.menuMusic;
+			jukebox.GetComponent<AudioSource>().loop = true;
+		}
 		PaletteTexture palette = Obj("Palette").AddComponent<PaletteTexture>();
 		palette.palette = new Texture2D(4, 4);
 		palette.baseMaterial = new Material(Shader.Find("palette"));
@@ -723,6 +721,50 @@ static class Scenes {
 		slots.selectedSlotChooser = items;
 
 		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
+	}
+
+	/// <summary>The scene's Jukebox with its three sources (flight, combat, transition), the menu
+	/// music, the game playlist and the dynamic track, if any, whose two layers loop.</summary>
+	static Jukebox MusicBox(DynamicMusicTrack dynamicMusic, params string[] gameMusic) {
+		GameObject box = Obj("Jukebox");
+		Jukebox jukebox = box.AddComponent<Jukebox>();
+		box.AddComponent<AudioSource>();
+		box.AddComponent<AudioSource>();
+		jukebox.mixer = GameSettings.Instance.mixer;
+		jukebox.menuMusic = Clip("menu", 60);
+		jukebox.gameMusic = new List<AudioClip>();
+		foreach (string name in gameMusic) jukebox.gameMusic.Add(Clip(name, 90));
+		jukebox.dynamicMusic = dynamicMusic;
+		if (dynamicMusic != null) {
+			AudioSource[] sources = box.GetComponents<AudioSource>();
+			sources[0].loop = sources[1].loop = true;
+		}
+		return jukebox;
+	}
+
+	/// <summary>A dynamic track: flight and combat layers of 60 s with a switch point every 15 s,
+	/// bridged by 2 s clips or cross-faded.</summary>
+	static DynamicMusicTrack DynamicTrack(string name, bool transitionClips) {
+		return Engine.LoadAsset<DynamicMusicTrack>(name, track => {
+			track.flightMusic = Clip(name + "_flight", 60);
+			track.combatMusic = Clip(name + "_combat", 60);
+			track.transitionTimes = new[] { 0f, 15f, 30f, 45f };
+			track.flightToCombatTransitions = new AudioClip[4];
+			track.combatToFlightTransitions = new AudioClip[4];
+			for (int i = 0; i < 4; i++) {
+				track.flightToCombatTransitions[i] = Clip(name + "_to_combat_" + i, 2);
+				track.combatToFlightTransitions[i] = Clip(name + "_to_flight_" + i, 2);
+			}
+			track.playTransitionClips = transitionClips;
+		});
+	}
+
+	/// <summary>"gym_music": MusicGym's buttons over a jukebox playing dynamic tracks.</summary>
+	static void GymMusic() {
+		Camera();
+		MusicGym gym = Obj("MusicGym").AddComponent<MusicGym>();
+		gym.dynamicMusics = new[] { DynamicTrack("skies", false), DynamicTrack("storm", true) };
+		gym.jukebox = MusicBox(gym.dynamicMusics[0]);
 	}
 }
 
