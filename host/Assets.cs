@@ -30,6 +30,8 @@ static class Assets {
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
 			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = Effect("Boom", false), trailPrefab = Effect("SmokeTrail", true) };
+			// A boom shakes the camera within 100 units.
+			DeathFX.boomPrefab.AddComponent<LocalScreenShake>().radius = 100f;
 			gs.startingAeros = new List<GameObject> {
 				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
 				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
@@ -140,6 +142,8 @@ static class Assets {
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
 			go.AddComponent<Destroyable>().hitPoints = hitPoints;
+			go.AddComponent<AutoHeal>();
+			go.AddComponent<AirfoilFX>();
 			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
 			Describe(go, shortName, fullName);
