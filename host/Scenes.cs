@@ -17,6 +17,8 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		// The splitscreen PvP island (TitleMenu's PvP_Splitscreen mode).
+		Engine.RegisterScene(10, "island_pvp", () => Island("island_pvp"));
 		Engine.RegisterScene(40, "gym_music", GymMusic);
 		// The test level (Ctrl+Alt+` on the title).
 		Engine.RegisterScene(41, "gym", Gym);
@@ -481,9 +483,61 @@ static class Scenes {
 		controlsObject.AddComponent<WeaponsController>().gunsight = Obj("Gunsight", controlsObject.transform, false).transform;
 		controlsObject.AddComponent<InteractController>();
 		Hud(controlsObject, flightCamera);
+		WeaponHud(controlsObject);
 		director.playerControls = new[] { controls };
 
 		if (hangar) Hangar(controls);
+		if (GameSettings.playerCount > 1) Player2(director, flightCamera, spawn.transform, hangar, level == "island_pvp");
+	}
+
+	/// <summary>Player 2 of a splitscreen game: Splitscreen on the Director (it wakes first, clones
+	/// player 1's rig and GUI camera and wires the clone to player 2's controls), a second spawn
+	/// point (beside player 1's, or in PvP ahead of it, both high up), and under "Player2" (P2Stuff,
+	/// HackMenuPlayer 2) their controls, HUD, intro text and, in the campaign, their hangar; their
+	/// scoreboard is a copy of player 1's.</summary>
+	static void Player2(Director director, FlightCamera flightCamera, Transform spawn, bool hangar, bool pvp) {
+		GameObject guiCamera = Obj("GUICamera");
+		guiCamera.AddComponent<Camera>();
+		GameObject spawn2 = Obj("SpawnPoint_2", spawn.parent);
+		spawn2.tag = "Respawn";
+		// In PvP both start high above the carrier (a wreck falls for a while), player 2 ahead.
+		if (pvp) spawn.localPosition += new Vector3(0, 200, 0);
+		spawn2.transform.localPosition = spawn.localPosition + (pvp ? new Vector3(0, 0, 150) : new Vector3(30, 0, 0));
+		spawn2.AddComponent<PlayerSpawnPoint>();
+
+		GameObject root = Obj("Player2");
+		root.AddComponent<HackMenuPlayer>().playerNumber = 2;
+		GameObject controlsObject = Obj("Controls", root.transform);
+		FlightController controls = controlsObject.AddComponent<FlightController>();
+		controls.playerNumber = 2;
+		PlayerControls playerControls = controlsObject.AddComponent<PlayerControls>();
+		playerControls.playerNumber = 2;
+		playerControls.pausedScreen = director.GetComponent<SkyRoguePlayer>().pausedScreen;
+		playerControls.minimapRoot = Obj("Minimap", controlsObject.transform, false).transform;
+		playerControls.wingmen = new Fighter[0];
+		controlsObject.AddComponent<WeaponsController>().gunsight = Obj("Gunsight", controlsObject.transform, false).transform;
+		controlsObject.AddComponent<InteractController>();
+		Hud(controlsObject, null);
+		WeaponHud(controlsObject);
+		controlsObject.GetComponent<Telemetry>().template.transform.parent.SetParent(root.transform, false);
+		foreach (string name in new[] { "GoFastParticles", "GoFastParticlesReverse" }) Obj(name, controlsObject.transform).AddComponent<ParticleSystem>();
+		TweenText tween = Obj("TweenText", root.transform).AddComponent<TweenText>();
+		tween.waveDisplay = Mesh("Text", tween.transform);
+		tween.waveDisplay.gameObject.SetActive(false);
+		director.tweenTexts = new[] { director.tweenTexts[0], tween };
+		Transform scores = Object.Instantiate(director.scoreDisplays[0], director.scoreDisplays[0].parent);
+		scores.name = "Scoreboard_2";
+		director.scoreDisplays = new[] { director.scoreDisplays[0], scores };
+		director.playerControls = new[] { director.playerControls[0], controls };
+		if (hangar) Hangar(controls, root.transform);
+
+		flightCamera.gameObject.AddComponent<HackMenuPlayer>();
+		Splitscreen split = director.gameObject.AddComponent<Splitscreen>();
+		split.P2Stuff = root.transform;
+		split.P1CameraHolder = flightCamera.transform;
+		split.P1GUI = guiCamera.GetComponent<Camera>();
+		split.P1Controller = director.playerControls[0];
+		split.P2Controller = controls;
 	}
 
 	/// <summary>What the Director shows when the island ends: the debriefing (DebriefingMenu's
@@ -564,7 +618,8 @@ static class Scenes {
 	static void Hud(GameObject controlsObject, FlightCamera flightCamera) {
 		controlsObject.AddComponent<AudioSource>();
 		Telemetry telemetry = controlsObject.AddComponent<Telemetry>();
-		telemetry.cam = flightCamera.GetComponentInChildren<Camera>();
+		// Player 2's camera (with its reticles) is cloned from player 1's by Splitscreen.
+		if (flightCamera != null) telemetry.cam = flightCamera.GetComponentInChildren<Camera>();
 		telemetry.lockOnAudio = controlsObject.AddComponent<AudioSource>();
 		telemetry.missileAlertSound = Clip("missile_alert");
 		telemetry.diveAlertSound = Clip("dive_alert");
@@ -603,10 +658,30 @@ static class Scenes {
 		GameObject special = Obj("special_icon", weaponInfo.transform.parent);
 		Obj("bar_special", special.transform);
 		Blank("graphics", special.transform);
+		if (flightCamera == null) return;
 		GameObject reticles = Obj("Reticles", flightCamera.transform);
 		flightCamera.reticleCanvas = reticles.AddComponent<Canvas>();
 		Obj("reticle_bombsight", reticles.transform);
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
+	}
+
+	/// <summary>What the weapons add to player 1's HUD: the weapon wheel, the lock-on marker, the
+	/// scrap and tech readouts, and the targeting, weapon and lock-on sounds.</summary>
+	static void WeaponHud(GameObject controlsObject) {
+		WeaponsController weapons = controlsObject.GetComponent<WeaponsController>();
+		Telemetry telemetry = controlsObject.GetComponent<Telemetry>();
+		Transform hud = telemetry.template.transform.parent;
+		weapons.weaponWheel = Obj("WeaponWheel", hud, false).AddComponent<HUDWeaponWheel>();
+		// The lock-on reticle's marker, which Telemetry shows on a lock (player 2's comes with the
+		// camera Splitscreen clones).
+		FlightCamera flightCamera = controlsObject.GetComponent<FlightController>().flightCamera;
+		if (flightCamera != null) Obj("marker", flightCamera.transform.Find("Reticles/reticle_lockon"), false);
+		weapons.targetSound = Clip("target");
+		weapons.weaponSelectSound = Clip("weapon_select");
+		telemetry.lockedOnSound = Clip("locked_on");
+		telemetry.lockingOnLoop = Clip("locking_on");
+		Mesh("scrap", telemetry.template.transform);
+		Mesh("tech", telemetry.template.transform);
 	}
 
 	/// <summary>The aerolab panel: its WorkshopChooser (focused with the panel) shows each weapon's
@@ -635,9 +710,10 @@ static class Scenes {
 	/// <summary>The campaign hub: the main panel (mission briefing, the ways into the hangar and the
 	/// aerolab), the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList)
 	/// and the aerolab panel.</summary>
-	static void Hangar(FlightController controls) {
-		GameObject root = Obj("CampaignMenu");
+	static void Hangar(FlightController controls, Transform parent = null) {
+		GameObject root = Obj("CampaignMenu", parent);
 		CampaignMenu menu = root.AddComponent<CampaignMenu>();
+		menu.playerNumber = controls.playerNumber;
 		menu.label_cash = Mesh("Cash", root.transform);
 
 		GameObject main = Obj("Main", root.transform);

@@ -218,6 +218,20 @@ public class WeaponsController : MonoBehaviour
 			SwitchToWeapon(3);
 		}
 
+		// Target picks the best target of the kind the current weapon guides to (air unless it
+		// is a ground weapon); LockOn then locks it for guided weapons.
+		if(player.GetButtonDown("Target"))
+		{
+			bool groundOnly = fighter.currentWeaponInfo != null && fighter.currentWeaponInfo.guidanceAspect == GuidanceAspect.Ground;
+			fighter.guidedTarget = fighter.GetBestTarget(groundOnly);
+			GetComponent<AudioSource>().PlayOneShot(targetSound);
+		}
+
+		if(player.GetButtonDown("Dodge") && fighter.aeroDodge != null)
+		{
+			fighter.aeroDodge.SendMessage("Fire");
+		}
+
 		// In doomy controls, the Special button does nothing.
 		bool car_mode = doomStyleControls;
 		if(player.GetButton("Special") && !car_mode)
