@@ -162,6 +162,16 @@ static class Scenes {
 		title.titleLogo = Obj("TitleLogo", canvas.transform).transform;
 		title.pressAText = Obj("PressA", title.titleLogo).transform;
 		title.pullTriggerText = Obj("PullTrigger", title.titleLogo).transform;
+		// The start prompts show the icon of the current controller's binding (wired before they wake).
+		title.titleLogo.gameObject.SetActive(false);
+		InputIconTransform pressA = title.pressAText.gameObject.AddComponent<InputIconTransform>();
+		pressA.buttonIcon = Obj("ButtonIcon", title.pressAText).AddComponent<Image>().transform;
+		pressA.buttonIcon.GetComponent<Image>().sprite = new Sprite { name = "button_a" };
+		pressA.keyboardIcon = Obj("KeyboardIcon", title.pressAText).AddComponent<Image>().transform;
+		pressA.keyboardIcon.GetComponent<Image>().sprite = new Sprite { name = "key_submit" };
+		title.pullTriggerText.gameObject.AddComponent<Image>().sprite = new Sprite { name = "trigger" };
+		title.pullTriggerText.gameObject.AddComponent<InputIcon>().keyboardIcon = new Sprite { name = "key_fire" };
+		title.titleLogo.gameObject.SetActive(true);
 		title.versionText = Obj("Version", canvas.transform).AddComponent<TextMeshProUGUI>();
 		title.gamepadInfoText = Label("GamepadInfo", canvas.transform);
 		GameObject white = Obj("WhiteOut", canvas.transform, false);
