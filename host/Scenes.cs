@@ -359,6 +359,12 @@ static class Scenes {
 		GameObject loader = Obj("GameSettingsLoader", null, false);
 		loader.AddComponent<GameSettingsLoader>().gameSettingsFile = settings;
 		loader.SetActive(true);
+		if (level == "island_pvp") {
+			// The PvP island fixes its mode, also when it is the first scene played.
+			GameObject mode = Obj("GameModeSetter", null, false);
+			mode.AddComponent<GameModeSetter>().mode = GameMode.PvP_Splitscreen;
+			mode.SetActive(true);
+		}
 		Teams();
 		// The campaign's hangar opens on the menu music, held by the jukebox's source, and its island
 		// plays the game playlist; the island scenes play a dynamic track.
