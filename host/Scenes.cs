@@ -349,6 +349,10 @@ static class Scenes {
 		GameObject rig = Obj("CameraRig");
 		FlightCamera flightCamera = rig.AddComponent<FlightCamera>();
 		flightCamera.guiRoots = new Transform[0];
+		// The secret menu's filming camera, switched off until that menu turns it on.
+		rig.SetActive(false);
+		rig.AddComponent<CinematicCamera>().enabled = false;
+		rig.SetActive(true);
 		GameObject cam = Obj("Main Camera", rig.transform);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
