@@ -34,6 +34,8 @@ static class Assets {
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
 			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = Effect("Boom", false), trailPrefab = Effect("SmokeTrail", true) };
+			// A boom shakes the camera within 100 units.
+			DeathFX.boomPrefab.AddComponent<LocalScreenShake>().radius = 100f;
 			gs.startingAeros = new List<GameObject> {
 				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
 				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
@@ -83,6 +85,8 @@ static class Assets {
 			gs.baseAeroPrefab = BaseAeroPrefab();
 			gs.baseSkinPrefab = BaseSkinPrefab();
 			gs.flightModel = FlightModel();
+			// The fades OverworldController lays over the screen: each removes itself.
+			foreach (string fade in new[] { "fromblack", "black" }) Engine.RegisterResource("Effects/effect_fullscreenfade_" + fade, Engine.BuildPrefab("effect_fullscreenfade_" + fade, go => go.AddComponent<DestroyTimer>().lifetime = 1f));
 		});
 	}
 
@@ -154,6 +158,8 @@ static class Assets {
 			Destroyable destroyable = go.AddComponent<Destroyable>();
 			destroyable.hitPoints = hitPoints;
 			destroyable.isAirTarget = true;
+			go.AddComponent<AutoHeal>();
+			go.AddComponent<AirfoilFX>();
 			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
 			Describe(go, shortName, fullName);
@@ -188,6 +194,8 @@ static class Assets {
 				BulletAOE blast = go.AddComponent<BulletAOE>();
 				blast.damage = damage;
 				blast.radius = 30f;
+				// It falls nose first.
+				go.AddComponent<LookAtVelocity>();
 			}
 			if (aspect != GuidanceAspect.None) {
 				GuidedMissile guided = go.AddComponent<GuidedMissile>();
@@ -308,7 +316,15 @@ static class Assets {
 		});
 	}
 
-	static GameObject CommandCenter() { return Building("CommandCenter", "HQ", 800, 500); }
+	/// <summary>The headquarters, its name kept on screen (GUIWorldToScreen: pinned to the edge when out of view).</summary>
+	static GameObject CommandCenter() {
+		return Building("CommandCenter", "HQ", 800, 500, go => {
+			GameObject label = Child("Label", go);
+			label.transform.localPosition = new Vector3(0, 30, 0);
+			label.AddComponent<GUIText>().text = "HQ";
+			label.AddComponent<GUIWorldToScreen>().clampToEdge = true;
+		});
+	}
 
 	static GameObject Airbase() { return Building("Airbase", "AB", 600, 300, go => go.AddComponent<AirbaseSpawner>()); }
 
