@@ -537,6 +537,7 @@ static class Scenes {
 		TutorialDialog welcome = Obj("Welcome").AddComponent<TutorialDialog>();
 		welcome.dialogBox = Entry("tutorial_welcome", welcome.transform).transform;
 
+		// The command centre stands on high ground ahead of the carrier, a weaker one than the islands'.
 		GameObject commandCentre = Obj("CommandCentre", spawnPoint.root, false);
 		commandCentre.transform.localPosition = new Vector3(0, 100, 1500);
 		GameObject building = Object.Instantiate(Assets.CommandCenterPrefab);
