@@ -36,6 +36,9 @@ public class TutorialMission_end : TutorialMissionScript
 
             // Runs before OnTaskCompleted, because that call destroys this component.
             PlayerProgress.ResetAllPlayers();
+            // The fresh progress is the tutorial's island 0 again (Director.Start), so ending the
+            // island counts it up to the first one.
+            GameSettings.GetProgress(1).islandNum = 0;
             OnTaskCompleted();
 		}
 	}	

@@ -42,6 +42,7 @@ public class TutorialTests {
 		Assert.Contains("Achievement unlocked: tutorial", output);
 		Assert.Contains("scene 4 island_1_blue", output);
 		Assert.Contains("\"tutorialComplete\":true", File.ReadAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav")));
+		Assert.Matches("\"islandNum\":1\\b", File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav")));
 		Assert.DoesNotContain("current mission because it's null", output);
 		// The welcome box is gone once submit (the assisted-flight answer) slid it out.
 		Assert.DoesNotContain("Welcome/tutorial_welcome", output);
