@@ -39,11 +39,11 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
-			TowerPrefab = Tower();
+			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 600, 800)));
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
-			PatrolZonePrefab = PatrolZone();
-			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
+			FighterDescription = Enemy("fighter", EnemyFighter(gun), true, 1);
+			PatrolZonePrefab = PatrolZone(FighterDescription);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
 				Enemy("command_center", CommandCenterPrefab, false, 1),
@@ -211,8 +211,10 @@ static class Assets {
 
 	static GameObject Airbase() { return Building("Airbase", "AB", 600, 300, go => go.AddComponent<AirbaseSpawner>()); }
 
-	/// <summary>A tower on a land or a sea base; the base that fits stays (TowerBaseSpawner).</summary>
-	static GameObject Tower() {
+	/// <summary>A tower on a land or a sea base; the base that fits stays (TowerBaseSpawner). Its
+	/// turret aims and fires the gun (AITower); killing one slows every tower's reload
+	/// (BuildingMetaGame_TowerROF).</summary>
+	static GameObject Tower(GameObject gun) {
 		return Engine.BuildPrefab("Tower", go => {
 			TowerBaseSpawner bases = go.AddComponent<TowerBaseSpawner>();
 			bases.landBase = Child("landBase", go).transform;
@@ -222,9 +224,18 @@ static class Assets {
 			GameObject turret = Child("turret", go);
 			turret.AddComponent<SphereCollider>().radius = 3f;
 			turret.AddComponent<Destroyable>().hitPoints = 150;
-			turret.AddComponent<KillReward>().cash = 50;
+			KillReward reward = turret.AddComponent<KillReward>();
+			reward.cash = 50;
+			reward.threat = 250;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
+			turret.AddComponent<AITower>();
+			turret.AddComponent<BuildingMetaGame_TowerROF>();
+			Weapon towerGun = Mount(gun, turret.transform, new Vector3(0, 0, 4)).GetComponent<Weapon>();
+			towerGun.rate = 0.5f;
+			towerGun.accuracy = 3f;
+			towerGun.clipSize = towerGun.maxClipSize = 10;
+			towerGun.reloadRate = 3f;
 		});
 	}
 
@@ -247,15 +258,36 @@ static class Assets {
 		});
 	}
 
-	static GameObject PatrolZone() {
-		return Engine.BuildPrefab("PatrolZone", go => go.AddComponent<PatrolZone>());
+	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it.</summary>
+	static GameObject PatrolZone(EnemyDescription fighter) {
+		return Engine.BuildPrefab("PatrolZone", go => {
+			go.AddComponent<PatrolZone>();
+			WingmanSpawner patrol = Child("Patrol", go).AddComponent<WingmanSpawner>();
+			patrol.team = 2;
+			patrol.descriptions = new[] { fighter };
+		});
 	}
 
-	/// <summary>An enemy fighter: the aircraft with its AI pilot, gun mounted.</summary>
-	static GameObject EnemyFighter() {
+	/// <summary>An enemy fighter: the aircraft with its AI pilot, the gun on both hardpoints, a
+	/// threat reward.</summary>
+	static GameObject EnemyFighter(GameObject gun) {
 		GameObject fighter = Aero("EnemyFighter", "MiG", "Bandit", 80, 5000, 25, 0.25f, 2, 1);
 		fighter.AddComponent<AIFlyer>();
+		fighter.GetComponent<Destroyable>().isAirTarget = true;
+		KillReward reward = fighter.AddComponent<KillReward>();
+		reward.cash = 100;
+		reward.threat = 250;
+		foreach (Transform hardpoint in fighter.transform.Find("primary")) Mount(gun, hardpoint, new Vector3(0, 0, 3));
 		return fighter;
+	}
+
+	/// <summary>A copy of the item on the hardpoint, named as the item (as WeaponSpawner mounts it).</summary>
+	static GameObject Mount(GameObject item, Transform hardpoint, Vector3 position) {
+		GameObject mounted = Object.Instantiate(item, hardpoint);
+		mounted.name = item.name;
+		mounted.transform.localPosition = position;
+		mounted.SetActive(true);
+		return mounted;
 	}
 
 	/// <summary>A wing of three fighters (WingmanSpawner).</summary>

@@ -333,6 +333,11 @@ static class Scenes {
 		director.tweenTexts = new[] { tween };
 		director.scoreDisplays = new Transform[0];
 		director.debriefing = Obj("Debriefing", directorObject.transform, false).transform;
+		// Reinforcements: a patrol each maxSpawnInterval at threat level 1, four times as often at the top level.
+		ReinforcementSpawner reinforcements = directorObject.AddComponent<ReinforcementSpawner>();
+		reinforcements.intervalMultiplierPerThreatLevel = new AnimationCurve(new Keyframe(1, 1), new Keyframe(5, 0.25f));
+		reinforcements.levelGainText = Mesh("ThreatLevelUp", directorObject.transform, "THREAT LEVEL UP").transform;
+		reinforcements.levelGainText.gameObject.SetActive(false);
 
 		// Player 1's controls: they ride in the fighter once it is launched.
 		GameObject controlsObject = Obj("Controls");

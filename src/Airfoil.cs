@@ -15,6 +15,12 @@ public class Airfoil : MonoBehaviour
 	public float throttleChangeSpeed = 0.5f;
 	public float throttleYprScalar;
 	public Vector3 yprSpeed;
+	/// <summary>
+	/// The yaw, pitch and roll asked of the craft this step, -1 to 1 each in yprSpeed's order:
+	/// positive yaw turns right, positive pitch raises the nose, positive roll rolls right. The
+	/// player's FlightController (or an AI pilot) sets it.
+	/// </summary>
+	public Vector3 steer;
 
 	public Transform afterburnerTrail;
 	public AudioSource engineAudio;

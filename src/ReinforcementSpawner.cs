@@ -96,7 +96,7 @@ public class ReinforcementSpawner : MonoBehaviour {
 		levelGainText.gameObject.SetActive(false);
 	}
 
-	void OnPlayerLanded(Transform wut) {
+	void OnPlayerIsLanding() {
 		AddThreat((int)(threatOnLanding * 1.0f));
 	}
 
@@ -110,6 +110,13 @@ public class ReinforcementSpawner : MonoBehaviour {
 	}
 
 	void Update () {
+		// Each timePerThreatLevel seconds in flight adds a level's worth of threat.
+		if (Director.Instance.player == null) {
+			lastThreatIncrease = Time.time;
+		} else if (Time.time - lastThreatIncrease >= timePerThreatLevel) {
+			lastThreatIncrease = Time.time;
+			AddThreat((int)scorePerThreatLevel);
+		}
 		threatLevel = Mathf.Clamp(threatLevel, 0, maxThreatLevel);
 
 		if (threatLevel > 0 && Director.Instance.player != null) {
@@ -159,8 +166,11 @@ public class ReinforcementSpawner : MonoBehaviour {
 	}
 
 	Fighter PickPlayer() {
-		// The int Range excludes the upper bound, so any player index can be picked.
-		int rnd = UnityEngine.Random.Range(0, Director.Instance.players.Length);
-		return Director.Instance.players[rnd];
+		// Only the players in flight; the int Range excludes the upper bound, so any of them can be picked.
+		List<Fighter> flying = new List<Fighter>();
+		foreach (Fighter f in Director.Instance.players) {
+			if (f != null) flying.Add(f);
+		}
+		return flying.Count > 0 ? flying[UnityEngine.Random.Range(0, flying.Count)] : null;
 	}
 }

@@ -5,11 +5,16 @@ namespace UnityEngine {
 	[Serializable]
 	public struct Keyframe {
 		public float time, value, inTangent, outTangent;
+
+		public Keyframe(float time, float value) : this() { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
 	public class AnimationCurve {
 		Keyframe[] m_Keys;
+
+		public AnimationCurve() { m_Keys = new Keyframe[0]; }
+		public AnimationCurve(params Keyframe[] keys) { m_Keys = keys; }
 
 		public float Evaluate(float time) {
 			Keyframe[] k = m_Keys;
