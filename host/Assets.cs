@@ -22,14 +22,18 @@ static class Assets {
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500));
+			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500),
+				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
 			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 300, 3000, GuidanceAspect.Air));
 			GameObject bomb = Weapon("Bomb", "BMB", "Iron bomb", AircraftSlot.SecondaryWeapon, 4, 0, false, Bullet("BombBody", 400, 0, 0));
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
 			gs.startingSkinPrefabs = new List<GameObject> { grey, sand };
+			gs.defaultDeathFX = DeathFX = new DeathFXSettings { boomPrefab = Effect("Boom", false), trailPrefab = Effect("SmokeTrail", true) };
 			gs.startingAeros = new List<GameObject> {
-				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2),
+				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
+				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
+					go => Levels(go.AddComponent<AeroUpgrader>(), "Aeroplane_rogue", 150, 300).aeroUpgradeStats = new List<AeroData> { new AeroData { hitPoints = 20, maxThrust = 500 }, new AeroData { hitPoints = 30, maxThrust = 500 } }),
 				Aero("Hawk", "A-2", "Hawk", 160, 4500, 20, 0.2f, 8, 3),
 			};
 			foreach (GameObject aero in gs.startingAeros) Engine.RegisterResource("Aeroplane/" + aero.name, aero);
@@ -39,7 +43,7 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
-			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 600, 800)));
+			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 15000, 800)));
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
 			FighterDescription = Enemy("fighter", EnemyFighter(gun), true, 1);
@@ -57,7 +61,30 @@ static class Assets {
 			gs.islandNamesFilePerBiome = new[] { Text("island_names_blue"), Text("island_names_arid"), Text("island_names_snow") };
 			gs.operationAdjectivesFile = Text("operation_adjectives");
 			gs.operationNounsFile = Text("operation_nouns");
+			gs.baseAeroPrefab = BaseAeroPrefab();
+			gs.baseSkinPrefab = BaseSkinPrefab();
+			gs.flightModel = FlightModel();
 		});
+	}
+
+	static DeathFXSettings DeathFX;
+
+	/// <summary>A blank particle effect that removes itself (a boom) or lasts until released (a trail).</summary>
+	static GameObject Effect(string name, bool loop) {
+		return Engine.BuildPrefab(name, go => {
+			go.AddComponent<ParticleSystem>().loop = loop;
+			go.AddComponent<ParticleAutodestruct>();
+		});
+	}
+
+	/// <summary>Lift rises with the angle of attack (0.1 a degree at first) to its best at 15°,
+	/// falls off past it and is gone side-on; the drag holds a 6000-thrust craft at full throttle
+	/// near 200.</summary>
+	static FlightModelSettings FlightModel() {
+		FlightModelSettings model = new FlightModelSettings();
+		model.dragCoefficient = 0.15f;
+		model.liftCoefficient = new AnimationCurve(new Keyframe(0, 0, 0.1f, 0.1f), new Keyframe(15, 1.2f), new Keyframe(40, 0.8f), new Keyframe(90, 0));
+		return model;
 	}
 
 	static TextAsset Text(string name) {
@@ -92,16 +119,21 @@ static class Assets {
 
 	/// <summary>An aircraft: its flight model, hit points, chassis limits, the five weapon groups
 	/// (primary with two hardpoints) and a collider.</summary>
-	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics) {
+	static GameObject Aero(string name, string shortName, string fullName, int hitPoints, float thrust, float ypr, float throttleSpeed, int payload, int avionics, System.Action<GameObject> more = null) {
 		return Engine.BuildPrefab(name, go => {
-			go.AddComponent<Rigidbody>();
+			go.AddComponent<Rigidbody>().mass = 100f;
 			go.AddComponent<SphereCollider>().radius = 2f;
 			Airfoil airfoil = go.AddComponent<Airfoil>();
 			airfoil.maxThrust = thrust;
+			airfoil.maxSpeed = thrust / 30f;
+			airfoil.stallAirspeed = 30f;
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			airfoil.afterburnerTrail = Child("afterburner", go).transform;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
 			go.AddComponent<Destroyable>().hitPoints = hitPoints;
-			go.AddComponent<Fighter>();
+			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
 			Describe(go, shortName, fullName);
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();
@@ -116,6 +148,7 @@ static class Assets {
 			Child("gun_left", spawner.weaponGroups[0].root.gameObject).transform.localPosition = new Vector3(-1, 0, 1);
 			Child("gun_right", spawner.weaponGroups[0].root.gameObject).transform.localPosition = new Vector3(1, 0, 1);
 			Graphics(go);
+			if (more != null) more(go);
 		});
 	}
 
@@ -140,7 +173,7 @@ static class Assets {
 	}
 
 	/// <summary>A loadout item that fires its bullet.</summary>
-	static GameObject Weapon(string name, string shortName, string fullName, AircraftSlot slot, int payload, int avionics, bool isGun, GameObject bullet) {
+	static GameObject Weapon(string name, string shortName, string fullName, AircraftSlot slot, int payload, int avionics, bool isGun, GameObject bullet, System.Action<GameObject> more = null) {
 		return Engine.BuildPrefab(name, go => {
 			AircraftItem item = go.AddComponent<AircraftItem>();
 			item.slot = slot;
@@ -155,7 +188,15 @@ static class Assets {
 			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
 			Describe(go, shortName, fullName);
 			Graphics(go);
+			if (more != null) more(go);
 		});
+	}
+
+	/// <summary>The levels on sale in the aerolab: saved under the key, each past level 1 at its cost.</summary>
+	static T Levels<T>(T upgrader, string key, params int[] costs) where T : Upgrader {
+		upgrader.upgradePrefabKey = key;
+		upgrader.upgradeCosts = new List<int>(costs);
+		return upgrader;
 	}
 
 	/// <summary>A skin: its body material on graphics, its decal material on graphics/decals.</summary>
@@ -226,7 +267,7 @@ static class Assets {
 			turret.AddComponent<Destroyable>().hitPoints = 150;
 			KillReward reward = turret.AddComponent<KillReward>();
 			reward.cash = 50;
-			reward.threat = 250;
+			reward.threat = 500;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
 			turret.AddComponent<AITower>();
@@ -258,11 +299,14 @@ static class Assets {
 		});
 	}
 
-	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it.</summary>
+	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it; the
+	/// fighter starts 100 above the zone, clear of the sea.</summary>
 	static GameObject PatrolZone(EnemyDescription fighter) {
 		return Engine.BuildPrefab("PatrolZone", go => {
 			go.AddComponent<PatrolZone>();
-			WingmanSpawner patrol = Child("Patrol", go).AddComponent<WingmanSpawner>();
+			GameObject spawner = Child("Patrol", go);
+			spawner.transform.localPosition = new Vector3(0, 100, 0);
+			WingmanSpawner patrol = spawner.AddComponent<WingmanSpawner>();
 			patrol.team = 2;
 			patrol.descriptions = new[] { fighter };
 		});
@@ -329,6 +373,43 @@ static class Assets {
 			string[] keys = System.Enum.GetNames(typeof(GUIAudioKey));
 			audio.sounds = new AudioClip[keys.Length];
 			for (int i = 0; i < keys.Length; i++) audio.sounds[i] = AudioClip.Create(keys[i], 4410, 1, 44100, false);
+		});
+	}
+
+	/// <summary>The aircraft a mod's aero.json is built on: the components ModLoader.LoadAeroFile
+	/// fills (flight model with its two engine sounds, hit points, chassis, five weapon groups). It
+	/// has no children: the file's graphics and hardpoints take their places.</summary>
+	static GameObject BaseAeroPrefab() {
+		return Engine.BuildPrefab("Aeroplane_base", go => {
+			go.AddComponent<Rigidbody>().mass = 100f;
+			go.AddComponent<SphereCollider>().radius = 2f;
+			go.AddComponent<LockOn>();
+			go.AddComponent<Description>();
+			go.AddComponent<Destroyable>();
+			Airfoil airfoil = go.AddComponent<Airfoil>();
+			airfoil.engineAudio = go.AddComponent<AudioSource>();
+			airfoil.engineAudioHigh = go.AddComponent<AudioSource>();
+			go.AddComponent<Fighter>();
+			go.AddComponent<LoadoutChassis>();
+			go.AddComponent<AeroUpgrader>();
+			WeaponSpawner spawner = go.AddComponent<WeaponSpawner>();
+			spawner.weaponGroups = new WeaponGroupData[5];
+			for (int i = 0; i < spawner.weaponGroups.Length; i++) spawner.weaponGroups[i] = new WeaponGroupData();
+		});
+	}
+
+	/// <summary>The skin item a mod's PNG is painted on: "graphics" takes the texture, "decals" the
+	/// _DECAL image.</summary>
+	static GameObject BaseSkinPrefab() {
+		return Engine.BuildPrefab("Skin_base", go => {
+			go.AddComponent<Description>();
+			go.AddComponent<AircraftItem>().slot = AircraftSlot.Skin;
+			foreach (string part in new[] { "graphics", "decals" }) {
+				GameObject child = new GameObject(part);
+				child.transform.SetParent(go.transform, false);
+				child.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+				child.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("skin"));
+			}
 		});
 	}
 }

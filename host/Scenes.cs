@@ -17,6 +17,8 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
+		// GameSettings.FatalError's stop: the build's last scene, only a camera.
+		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
 
 	static GameObject Obj(string name, Transform parent = null, bool active = true) {
@@ -257,11 +259,19 @@ static class Scenes {
 		// The player's carrier, moved along the south shore by SiteRenderer.
 		GameObject carrier = Obj("Carrier");
 		carrier.AddComponent<AirbaseLanding>();
+		SphereCollider landingZone = carrier.AddComponent<SphereCollider>();
+		landingZone.isTrigger = true;
+		landingZone.radius = 150f;
 		Blank("graphics", carrier.transform);
 		GameObject spawn = Obj("SpawnPoint", carrier.transform);
 		spawn.tag = "Respawn";
 		spawn.transform.localPosition = new Vector3(0, 20, 0);
 		spawn.AddComponent<PlayerSpawnPoint>();
+
+		// The ground and the sea's surface, flat at y = 0 (the hex terrain's pieces are art).
+		UnityEngine.Mesh flat = new UnityEngine.Mesh();
+		flat.bounds = new Bounds(new Vector3(1000, -10, 1000), new Vector3(20000, 20, 20000));
+		Obj("Ground").AddComponent<MeshCollider>().sharedMesh = flat;
 
 		GameObject island = Obj("Island");
 		SkyRogueContinentGenerator continent = island.AddComponent<SkyRogueContinentGenerator>();
@@ -321,6 +331,7 @@ static class Scenes {
 		GameObject directorObject = Obj("Director");
 		Director director = directorObject.AddComponent<Director>();
 		directorObject.AddComponent<AchievementTracker>();
+		directorObject.AddComponent<SkyRoguePlayer>().pausedScreen = Obj("Paused", directorObject.transform, false).transform;
 		director.freeFlight = hangar;
 		GameObject white = Obj("WhiteIn", directorObject.transform, false);
 		white.AddComponent<Image>();
@@ -343,6 +354,7 @@ static class Scenes {
 		GameObject controlsObject = Obj("Controls");
 		FlightController controls = controlsObject.AddComponent<FlightController>();
 		controls.flightCamera = flightCamera;
+		controlsObject.AddComponent<LockedMouse>();
 		PlayerControls playerControls = controlsObject.AddComponent<PlayerControls>();
 		playerControls.pausedScreen = Obj("Paused", controlsObject.transform, false).transform;
 		GameObject map = Obj("Minimap", controlsObject.transform, false);
@@ -355,7 +367,7 @@ static class Scenes {
 			go.AddComponent<MeshFilter>().sharedMesh = new UnityEngine.Mesh();
 			go.AddComponent<MeshRenderer>();
 		});
-		controlsObject.AddComponent<WeaponsController>();
+		controlsObject.AddComponent<WeaponsController>().gunsight = Obj("Gunsight", controlsObject.transform, false).transform;
 		controlsObject.AddComponent<InteractController>();
 		Hud(controlsObject, flightCamera);
 		director.playerControls = new[] { controls };
@@ -384,9 +396,15 @@ static class Scenes {
 		foreach (string name in new[] { "indicator_speed", "indicator_attitude", "indicator_horizon", "indicator_throttle", "indicator_ceiling", "indicator_stall", "indicator_incoming", "indicator_lockonwarning", "indicator_divewarning", "bar_hitpoints", "bar_fuel", "reticle_flightassist", "flightassist_active", "TrackCamera" }) {
 			Obj(name, template.transform);
 		}
-		foreach (string name in new[] { "aero_name", "airspeed", "altitude", "weapon_shortName", "weapon_ammo", "special_name", "scrap_up", "tech_up" }) {
+		foreach (string name in new[] { "aero_name", "airspeed", "altitude", "weapon_shortName", "weapon_ammo", "weapon_upgrade", "special_name", "scrap_up", "tech_up" }) {
 			Mesh(name, template.transform);
 		}
+		Mesh("throttle", template.transform);
+		Mesh("heading", template.transform);
+		Mesh("text", template.transform.Find("indicator_stall"), "STALL");
+		Mesh("text", template.transform.Find("indicator_divewarning"), "PULL UP");
+		telemetry.compassBlipPrefab = Engine.BuildPrefab("CompassBlip", null);
+		telemetry.compassBlipTargetPrefab = Engine.BuildPrefab("CompassBlipTarget", null);
 		GameObject arrow = Obj("indicator_targetDirection", template.transform);
 		arrow.AddComponent<GUITemplate>();
 		Mesh("Name", arrow.transform);
@@ -408,8 +426,32 @@ static class Scenes {
 		Obj("reticle_lockon", reticles.transform).AddComponent<WorldToScreen>();
 	}
 
-	/// <summary>The campaign hub: the main panel (mission briefing, the way into the hangar) and
-	/// the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList).</summary>
+	/// <summary>The aerolab panel: its WorkshopChooser (focused with the panel) shows each weapon's
+	/// and aircraft's stats, next level's stats and cost, a "Mk" label on upgraded ones; its submit
+	/// buys the next level, its cancel goes back to the hub.</summary>
+	static Transform Aerolab(Transform root) {
+		GameObject panel = Obj("Aerolab", root, false);
+		panel.AddComponent<AudioSource>();
+		WorkshopChooser workshop = panel.AddComponent<WorkshopChooser>();
+		workshop.parentMenu = root;
+		workshop.moveSound = Clip("move");
+		workshop.unlockSound = Clip("unlock");
+		workshop.pivot = Obj("Pivot", panel.transform).transform;
+		workshop.arrows = new Transform[0];
+		workshop.choicePrefabs = new List<GameObject>();
+		workshop.visualLabelPrefab = Engine.BuildPrefab("MkLabel", go => Mesh("Text", go.transform));
+		workshop.label_name = Mesh("Name", panel.transform);
+		workshop.label_loadoutStats = Mesh("LoadoutStats", panel.transform);
+		workshop.label_stats = Mesh("Stats", panel.transform);
+		workshop.label_upgradeStats = Mesh("UpgradeStats", panel.transform);
+		workshop.label_cost = Mesh("Cost", panel.transform);
+		workshop.label_player_scrap = Mesh("Scrap", panel.transform);
+		return panel.transform;
+	}
+
+	/// <summary>The campaign hub: the main panel (mission briefing, the ways into the hangar and the
+	/// aerolab), the loadout panel (FighterChooser above the GUISlotAssigner's slots, in a MenuList)
+	/// and the aerolab panel.</summary>
 	static void Hangar(FlightController controls) {
 		GameObject root = Obj("CampaignMenu");
 		CampaignMenu menu = root.AddComponent<CampaignMenu>();
@@ -420,12 +462,13 @@ static class Scenes {
 		MenuController mainController = Menu(main);
 		GameObject hangarEntry = Label("Hangar", mainController.root, "Hangar").gameObject;
 		hangarEntry.AddComponent<Button>().onClick.AddListener(() => menu.OnOpenMenu("Loadout"));
+		Label("Aerolab", mainController.root, "Aerolab").gameObject.AddComponent<Button>().onClick.AddListener(() => menu.OnOpenMenu("Aerolab"));
 		menu.missionInfo = Obj("Mission", main.transform).AddComponent<GUITemplate>();
 		foreach (string binding in new[] { "island", "operation", "objective" }) Mesh(binding, menu.missionInfo.transform);
 
 		GameObject loadout = Obj("Loadout", root.transform, false);
 		menu.loadoutMenu = loadout.transform;
-		menu.aerolabMenu = Obj("Aerolab", root.transform, false).transform;
+		menu.aerolabMenu = Aerolab(root.transform);
 		MenuList list = loadout.AddComponent<MenuList>();
 		loadout.AddComponent<AudioSource>();
 		list.moveSound = Clip("move");

@@ -5,10 +5,10 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 public class CampaignTests {
-	/// <summary>The flight model (issue 11) and Weapon.Fire (issue 12) still throw in these; nothing else may.</summary>
-	static readonly string[] pending = { "FlightController.Update", "FlightCamera.FollowPuppet", "Airfoil.FixedUpdate", "Weapon.Fire" };
+	/// <summary>Weapon.Fire (issue 12) still throws; nothing else may.</summary>
+	static readonly string[] pending = { "Weapon.Fire" };
 
-	static void NothingElseThrows(string output) {
+	internal static void NothingElseThrows(string output) {
 		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
 			Assert.Contains(m.Groups[1].Value, pending);
 		}
@@ -16,7 +16,7 @@ public class CampaignTests {
 
 	/// <summary>A folder past the language menu and the tutorial, with island <paramref name="island"/>
 	/// reached and, when given, a command-centre mission of that seed.</summary>
-	static string Folder(int island, int? seed = null) {
+	internal static string Folder(int island, int? seed = null) {
 		string dir = HostRun.NewFolder();
 		string save = Path.Combine(dir, "Save");
 		Directory.CreateDirectory(save);
