@@ -17,14 +17,15 @@ static class Assets {
 	/// loads an asset) and the prefabs it refers to.</summary>
 	public static void Register() {
 		Engine.LoadAsset<GameSettings>("GameSettings", gs => {
-			gs.mixer = new AudioMixer();
+			gs.mixer = new AudioMixer("Flight", "Combat", "Transition");
 			gs.gameLevelPrefab = GameLevelPrefab();
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
-			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 600, 1500),
+			gs.aeroDodgePrefab = AeroDodge();
+			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 15000, 1500),
 				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
-			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 300, 3000, GuidanceAspect.Air));
+			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 10000, 3000, GuidanceAspect.Air));
 			GameObject bomb = Weapon("Bomb", "BMB", "Iron bomb", AircraftSlot.SecondaryWeapon, 4, 0, false, Bullet("BombBody", 400, 0, 0));
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
 			GameObject grey = Skin("Skin_Grey", "Grey", new Color(0.5f, 0.5f, 0.5f, 1f)), sand = Skin("Skin_Sand", "Sand", Color.yellow);
@@ -41,6 +42,9 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
+			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000, GuidanceAspect.Ground)));
+			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
+			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
 			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 15000, 800)));
@@ -48,6 +52,8 @@ static class Assets {
 			TreesPrefab = Trees();
 			FighterDescription = Enemy("fighter", EnemyFighter(gun), true, 1);
 			PatrolZonePrefab = PatrolZone(FighterDescription);
+			// The buildings a custom mission's file places by resource name (SpawnType.ModPrefab).
+			foreach (GameObject building in new[] { CommandCenterPrefab, AirbasePrefab, TowerPrefab }) Engine.RegisterResource("ModPrefabs/Buildings/" + building.name, building);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
 				Enemy("command_center", CommandCenterPrefab, false, 1),
@@ -132,9 +138,12 @@ static class Assets {
 			airfoil.afterburnerTrail = Child("afterburner", go).transform;
 			airfoil.yprSpeed = new Vector3(ypr, ypr * 0.5f, ypr * 2f);
 			airfoil.throttleChangeSpeed = throttleSpeed;
-			go.AddComponent<Destroyable>().hitPoints = hitPoints;
+			Destroyable destroyable = go.AddComponent<Destroyable>();
+			destroyable.hitPoints = hitPoints;
+			destroyable.isAirTarget = true;
 			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
+			HealthBarOf(go);
 			Describe(go, shortName, fullName);
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();
 			chassis.basePayload = payload;
@@ -155,13 +164,19 @@ static class Assets {
 	static GameObject Bullet(string name, int damage, float speed, float range, GuidanceAspect aspect = GuidanceAspect.None) {
 		return Engine.BuildPrefab(name, go => {
 			go.tag = "Bullet";
-			go.AddComponent<Rigidbody>();
-			go.AddComponent<SphereCollider>();
+			// Only bombs fall (Bullet.isBomb: no speed, gravity).
+			go.AddComponent<Rigidbody>().useGravity = speed == 0;
+			go.AddComponent<SphereCollider>().isTrigger = true;
 			Bullet bullet = go.AddComponent<Bullet>();
 			bullet.damage = damage;
 			bullet.speed = speed;
 			bullet.range = range;
 			bullet.boomPrefab = Engine.BuildPrefab(name + "Boom", null);
+			if (speed == 0) {
+				BulletAOE blast = go.AddComponent<BulletAOE>();
+				blast.damage = damage;
+				blast.radius = 30f;
+			}
 			if (aspect != GuidanceAspect.None) {
 				GuidedMissile guided = go.AddComponent<GuidedMissile>();
 				guided.guidance = GuidanceMethod.FireAndForget;
@@ -183,9 +198,12 @@ static class Assets {
 			weapon.bulletPrefab = bullet;
 			weapon.isGun = isGun;
 			weapon.rate = isGun ? 0.1f : 1f;
-			weapon.accuracy = isGun ? 2f : 0f;
+			weapon.accuracy = isGun ? 0.5f : 0f;
 			weapon.reloadRate = isGun ? 0f : 5f;
 			weapon.clipSize = weapon.maxClipSize = isGun ? -1 : 2;
+			weapon.ammo = isGun ? 400 : 4;
+			// Bullets leave ahead of the aircraft's collider, bombs below it.
+			Child("muzzle", go).transform.localPosition = bullet.GetComponent<Bullet>().speed == 0 ? new Vector3(0, -3, 0) : new Vector3(0, 0, 3);
 			Describe(go, shortName, fullName);
 			Graphics(go);
 			if (more != null) more(go);
@@ -232,15 +250,51 @@ static class Assets {
 			reward.techPoints = 1;
 			Describe(go, shortName, name);
 			Graphics(go);
+			Wreckage(go);
 			if (more != null) more(go);
 		});
 	}
 
-	/// <summary>Blank textures; the palette holds sunlight, ambient, fog and cloud colours.</summary>
+	/// <summary>What a target shows of its hit points (HealthBar, a sprite per fifth) and leaves
+	/// when it dies (its boom, and more booms around it: BoomSpawner).</summary>
+	static void Wreckage(GameObject go) {
+		go.GetComponent<Destroyable>().boom = DeathFX.boomPrefab;
+		BoomSpawner booms = go.AddComponent<BoomSpawner>();
+		booms.prefab = DeathFX.boomPrefab;
+		booms.boomAreaRadius = 5f;
+		booms.boomCount = 3;
+		HealthBarOf(go);
+	}
+
+	/// <summary>What a target or an aircraft shows of its hit points (HealthBar): a sprite per
+	/// fifth, none at full health.</summary>
+	static void HealthBarOf(GameObject go) {
+		GameObject bar = Child("HealthBar", go);
+		HealthBar health = bar.AddComponent<HealthBar>();
+		health.image = bar.AddComponent<Image>();
+		health.destroyable = go.GetComponent<Destroyable>();
+		health.barTextures = new Sprite[5];
+		for (int i = 0; i < 5; i++) health.barTextures[i] = new Sprite { name = "health " + (i + 1) + "/5" };
+	}
+
+	/// <summary>The dodge every aircraft gets (Fighter adds it): two charges, one back every 3 s.</summary>
+	static GameObject AeroDodge() {
+		return Engine.BuildPrefab("AeroDodge", go => {
+			AeroDodge dodge = go.AddComponent<AeroDodge>();
+			dodge.maxAmmo = dodge.ammo = 2;
+			dodge.rate = 3f;
+			Graphics(go);
+		});
+	}
+
+	/// <summary>A built-in environment (Resources "Environments"): its palette (sunlight, ambient,
+	/// fog and cloud colours) from Resources/Environments/NAME/environment.png when shipped, else
+	/// blank like its other textures.</summary>
 	static EnvironmentSettings Environment(string name) {
 		return Engine.LoadAsset<EnvironmentSettings>(name, e => {
+			Engine.RegisterResource("Environments/" + name, e);
 			e.environmentName = name;
-			e.environmentPalette = new Texture2D(1, 4);
+			e.environmentPalette = Resources.Load<Texture2D>("Environments/" + name + "/environment") ?? new Texture2D(1, 4);
 			e.groundPalette = new Texture2D(4, 4);
 			e.groundPalette.name = name + "_ground";
 			e.skyboxTexture = new Texture2D(1, 1);
@@ -267,12 +321,14 @@ static class Assets {
 			turret.AddComponent<Destroyable>().hitPoints = 150;
 			KillReward reward = turret.AddComponent<KillReward>();
 			reward.cash = 50;
+			reward.techPoints = 1;
 			reward.threat = 500;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
+			Wreckage(turret);
 			turret.AddComponent<AITower>();
 			turret.AddComponent<BuildingMetaGame_TowerROF>();
-			Weapon towerGun = Mount(gun, turret.transform, new Vector3(0, 0, 4)).GetComponent<Weapon>();
+			Weapon towerGun = Mount(gun, turret.transform, new Vector3(0, 0, 1)).GetComponent<Weapon>();
 			towerGun.rate = 0.5f;
 			towerGun.accuracy = 3f;
 			towerGun.clipSize = towerGun.maxClipSize = 10;
@@ -299,6 +355,12 @@ static class Assets {
 		});
 	}
 
+	/// <summary>A research (Resources/Techs) that unlocks the prefab.</summary>
+	static GameObject Tech(string name, GameObject prefab) {
+		Engine.RegisterResource("Techs/" + name, Engine.LoadAsset<Tech>(name, t => t.prefab = prefab));
+		return prefab;
+	}
+
 	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it; the
 	/// fighter starts 100 above the zone, clear of the sea.</summary>
 	static GameObject PatrolZone(EnemyDescription fighter) {
@@ -317,11 +379,10 @@ static class Assets {
 	static GameObject EnemyFighter(GameObject gun) {
 		GameObject fighter = Aero("EnemyFighter", "MiG", "Bandit", 80, 5000, 25, 0.25f, 2, 1);
 		fighter.AddComponent<AIFlyer>();
-		fighter.GetComponent<Destroyable>().isAirTarget = true;
 		KillReward reward = fighter.AddComponent<KillReward>();
 		reward.cash = 100;
 		reward.threat = 250;
-		foreach (Transform hardpoint in fighter.transform.Find("primary")) Mount(gun, hardpoint, new Vector3(0, 0, 3));
+		foreach (Transform hardpoint in fighter.transform.Find("primary")) Mount(gun, hardpoint, Vector3.zero);
 		return fighter;
 	}
 

@@ -1,5 +1,5 @@
 // The host's session: registers the game's assets and scenes, loads scene 0 and runs the typed
-// commands (wait, press, hold, release, axis, key, mouse, click, drag, screen, scene, quit) against the engine stand-in.
+// commands (wait, press, hold, release, axis, key, mouse, click, drag, message, screen, scene, quit) against the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +17,7 @@ public class GameHost {
 	public GameHost(string dir, TextWriter output) {
 		this.dir = Path.GetFullPath(dir);
 		this.output = output;
+		Hearing.Attach(output);
 	}
 
 	/// <summary>Points the data folder at the session's folder, registers assets and scenes, loads
@@ -76,6 +77,9 @@ public class GameHost {
 			int cut = rest.LastIndexOf(' ');
 			Drag(rest.Substring(0, cut), float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
 			break;
+		case "message":
+			Message(words);
+			break;
 		case "screen":
 			foreach (string text in Screen()) output.WriteLine(text);
 			break;
@@ -97,7 +101,7 @@ public class GameHost {
 	}
 
 	/// <summary>Every active text with its object's path (a control that takes no input is marked
-	/// greyed out), then the texts the immediate-mode GUI drew.</summary>
+	/// greyed out; an image shows its sprite's name), then the texts the immediate-mode GUI drew.</summary>
 	public static List<string> Screen() {
 		List<string> lines = new List<string>();
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
@@ -130,7 +134,28 @@ public class GameHost {
 		if (mesh != null) return mesh.text;
 		GUIText guiText = go.GetComponent<GUIText>();
 		if (guiText != null && guiText.enabled) return guiText.text;
+		Image image = go.GetComponent<Image>();
+		if (image != null && image.enabled && image.sprite != null) return "[" + image.sprite.name + "]";
 		return null;
+	}
+
+	/// <summary>What a scene's UI message (UIButtonMessage) sends: the object with that path gets
+	/// METHOD, with the argument if one is given.</summary>
+	void Message(string[] words) {
+		GameObject target = null;
+		foreach (GameObject go in Engine.AllGameObjects(false)) {
+			if (words.Length > 2 && Engine.PathOf(go.transform) == words[1]) {
+				target = go;
+				break;
+			}
+		}
+		if (target == null) {
+			output.WriteLine("nothing to message: " + string.Join(" ", words, 1, words.Length - 1));
+			return;
+		}
+		if (words.Length > 3) target.SendMessage(words[2], words[3]);
+		else target.SendMessage(words[2]);
+		Engine.Step();
 	}
 
 	/// <summary>The pointer drags the handle of the slider with that path or label to the value.</summary>

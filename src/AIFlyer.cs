@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -37,8 +38,10 @@ public class AIFlyer : MonoBehaviour
 	Destroyable targetDestroyable;
 	Transform engaged;
 	bool firing;
+	readonly List<Transform> toFire = new List<Transform>();
 	PatrolZone zone;
 	Vector3 destination;
+	Vector3 home;
 	float nextSearch;
 
 	void Start() {
@@ -46,6 +49,7 @@ public class AIFlyer : MonoBehaviour
 		fighter = GetComponent<Fighter>();
 		destroyable = GetComponent<Destroyable>();
 		body = GetComponent<Rigidbody>();
+		home = transform.position;
 	}
 
 	/// <summary>
@@ -67,12 +71,14 @@ public class AIFlyer : MonoBehaviour
 			airfoil.throttle = Mathf.Clamp01(0.5f - ahead * 0.01f);
 			goal += escortTarget.forward * 100f;
 		} else {
-			if (!IsAlive()) {
+			// A target that is dead, or radar range away from home, is given up.
+			if (!IsAlive() || !NearHome(combatTarget)) {
 				combatTarget = null;
+				engaged = null;
 				if (Time.time >= nextSearch) {
 					nextSearch = Time.time + 0.5f;
 					Transform found = AI.GetClosestTarget(transform, destroyable.team, false, false);
-					if (found != null && fighter.CanDetect(found)) {
+					if (found != null && fighter.CanDetect(found) && NearHome(found)) {
 						combatTarget = found;
 					}
 				}
@@ -86,6 +92,26 @@ public class AIFlyer : MonoBehaviour
 		Steer(goal, minAltitude, false);
 	}
 
+	/// <summary>
+	/// Fires the groups the last physics step chose, in the frame as the player's trigger does, so
+	/// each shot starts before the physics meets it.
+	/// </summary>
+	void Update() {
+		foreach (Transform group in toFire) {
+			if (group != null) {
+				group.BroadcastMessage("Fire", SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		toFire.Clear();
+	}
+
+	/// <summary>
+	/// Within radar range of home: the patrol zone it joined, else where it started.
+	/// </summary>
+	bool NearHome(Transform t) {
+		return (t.position - home).sqrMagnitude <= fighter.radarRange * fighter.radarRange;
+	}
+
 	bool IsAlive() {
 		if (combatTarget == null) {
 			return false;
@@ -97,7 +123,7 @@ public class AIFlyer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tells the Director of a new fight, leads the target by the shots' flight time and fires
+	/// Logs a new fight, leads the target by the shots' flight time and fires
 	/// what bears on it; returns the aim point, or a point up and away when about to ram.
 	/// </summary>
 	Vector3 Engage() {
@@ -106,7 +132,6 @@ public class AIFlyer : MonoBehaviour
 			engaged = combatTarget;
 			firing = false;
 			fighter.guidedTarget = combatTarget;
-			Director.Instance.OnDanger(transform, combatTarget);
 			zone = null;
 			Debug.Log(name + " engages " + combatTarget.name + " at " + (int)to.magnitude + " m");
 		}
@@ -132,7 +157,7 @@ public class AIFlyer : MonoBehaviour
 					firing = true;
 					Debug.Log(name + " opens fire on " + combatTarget.name + " at " + (int)to.magnitude + " m");
 				}
-				info.weaponGroupRoot.BroadcastMessage("Fire", SendMessageOptions.DontRequireReceiver);
+				toFire.Add(info.weaponGroupRoot);
 			}
 		}
 		// Close behind its target, it matches the target's speed to hold its guns on it.
@@ -155,6 +180,7 @@ public class AIFlyer : MonoBehaviour
 				return transform.position + transform.forward * 100f;
 			}
 			zone.Register(destroyable);
+			home = zone.transform.position;
 			destination = zone.GetDestination();
 		}
 		if ((destination - transform.position).sqrMagnitude < 100f * 100f) {

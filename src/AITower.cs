@@ -31,7 +31,7 @@ public class AITower : MonoBehaviour
 
 	/// <summary>
 	/// While the turret lives, it turns toward its target and fires each weapon whose range
-	/// reaches it once the aim is on it. A new detection tells the Director.
+	/// reaches it once the aim is on it.
 	/// </summary>
 	void Update() {
 		if (self == null) {
@@ -39,11 +39,7 @@ public class AITower : MonoBehaviour
 		}
 		if (Time.time >= nextSearch) {
 			nextSearch = Time.time + searchInterval;
-			Transform old = target;
 			CheckForTarget();
-			if (target != null && target != old) {
-				Director.Instance.OnDanger(transform, target);
-			}
 		}
 		if (target == null) {
 			return;

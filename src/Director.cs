@@ -913,7 +913,7 @@ public class Director : MonoBehaviour
 	{
 		if (gameOver || player == null)
 		{
-			yield return null;
+			yield break;
 		}
 		
 		var controller = player.GetComponentInChildren<FlightController>();
@@ -921,6 +921,9 @@ public class Director : MonoBehaviour
 		
 		controller.flightCamera.SwitchCameraMode(EFlightCameraMode.FlyBy);
 		tweenTexts[playerIndex].Print(Localization.Get("you_died"), 0);
+		// The controls leave the wreck before its OnKill reaches them (WeaponsController.OnKill
+		// destroys its object), to fly the relaunched craft.
+		controller.transform.parent = null;
 		yield return new WaitForSeconds(3);
 		
 		LaunchPlayer(controller.playerNumber);
@@ -931,7 +934,7 @@ public class Director : MonoBehaviour
 	{
 		if (gameOver || player == null)
 		{
-			yield return null;
+			yield break;
 		}
 		
 		var controller = player.GetComponentInChildren<FlightController>();
@@ -1001,7 +1004,7 @@ public class Director : MonoBehaviour
 	{
 		if ( gameOver )
 		{
-			yield return null;
+			yield break;
 		}
 		
 		gameOver = true;

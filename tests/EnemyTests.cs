@@ -30,11 +30,12 @@ public class EnemyTests {
 	}
 
 	[Fact]
-	public void APatrolFighterClosesOnThePlayerAndShootsItUp() {
+	public void APatrolFighterClosesOnThePlayerAndShootsItDown() {
 		// Seed 7 keeps the towers out of range of the way north; the player eases off the throttle.
-		string output = Island(7, "wait 6.5", "axis Throttle -1", "wait 0.7", "axis Throttle 0", "wait 4.8", "screen");
+		string output = Island(7, "wait 6.5", "axis Throttle -1", "wait 0.7", "axis Throttle 0", "wait 12", "screen");
 		Assert.True(Distances(output, "EnemyFighter opens fire on Player").Min() < Distances(output, "EnemyFighter engages Player").Min());
-		Assert.Matches("Player/HealthBar: \\[health [1-4]/5\\]", output);
+		Assert.Contains("Bandit down! : Player", output);
+		Assert.Contains("Scoreboard/left/KilledBy: MiG", output);
 	}
 
 	[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 public class FlightTests {
 	/// <summary>From a folder past the tutorial on island 1 (seed 42): title → campaign → hangar → launch
 	/// of the default Falcon from the carrier; 7 s later the player has the controls.</summary>
-	static readonly string[] launch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
+	internal static readonly string[] launch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
 
 	static string Fly(params string[] commands) {
 		string dir = CampaignTests.Folder(1, 42);
@@ -41,7 +41,8 @@ public class FlightTests {
 
 	[Fact]
 	public void BelowTheStallSpeedTheWarningShowsAndTheCraftFalls() {
-		string output = Fly("axis Throttle -1", "axis Pitch 1", "wait 5", "axis Pitch 0", "wait 3", "screen", "scene",
+		// The island's enemies fire on the slow craft (issue 13): the cheat menu's God Mode keeps it flying.
+		string output = Fly("key F10", "click God Mode", "key F10", "axis Throttle -1", "axis Pitch 1", "wait 5", "axis Pitch 0", "wait 3", "screen", "scene",
 			"wait 3", "screen", "scene", "wait 3", "screen");
 		string[] screens = output.Split("scene 3 campaign");
 		int[] altitude = Readouts(output, "altitude");

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored (a change is logged); the mixer's one group is "Master".
+// Stand-in for UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed parameters are stored (a change is logged); the groups are "Master" and those named when the mixer is made.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio {
@@ -6,7 +6,11 @@ namespace UnityEngine.Audio {
 		readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 		internal readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
 
-		public AudioMixer() { groups.Add(new AudioMixerGroup { name = "Master", path = "Master" }); }
+		/// <summary>A mixer with its Master group and the named groups under it.</summary>
+		public AudioMixer(params string[] groupNames) {
+			groups.Add(new AudioMixerGroup { name = "Master", path = "Master" });
+			foreach (string name in groupNames) groups.Add(new AudioMixerGroup { name = name, path = "Master/" + name });
+		}
 
 		/// <summary>Stores the parameter; a change is logged, as nothing is heard.</summary>
 		public bool SetFloat(string name, float value) {
