@@ -91,7 +91,8 @@ public class IslandFlowTests {
 		string dir = Folder(10, 1);
 		File.WriteAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true,\"techNames\":[\"Rockets\"],\"itemNames\":{\"Rockets\":1}}");
 		File.WriteAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav"), "{\"currentLoadoutName\":\"Falcon\",\"loadouts\":{\"Falcon\":\"{\\\"aeroName\\\":\\\"Falcon\\\",\\\"slotPrefabNames\\\":[\\\"Gun\\\",\\\"Rockets\\\",null,null,null,\\\"Skin_Grey\\\",null]}\"}}");
-		string[] commands = hangarLaunch.Concat(new[] { "axis Throttle -1", "axis Yaw 1", "press Weapon2", "wait 0.1" })
+		// God Mode (the cheat menu) keeps the island's enemies (issue 13) from ending the flight.
+		string[] commands = hangarLaunch.Concat(new[] { "key F10", "click God Mode", "key F10", "axis Throttle -1", "axis Yaw 1", "press Weapon2", "wait 0.1" })
 			.Concat(Enumerable.Repeat(new[] { "press Target", "wait 0.2", "key LeftControl K" }, 14).SelectMany(c => c))
 			.Concat(new[] { "screen", "wait 4.6", "axis Yaw 0", "axis Throttle 1", "wait 0.2", "axis Throttle 0", "wait 16", "screen", "press UISubmit", "wait 2", "scene", "screen" }).ToArray();
 		string output = HostRun.Run(dir, commands);
