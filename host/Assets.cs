@@ -62,13 +62,13 @@ static class Assets {
 			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
-			TowerPrefab = Tower();
+			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 15000, 800)));
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
-			PatrolZonePrefab = PatrolZone();
+			FighterDescription = Enemy("fighter", EnemyFighter(gun), true, 1);
+			PatrolZonePrefab = PatrolZone(FighterDescription);
 			// The buildings a custom mission's file places by resource name (SpawnType.ModPrefab).
 			foreach (GameObject building in new[] { CommandCenterPrefab, AirbasePrefab, TowerPrefab }) Engine.RegisterResource("ModPrefabs/Buildings/" + building.name, building);
-			FighterDescription = Enemy("fighter", EnemyFighter(), true, 1);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
 				Enemy("command_center", CommandCenterPrefab, false, 1),
@@ -162,6 +162,7 @@ static class Assets {
 			go.AddComponent<AirfoilFX>();
 			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
+			HealthBarOf(go);
 			Describe(go, shortName, fullName);
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();
 			chassis.basePayload = payload;
@@ -283,6 +284,12 @@ static class Assets {
 		booms.prefab = DeathFX.boomPrefab;
 		booms.boomAreaRadius = 5f;
 		booms.boomCount = 3;
+		HealthBarOf(go);
+	}
+
+	/// <summary>What a target or an aircraft shows of its hit points (HealthBar): a sprite per
+	/// fifth, none at full health.</summary>
+	static void HealthBarOf(GameObject go) {
 		GameObject bar = Child("HealthBar", go);
 		HealthBar health = bar.AddComponent<HealthBar>();
 		health.image = bar.AddComponent<Image>();
@@ -328,8 +335,10 @@ static class Assets {
 
 	static GameObject Airbase() { return Building("Airbase", "AB", 600, 300, go => go.AddComponent<AirbaseSpawner>()); }
 
-	/// <summary>A tower on a land or a sea base; the base that fits stays (TowerBaseSpawner).</summary>
-	static GameObject Tower() {
+	/// <summary>A tower on a land or a sea base; the base that fits stays (TowerBaseSpawner). Its
+	/// turret aims and fires the gun (AITower); killing one slows every tower's reload
+	/// (BuildingMetaGame_TowerROF).</summary>
+	static GameObject Tower(GameObject gun) {
 		return Engine.BuildPrefab("Tower", go => {
 			TowerBaseSpawner bases = go.AddComponent<TowerBaseSpawner>();
 			bases.landBase = Child("landBase", go).transform;
@@ -342,9 +351,17 @@ static class Assets {
 			KillReward reward = turret.AddComponent<KillReward>();
 			reward.cash = 50;
 			reward.techPoints = 1;
+			reward.threat = 500;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
 			Wreckage(turret);
+			turret.AddComponent<AITower>();
+			turret.AddComponent<BuildingMetaGame_TowerROF>();
+			Weapon towerGun = Mount(gun, turret.transform, new Vector3(0, 0, 1)).GetComponent<Weapon>();
+			towerGun.rate = 0.5f;
+			towerGun.accuracy = 3f;
+			towerGun.clipSize = towerGun.maxClipSize = 10;
+			towerGun.reloadRate = 3f;
 		});
 	}
 
@@ -373,15 +390,38 @@ static class Assets {
 		return prefab;
 	}
 
-	static GameObject PatrolZone() {
-		return Engine.BuildPrefab("PatrolZone", go => go.AddComponent<PatrolZone>());
+	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it; the
+	/// fighter starts 100 above the zone, clear of the sea.</summary>
+	static GameObject PatrolZone(EnemyDescription fighter) {
+		return Engine.BuildPrefab("PatrolZone", go => {
+			go.AddComponent<PatrolZone>();
+			GameObject spawner = Child("Patrol", go);
+			spawner.transform.localPosition = new Vector3(0, 100, 0);
+			WingmanSpawner patrol = spawner.AddComponent<WingmanSpawner>();
+			patrol.team = 2;
+			patrol.descriptions = new[] { fighter };
+		});
 	}
 
-	/// <summary>An enemy fighter: the aircraft with its AI pilot, gun mounted.</summary>
-	static GameObject EnemyFighter() {
+	/// <summary>An enemy fighter: the aircraft with its AI pilot, the gun on both hardpoints, a
+	/// threat reward.</summary>
+	static GameObject EnemyFighter(GameObject gun) {
 		GameObject fighter = Aero("EnemyFighter", "MiG", "Bandit", 80, 5000, 25, 0.25f, 2, 1);
 		fighter.AddComponent<AIFlyer>();
+		KillReward reward = fighter.AddComponent<KillReward>();
+		reward.cash = 100;
+		reward.threat = 250;
+		foreach (Transform hardpoint in fighter.transform.Find("primary")) Mount(gun, hardpoint, Vector3.zero);
 		return fighter;
+	}
+
+	/// <summary>A copy of the item on the hardpoint, named as the item (as WeaponSpawner mounts it).</summary>
+	static GameObject Mount(GameObject item, Transform hardpoint, Vector3 position) {
+		GameObject mounted = Object.Instantiate(item, hardpoint);
+		mounted.name = item.name;
+		mounted.transform.localPosition = position;
+		mounted.SetActive(true);
+		return mounted;
 	}
 
 	/// <summary>A wing of three fighters (WingmanSpawner).</summary>

@@ -41,7 +41,8 @@ public class FlightTests {
 
 	[Fact]
 	public void BelowTheStallSpeedTheWarningShowsAndTheCraftFalls() {
-		string output = Fly("axis Throttle -1", "axis Pitch 1", "wait 5", "axis Pitch 0", "wait 3", "screen", "scene",
+		// The island's enemies fire on the slow craft (issue 13): the cheat menu's God Mode keeps it flying.
+		string output = Fly("key F10", "click God Mode", "key F10", "axis Throttle -1", "axis Pitch 1", "wait 5", "axis Pitch 0", "wait 3", "screen", "scene",
 			"wait 3", "screen", "scene", "wait 3", "screen");
 		string[] screens = output.Split("scene 3 campaign");
 		int[] altitude = Readouts(output, "altitude");
