@@ -244,7 +244,6 @@ public class Director : MonoBehaviour
 		// cooldown in UpdateDanger.
 		if (IsPlayer(attacker.gameObject) || IsPlayer(defender.gameObject))
 		{
-			dangerEndCooldown = 0f;
 			if (!isDanger)
 			{
 				isDanger = true;
@@ -280,11 +279,11 @@ public class Director : MonoBehaviour
 				List<Destroyable> detected = playerFighter.GetDetected (GuidanceAspect.Both);
 				if (detected.Count > 0)
 				{
-					dangerEndCooldown = 0f;
 					if (!isDanger)
 					{
 						isDanger = true;
 						Jukebox.Instance.OnDangerBegin();
+						dangerEndCooldown = 0f;
 					}
 				}
 				else if (isDanger && dangerEndCooldown <= 0)
