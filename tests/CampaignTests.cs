@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 public class CampaignTests {
-	/// <summary>The AI pilot (issue 13) still throws; nothing else may.</summary>
-	static readonly string[] pending = { "AIFlyer.FixedUpdate" };
+	/// <summary>Nothing on these paths may throw.</summary>
+	static readonly string[] pending = { };
 
 	internal static void NothingElseThrows(string output) {
 		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
