@@ -46,6 +46,9 @@ static class Assets {
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Primary] = gun;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = missile;
 			gs.defaultLoadout.slotPrefabs[(int)LoadoutSlots.Skin] = grey;
+			Tech("Rockets", Weapon("Rockets", "RKT", "Rocket pod", AircraftSlot.SecondaryWeapon, 2, 0, false, Bullet("Rocket", 100, 450, 2000, GuidanceAspect.Ground)));
+			GameObject swift = Tech("Swift", Aero("Swift", "S-3", "Swift", 90, 7000, 35, 0.3f, 4, 3));
+			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
 			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 600, 800)));
@@ -349,6 +352,12 @@ static class Assets {
 			trees.randomOffset = new Vector3(20, 0, 20);
 			trees.prefabs = new[] { Engine.BuildPrefab("Tree", tree => Graphics(tree)) };
 		});
+	}
+
+	/// <summary>A research (Resources/Techs) that unlocks the prefab.</summary>
+	static GameObject Tech(string name, GameObject prefab) {
+		Engine.RegisterResource("Techs/" + name, Engine.LoadAsset<Tech>(name, t => t.prefab = prefab));
+		return prefab;
 	}
 
 	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it.</summary>

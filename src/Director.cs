@@ -913,7 +913,7 @@ public class Director : MonoBehaviour
 	{
 		if (gameOver || player == null)
 		{
-			yield return null;
+			yield break;
 		}
 		
 		var controller = player.GetComponentInChildren<FlightController>();
@@ -931,7 +931,7 @@ public class Director : MonoBehaviour
 	{
 		if (gameOver || player == null)
 		{
-			yield return null;
+			yield break;
 		}
 		
 		var controller = player.GetComponentInChildren<FlightController>();
@@ -1001,7 +1001,7 @@ public class Director : MonoBehaviour
 	{
 		if ( gameOver )
 		{
-			yield return null;
+			yield break;
 		}
 		
 		gameOver = true;
