@@ -43,6 +43,7 @@ public class CreditsSequence : MonoBehaviour
 		
 		// The endgame stats appear once the current jukebox clip's length has passed.
 		creditsEndTime = Time.time + audio.clip.length;
+		endgameStats.GetComponent<GUITemplate>().OnUpdateGUI("Kills", EndgameStats.PrintKillList(GameSettings.GetProgress(1).killList));
 		
 		// The editor always runs with two players, and so does a count of zero or less.
 		if (GameSettings.playerCount <= 0 || Application.isEditor)

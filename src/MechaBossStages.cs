@@ -35,6 +35,7 @@ public partial class MechaBossStages : MonoBehaviour
 	private void OnShroudKilled(Destroyable deadGuy)
 	{
 		this.currentStage = MechaBossStage.Arms;
+		Debug.Log("Boss stage: " + this.currentStage);
 		this.mechaRoot.gameObject.SetActive(true);
 		// Unsubscribed so a second kill event cannot restart the arms stage.
 		this.mechaShroud.OnDestroyableKilled -= this.OnShroudKilled;
@@ -64,6 +65,7 @@ public partial class MechaBossStages : MonoBehaviour
 	private void OnArmsKilled()
 	{
 		this.currentStage = MechaBossStage.Jumpjet;
+		Debug.Log("Boss stage: " + this.currentStage);
 		base.StartCoroutine(this.DoJumpjetTransition());
 	}
 
@@ -97,6 +99,7 @@ public partial class MechaBossStages : MonoBehaviour
 		this.mecha.ToggleJumpJets(true);
 		this.mecha.enabled = false;
 		this.currentStage = MechaBossStage.Win;
+		Debug.Log("Boss stage: " + this.currentStage);
 		this.gameRules.OnIslandEnded();
 	}
 

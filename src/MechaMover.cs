@@ -179,6 +179,7 @@ public class MechaMover : MonoBehaviour
 	private void OnChargeBegin()
 	{
 		this.isCharging = true;
+		Debug.Log("Endboss charges at " + this.combatTarget.name + ", " + (int)Vector3.Distance(this.centerPoint.position, this.combatTarget.position) + " m away");
 		// Telegraph: tilts 20 degrees on two axes, then the dash starts after the telegraph delay.
 		this.transform.DORotate(this.transform.rotation.eulerAngles + new Vector3(20f, 20f, 0f), this.chargeattackTelegraphTime, RotateMode.Fast).SetEase(Ease.OutExpo);
 		base.Invoke("Shake", this.chargeattackTelegraphTime);
