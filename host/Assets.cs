@@ -19,7 +19,7 @@ static class Assets {
 	/// loads an asset) and the prefabs it refers to.</summary>
 	public static void Register() {
 		Engine.LoadAsset<GameSettings>("GameSettings", gs => {
-			gs.mixer = new AudioMixer();
+			gs.mixer = new AudioMixer("Flight", "Combat", "Transition");
 			gs.gameLevelPrefab = GameLevelPrefab();
 			gs.guiAudioPrefab = GUIAudioPrefab();
 			gs.promptCanvasPrefab = PromptPrefab();
@@ -56,6 +56,8 @@ static class Assets {
 			TreesPrefab = Trees();
 			FighterDescription = Enemy("fighter", EnemyFighter(gun), true, 1);
 			PatrolZonePrefab = PatrolZone(FighterDescription);
+			// The buildings a custom mission's file places by resource name (SpawnType.ModPrefab).
+			foreach (GameObject building in new[] { CommandCenterPrefab, AirbasePrefab, TowerPrefab }) Engine.RegisterResource("ModPrefabs/Buildings/" + building.name, building);
 			Engine.RegisterResource("Enemies/fighter", FighterDescription);
 			gs.missionTargetDescriptions = new List<EnemyDescription> {
 				Enemy("command_center", CommandCenterPrefab, false, 1),
@@ -290,11 +292,14 @@ static class Assets {
 		});
 	}
 
-	/// <summary>Blank textures; the palette holds sunlight, ambient, fog and cloud colours.</summary>
+	/// <summary>A built-in environment (Resources "Environments"): its palette (sunlight, ambient,
+	/// fog and cloud colours) from Resources/Environments/NAME/environment.png when shipped, else
+	/// blank like its other textures.</summary>
 	static EnvironmentSettings Environment(string name) {
 		return Engine.LoadAsset<EnvironmentSettings>(name, e => {
+			Engine.RegisterResource("Environments/" + name, e);
 			e.environmentName = name;
-			e.environmentPalette = new Texture2D(1, 4);
+			e.environmentPalette = Resources.Load<Texture2D>("Environments/" + name + "/environment") ?? new Texture2D(1, 4);
 			e.groundPalette = new Texture2D(4, 4);
 			e.groundPalette.name = name + "_ground";
 			e.skyboxTexture = new Texture2D(1, 1);
