@@ -98,7 +98,7 @@ public class GameHost {
 	}
 
 	/// <summary>Every active text with its object's path (a control that takes no input is marked
-	/// greyed out, an image shows its sprite's name), then the texts the immediate-mode GUI drew.</summary>
+	/// greyed out; an image shows its sprite's name), then the texts the immediate-mode GUI drew.</summary>
 	public static List<string> Screen() {
 		List<string> lines = new List<string>();
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
