@@ -748,7 +748,7 @@ static class Scenes {
 		Destroyable part = go.AddComponent<Destroyable>();
 		part.team = 2;
 		part.hitPoints = hitPoints;
-		part.boom = Assets.BoomPrefab;
+		part.boom = GameSettings.Instance.defaultDeathFX.boomPrefab;
 		return part;
 	}
 
