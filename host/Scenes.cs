@@ -17,7 +17,7 @@ static class Scenes {
 			string level = levels[i];
 			Engine.RegisterScene(3 + i, level, () => Island(level));
 		}
-		Engine.RegisterScene(7, "island_4_endboss", EndBoss);
+		Engine.RegisterScene(7, "island_4_endboss", () => Island("island_4_endboss"));
 		Engine.RegisterScene(8, "credits", Credits);
 		Engine.RegisterScene(40, "gym_music", GymMusic);
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
@@ -434,6 +434,7 @@ static class Scenes {
 		director.playerControls = new[] { controls };
 
 		if (hangar) Hangar(controls);
+		if (biomeLevel == "island_4_endboss") EndBoss();
 	}
 
 	/// <summary>What the Director shows when the island ends: the debriefing (DebriefingMenu's
@@ -690,13 +691,12 @@ static class Scenes {
 		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
 	}
 
-	/// <summary>7 "island_4_endboss": the island scene without its sites (the carrier stays at the
-	/// origin, facing the boss) and the boss 1500 ahead: the shroud (stage 1) over the mech, whose
+	/// <summary>7 "island_4_endboss" (and the campaign at its islands): no sites (the carrier stays at
+	/// the origin, facing the boss) and the boss 1500 ahead: the shroud (stage 1) over the mech, whose
 	/// torso carries the cannon turret with the two arms (stage 2), the core and the flak turret that
 	/// the jumpjet launch (stage 3) brings into the fight; the mech's own Destroyable only gives it
 	/// its team.</summary>
 	static void EndBoss() {
-		Island("island_4_endboss");
 		Object.FindObjectOfType<SiteRenderer>().enabled = false;
 		GameObject gun = Assets.TowerPrefab.GetComponentInChildren<Weapon>(true).gameObject;
 
