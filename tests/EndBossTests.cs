@@ -25,6 +25,8 @@ public class EndBossTests {
 			"Endboss charges at Player", "Boss stage: Win", "scene 8 credits", "Credits/CreditsText: THE END" };
 		int[] at = steps.Select(s => output.IndexOf(s)).ToArray();
 		Assert.True(at.All(i => i >= 0) && at.SequenceEqual(at.OrderBy(i => i)), string.Join(", ", at));
+		// The core falls to the gun, not to a ram that would down the player too.
+		Assert.DoesNotContain("Player Died", output);
 		CampaignTests.NothingElseThrows(output);
 	}
 
