@@ -47,7 +47,7 @@ static class Assets {
 			Engine.RegisterResource("Aeroplane/" + swift.name, swift);
 			CommandCenterPrefab = CommandCenter();
 			AirbasePrefab = Airbase();
-			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 600, 800)));
+			TowerPrefab = Tower(Weapon("TowerGun", "AA", "Flak gun", AircraftSlot.PrimaryWeapon, 0, 0, true, Bullet("Flak", 5, 15000, 800)));
 			OutpostPrefab = Outpost(TowerPrefab, AirbasePrefab);
 			TreesPrefab = Trees();
 			FighterDescription = Enemy("fighter", EnemyFighter(gun), true, 1);
@@ -314,7 +314,7 @@ static class Assets {
 			turret.AddComponent<Destroyable>().hitPoints = 150;
 			KillReward reward = turret.AddComponent<KillReward>();
 			reward.cash = 50;
-			reward.threat = 250;
+			reward.threat = 500;
 			reward.techPoints = 1;
 			Describe(turret, "TWR", "Tower");
 			Graphics(turret);
@@ -354,11 +354,14 @@ static class Assets {
 		return prefab;
 	}
 
-	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it.</summary>
+	/// <summary>A patrol zone with one fighter of its own (WingmanSpawner), which patrols it; the
+	/// fighter starts 100 above the zone, clear of the sea.</summary>
 	static GameObject PatrolZone(EnemyDescription fighter) {
 		return Engine.BuildPrefab("PatrolZone", go => {
 			go.AddComponent<PatrolZone>();
-			WingmanSpawner patrol = Child("Patrol", go).AddComponent<WingmanSpawner>();
+			GameObject spawner = Child("Patrol", go);
+			spawner.transform.localPosition = new Vector3(0, 100, 0);
+			WingmanSpawner patrol = spawner.AddComponent<WingmanSpawner>();
 			patrol.team = 2;
 			patrol.descriptions = new[] { fighter };
 		});

@@ -13,9 +13,10 @@ public class AIFlyer : MonoBehaviour
 	/// </summary>
 	public Vector3 formationOffset = new Vector3(40f, 0f, -30f);
 	/// <summary>
-	/// Unless it is attacking, the pilot climbs rather than fly lower than this.
+	/// The pilot climbs rather than fly lower than this, or than attackAltitude when attacking.
 	/// </summary>
 	public float minAltitude = 100f;
+	public float attackAltitude = 30f;
 	/// <summary>
 	/// Degrees off the nose within which a weapon is fired, at least; a wider target cone wins.
 	/// </summary>
@@ -23,7 +24,11 @@ public class AIFlyer : MonoBehaviour
 	/// <summary>
 	/// Degrees off the aim at which the pilot asks for full yaw and pitch.
 	/// </summary>
-	public float fullTurnAngle = 10f;
+	public float fullTurnAngle = 2f;
+	/// <summary>
+	/// Closer than this to its target, the pilot pulls up and away rather than ram it.
+	/// </summary>
+	public float breakOffRange = 100f;
 
 	Airfoil airfoil;
 	Fighter fighter;
@@ -73,13 +78,12 @@ public class AIFlyer : MonoBehaviour
 				}
 			}
 			if (IsAlive()) {
-				Steer(Engage());
+				Steer(Engage(), attackAltitude, true);
 				return;
 			}
 			goal = Patrol();
 		}
-		goal.y = Mathf.Max(goal.y, minAltitude);
-		Steer(goal);
+		Steer(goal, minAltitude, false);
 	}
 
 	bool IsAlive() {
@@ -94,7 +98,7 @@ public class AIFlyer : MonoBehaviour
 
 	/// <summary>
 	/// Tells the Director of a new fight, leads the target by the shots' flight time and fires
-	/// what bears on it; returns the aim point.
+	/// what bears on it; returns the aim point, or a point up and away when about to ram.
 	/// </summary>
 	Vector3 Engage() {
 		Vector3 to = combatTarget.position - transform.position;
@@ -116,7 +120,9 @@ public class AIFlyer : MonoBehaviour
 			if (info == null || !info.isValid || info.weaponGroupRoot == null || to.sqrMagnitude > info.sqrRange) {
 				continue;
 			}
-			Vector3 lead = combatTarget.position + (info.speed > 0 ? closing * (to.magnitude / info.speed) : Vector3.zero);
+			// A shot leaves at the craft's velocity plus the push Bullet gives it in one physics step.
+			float shotSpeed = info.speed * Time.fixedDeltaTime;
+			Vector3 lead = combatTarget.position + (shotSpeed > 0 ? closing * (to.magnitude / shotSpeed) : Vector3.zero);
 			if (i == 0) {
 				aim = lead;
 			}
@@ -128,6 +134,13 @@ public class AIFlyer : MonoBehaviour
 				}
 				info.weaponGroupRoot.BroadcastMessage("Fire", SendMessageOptions.DontRequireReceiver);
 			}
+		}
+		// Close behind its target, it matches the target's speed to hold its guns on it.
+		if (targetBody != null && to.magnitude < 3f * breakOffRange && Vector3.Dot(to, combatTarget.forward) > 0f) {
+			airfoil.throttle = Mathf.Clamp01(targetBody.velocity.magnitude / airfoil.maxSpeed + (to.magnitude - 2f * breakOffRange) * 0.005f);
+		}
+		if (to.magnitude < breakOffRange) {
+			return transform.position + transform.forward * breakOffRange - to + Vector3.up * breakOffRange;
 		}
 		return aim;
 	}
@@ -151,13 +164,25 @@ public class AIFlyer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Yaws and pitches the nose toward goal, keeping the wings level.
+	/// Yaws and pitches the nose toward goal, no lower than floor, keeping the wings level; below
+	/// half the floor, or in a dive that would reach the ground within seconds, it climbs first.
+	/// Banking (when attacking), it rolls a goal well above or below the nose onto the side, where
+	/// the faster yaw turns to it.
 	/// </summary>
-	void Steer(Vector3 goal) {
+	void Steer(Vector3 goal, float floor, bool bank) {
+		goal.y = Mathf.Max(goal.y, floor);
+		if (airfoil.isDiveDanger || transform.position.y < floor * 0.5f) {
+			Vector3 level = transform.forward;
+			level.y = 0f;
+			goal = transform.position + level.normalized + Vector3.up;
+		}
 		Vector3 local = Quaternion.Inverse(transform.rotation) * (goal - transform.position);
 		float yaw = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
 		float pitch = Mathf.Atan2(local.y, new Vector2(local.x, local.z).magnitude) * Mathf.Rad2Deg;
 		float roll = transform.up.y < 0f ? 1f : Mathf.Clamp(-airfoil.bankAngle / 30f, -1f, 1f);
+		if (bank && Mathf.Abs(pitch) > 10f) {
+			roll = Mathf.Clamp(-Mathf.Sign(local.x) * Mathf.Atan2(local.y, Mathf.Abs(local.x)) * Mathf.Rad2Deg / 30f, -1f, 1f);
+		}
 		airfoil.steer = new Vector3(Mathf.Clamp(yaw / fullTurnAngle, -1f, 1f), Mathf.Clamp(pitch / fullTurnAngle, -1f, 1f), roll);
 	}
 
