@@ -3,25 +3,26 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 public class MusicTests {
-	[Fact(Skip = "The island's fighters now hunt the player and reinforcements come with time (issue 13), so these stages of danger need a new flight")]
+	[Fact]
 	public void CombatLayerRisesWhileEnemiesAreDetectedAndFallsAfterTheCooldown() {
-		// Island 1 launches the player north from the carrier at once; the danger met beside the
-		// carrier ends once he is out of radar range, then a half turn brings him back over the
-		// island and on south, out of range again. Each `scene` marks a stage.
-		string output = HostRun.Run(CampaignTests.Folder(1, 42), "key LeftControl LeftAlt Alpha1", "wait 32", "scene", "key F10",
-			"axis Yaw 1", "wait 6", "axis Yaw 0", "scene", "wait 31", "scene", "screen", "wait 65", "scene", "screen");
+		// Island 1 launches the player north from the carrier at once, in God Mode from the cheat
+		// menu, left open: it shows the music state. Out of radar range the danger met beside the
+		// carrier has ended; a half turn brings him back over the island, where its fighters are
+		// detected, and on south, out of range again. Each `scene` marks a stage.
+		string output = HostRun.Run(CampaignTests.Folder(1, 42), "key LeftControl LeftAlt Alpha1", "key F10", "click God Mode", "wait 60", "screen", "scene",
+			"axis Yaw 1", "wait 6", "axis Yaw 0", "wait 15", "screen", "scene", "wait 18", "scene", "screen");
 		string[] stages = output.Split("scene 4 island_1_blue");
-		Assert.Equal(5, stages.Length);
+		Assert.Equal(4, stages.Length);
 		Assert.Contains("audio: music plays skies_flight", stages[0]);
+		Assert.Contains("gui: music: chill", stages[0]);
 		// Back in range: Director's danger brings the combat layer in at the track's next switch point.
-		Assert.DoesNotContain("skies_combat", stages[1]);
-		Assert.Contains("audio: music plays skies_combat", stages[2]);
-		Assert.Contains("audio: music stops skies_flight", stages[2]);
-		Assert.Contains("gui: music: DANGER", stages[3]);
+		Assert.Contains("audio: music plays skies_combat", stages[1]);
+		Assert.Contains("audio: music stops skies_flight", stages[1]);
+		Assert.Contains("gui: music: DANGER", stages[1]);
 		// Out of range: after the cooldown the flight layer takes over again.
-		Assert.Contains("audio: music plays skies_flight", stages[3]);
-		Assert.Contains("audio: music stops skies_combat", stages[3]);
-		Assert.Contains("gui: music: chill", stages[4]);
+		Assert.Contains("audio: music plays skies_flight", stages[2]);
+		Assert.Contains("audio: music stops skies_combat", stages[2]);
+		Assert.Contains("gui: music: chill", stages[3]);
 		CampaignTests.NothingElseThrows(output);
 	}
 

@@ -4,8 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>On island 1 of seed 42 (CampaignTests.Folder), launched from the carrier heading north at
-/// 200: a turret lies 3° left and 1° low, 1100 ahead, another 90 beyond it; on the fighter-wing
-/// mission the wing falls in the north-west sky, 60° left and 45° up.</summary>
+/// 200: a turret lies 3° left and 1° low, 1100 ahead, another 90 beyond it.</summary>
 public class WeaponTests {
 	/// <summary>Title → campaign → hangar → launch; 7 s later the weapons are live.</summary>
 	static readonly string[] launch = {
@@ -37,16 +36,18 @@ public class WeaponTests {
 		Assert.Contains("HUD/Telemetry/tech: 1", after);
 	}
 
-	[Fact(Skip = "The wing no longer falls still: its AI pilots fly and fight (issue 13), so this aim and this lock need a new scenario")]
+	[Fact]
 	public void TargetLocksAnEnemyFighterAndTheMissileFliesToItAndDowns() {
-		string dir = CampaignTests.Folder(1, 42);
-		string progress = Path.Combine(dir, "Save", "PlayerProgress_1.sav");
-		File.WriteAllText(progress, File.ReadAllText(progress).Replace("\"command_center\",\"difficulty\":3,\"targetCount\":2", "\"fighter_wing\",\"difficulty\":3,\"targetCount\":1"));
-		string output = Run(dir, "axis Yaw -1", "axis Pitch 1", "wait 1", "axis Pitch 0", "wait 1", "axis Yaw 0",
-			"press Weapon2", "press Target", "wait 1.5", "screen", "press Fire", "wait 8");
+		// In God Mode (the cheat menu) the player flies north past the island's radar range, where
+		// its fighters give up the chase, and eases off till one of them, flying on, has passed him
+		// high on the right. Target picks it, a turn to the right brings it into the missile's cone
+		// and the lock completes; the missile fired then runs it down from behind.
+		string output = Run(CampaignTests.Folder(1, 42), "key F10", "click God Mode", "key F10", "wait 30", "axis Throttle -1", "wait 17",
+			"axis Throttle 1", "press Weapon2", "press Target", "axis Yaw 1", "wait 2", "axis Yaw 0", "wait 0.7", "screen", "press Fire", "wait 8");
 		Assert.Contains("HUD/Telemetry/weapon_shortName: MSL", output);
-		Assert.Contains("KILL: Player destroyed EnemyFighter", output);
-		Assert.Contains("Bandit down! : EnemyFighter", output);
+		string after = output.Substring(output.LastIndexOf("HUD/Telemetry/weapon_shortName"));
+		Assert.Contains("KILL: Player destroyed EnemyFighter", after);
+		Assert.Contains("Bandit down! : EnemyFighter", after);
 	}
 
 	[Fact]
