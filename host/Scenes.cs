@@ -848,10 +848,7 @@ static class Scenes {
 		GameObject slotsObject = Obj("Slots", loadout.transform);
 		slotsObject.AddComponent<AudioSource>();
 		GUISlotAssigner slots = slotsObject.AddComponent<GUISlotAssigner>();
-		MenuController slotController = slotsObject.AddComponent<MenuController>();
-		slotController.root = Obj("controls", slotsObject.transform).transform;
-		slotController.selected = Obj("Selected", slotsObject.transform).transform;
-		slotController.selectControlsInSiblingOrder = true;
+		MenuController slotController = Menu(slotsObject, Obj("controls", slotsObject.transform).transform);
 		slotController.menuList = list;
 		slotController.enabled = false;
 		slots.controller = slotController;
