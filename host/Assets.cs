@@ -424,13 +424,14 @@ static class Assets {
 		return mounted;
 	}
 
-	/// <summary>A wing of three fighters (WingmanSpawner).</summary>
+	/// <summary>A wing of three fighters (WingmanSpawner), each a mission target.</summary>
 	static GameObject Wing(EnemyDescription fighter) {
 		return Engine.BuildPrefab("FighterWing", go => {
 			Describe(go, "Bandits", "Fighter wing");
 			WingmanSpawner wing = go.AddComponent<WingmanSpawner>();
 			wing.team = 2;
 			wing.descriptions = new[] { fighter, fighter, fighter };
+			wing.isMissionObjective = true;
 		});
 	}
 

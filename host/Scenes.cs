@@ -444,6 +444,9 @@ static class Scenes {
 		sites.popcornSeaPrefabs = new List<GameObject>();
 		sites.bonfirePrefabs = new GameObject[0];
 		sites.treePrefabs = new[] { Assets.TreesPrefab };
+		// Command centres 4 cells apart: the 14 of the last island before the boss fit on the continent's
+		// command rows (land, y >= 10), and their rings of defences stay clear of each other.
+		sites.commandSpacing = 4f;
 		sites.landSites = 4;
 		sites.seaSites = 2;
 		sites.maxSiteSize = 3;

@@ -15,14 +15,14 @@ public class CampaignTests {
 	}
 
 	/// <summary>A folder past the language menu and the tutorial, with island <paramref name="island"/>
-	/// reached and, when given, a command-centre mission of that seed.</summary>
-	internal static string Folder(int island, int? seed = null) {
+	/// reached and, when given, a mission of that seed (by default two command centres).</summary>
+	internal static string Folder(int island, int? seed = null, string target = "command_center", int count = 2) {
 		string dir = HostRun.NewFolder();
 		string save = Path.Combine(dir, "Save");
 		Directory.CreateDirectory(save);
 		File.WriteAllText(Path.Combine(save, "GameOptions.sav"), "{\"language\":\"en\"}");
 		File.WriteAllText(Path.Combine(save, "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true}");
-		string mission = seed == null ? "null" : "{\"targetDescriptionName\":\"command_center\",\"difficulty\":3,\"targetCount\":2,\"seed\":" + seed + "}";
+		string mission = seed == null ? "null" : "{\"targetDescriptionName\":\"" + target + "\",\"difficulty\":3,\"targetCount\":" + count + ",\"seed\":" + seed + "}";
 		File.WriteAllText(Path.Combine(save, "PlayerProgress_1.sav"), "{\"islandNum\":" + island + ",\"islandName\":\"Coral Island\",\"operationName\":\"Operation Red Anvil\",\"currentGameMode\":0,\"currentMission\":" + mission + "}");
 		return dir;
 	}
@@ -78,6 +78,12 @@ public class CampaignTests {
 		Assert.Contains("Airbase at", first);
 		Assert.Equal(first, Sites(42));
 		Assert.NotEqual(first, Sites(7));
+
+		// The last island before the boss: the hangar's briefing names 14 HQs, and the island holds them all.
+		string later = HostRun.Run(Folder(12, 42, count: 14), "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "screen");
+		int named = int.Parse(Regex.Match(later, @"objective: (\d+)x HQ").Groups[1].Value);
+		Assert.Equal(14, named);
+		Assert.Equal(named, Regex.Matches(later, "Site spawned: CommandCenter at").Count);
 	}
 
 	[Fact]

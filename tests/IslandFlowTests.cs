@@ -113,6 +113,21 @@ public class IslandFlowTests {
 		NothingElseThrows(output);
 	}
 
+	/// <summary>A fighter-wing mission (island 1: one wing of three, "3x Bandits"): in god mode the player
+	/// locks and downs the fighters that close in (Target, Ctrl+K) until the wing is gone.</summary>
+	[Fact]
+	public void FighterWingDownCompletesTheMission() {
+		string[] commands = new[] { Launch, "key F10", "click God Mode", "key F10", "wait 6" }
+			.Concat(Enumerable.Repeat(new[] { "press Target", "wait 0.2", "key LeftControl K", "wait 0.3" }, 8).SelectMany(c => c))
+			.Concat(new[] { "screen" }).ToArray();
+		string output = HostRun.Run(CampaignTests.Folder(1, 77, "fighter_wing", 1), commands);
+
+		Assert.Contains("Site spawned: FighterWing", output);
+		Assert.Contains("KILL: Player destroyed EnemyFighter", output);
+		Assert.Contains("Director/TweenText/Text: Mission Complete", output);
+		CampaignTests.NothingElseThrows(output);
+	}
+
 	/// <summary>Paused 3 s between 3 s flown (each pause saves; quitting saves the play time).</summary>
 	[Fact]
 	public void PauseStopsTimeUntilPressedAgainSubmitQuitsRestartReloads() {
