@@ -54,7 +54,9 @@ public class GameHost {
 			Engine.Step();
 			break;
 		case "axis":
-			Rewired.HostInput.SetAxis(arg, float.Parse(words[2], CultureInfo.InvariantCulture), Player(words, 3));
+			float value = float.Parse(words[2], CultureInfo.InvariantCulture);
+			if (Rewired.HostInput.IsAction(arg)) Rewired.HostInput.SetAxis(arg, value, Player(words, 3));
+			else Engine.SetAxis(arg, value);
 			Engine.Step();
 			break;
 		case "key":

@@ -7,6 +7,8 @@ namespace Rewired {
 		public static void Release(string action, int player = 0) { Feed(action, 2, 0, player); }
 		/// <summary>Axis value kept until set again; a positive value also holds the action's button.</summary>
 		public static void SetAxis(string action, float value, int player = 0) { Feed(action, 3, value, player); }
+		/// <summary>True when the name is one of the game's Rewired actions.</summary>
+		public static bool IsAction(string name) { return System.Array.IndexOf(InputManager.actions, name) >= 0; }
 
 		/// <summary>Plugs in a gamepad: ReInput lists it among its joysticks from then on.</summary>
 		public static void PlugGamepad() {

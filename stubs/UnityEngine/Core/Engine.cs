@@ -81,6 +81,8 @@ namespace UnityEngine {
 		public static void PressMouseButton(int button) { Input.PressKey(KeyCode.Mouse0 + button); }
 		/// <summary>Moves the pointer by pixels; the mouse axes read the move in the next frame.</summary>
 		public static void MoveMouse(float dx, float dy) { Input.MoveMouse(dx, dy); }
+		/// <summary>Sets a named Input axis (Input.GetAxis reads it until it is set again).</summary>
+		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
 
 		// ---- enumeration ----
 		/// <summary>The scene's GameObjects in hierarchy order (roots in order, children depth first).</summary>

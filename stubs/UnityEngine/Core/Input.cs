@@ -1,7 +1,8 @@
 // Input: the keys and mouse buttons the host pressed through Engine for the next frame (true for
 // exactly that frame; GetKeyDown/GetMouseButtonDown then too), and the mouse's moves: the pointer
 // (from the screen's centre) and, for that frame, the "mouse x"/"mouse y" axes in pixels. Other
-// axes read 0: the host feeds the game's input through Rewired.
+// axes read what the host set by name (kept until set again), else 0: the host feeds the game's
+// input through Rewired.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -11,8 +12,10 @@ namespace UnityEngine {
 		static HashSet<KeyCode> previous = new HashSet<KeyCode>();
 		static Vector2 moveOnce, move;
 		static Vector3 pointer = new Vector3(640f, 360f, 0f);
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		internal static void PressKey(KeyCode key) { pressOnce.Add(key); }
+		internal static void SetAxis(string name, float value) { axes[name] = value; }
 
 		internal static void MoveMouse(float dx, float dy) {
 			moveOnce += new Vector2(dx, dy);
@@ -41,7 +44,8 @@ namespace UnityEngine {
 
 		public static float GetAxis(string axisName) {
 			string name = axisName.ToLowerInvariant();
-			return name == "mouse x" ? move.x : name == "mouse y" ? move.y : 0f;
+			float value;
+			return name == "mouse x" ? move.x : name == "mouse y" ? move.y : axes.TryGetValue(axisName, out value) ? value : 0f;
 		}
 	}
 }
