@@ -882,10 +882,11 @@ static class Scenes {
 		Obj("bar_avionics", slots.loadoutInfo.transform);
 		Obj("bar_payload", slots.loadoutInfo.transform);
 
-		// The slot's item chooser: its submit equips the chosen item.
+		// The slot's item chooser: its submit equips the chosen item, its cancel closes it.
 		Chooser items = ItemChooser<Chooser>("ItemChooser", slotsObject.transform);
 		items.label_weaponStats = Mesh("WeaponStats", items.transform);
 		items.gameObject.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("AssignItemToSlot"));
+		items.gameObject.AddComponent<CancelTrigger>().onCancel = () => slots.SendMessage("OnGUICancel");
 		slots.selectedSlotChooser = items;
 
 		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
@@ -1049,9 +1050,11 @@ static class Scenes {
 }
 
 /// <summary>The scene's cancel event on a menu (an EventTrigger's Cancel entry): what
-/// MenuController.Cancel reaches through ExecuteEvents.</summary>
+/// MenuController.Cancel reaches through ExecuteEvents, and a chooser's OnGUICancel message.</summary>
 class CancelTrigger : MonoBehaviour, ICancelHandler {
 	public System.Action onCancel;
 
 	public void OnCancel(BaseEventData eventData) { onCancel(); }
+
+	void OnGUICancel() { onCancel(); }
 }

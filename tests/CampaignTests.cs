@@ -36,7 +36,7 @@ public class CampaignTests {
 		string dir = Folder(1, 42);
 		string[] commands = new[] { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "scene", "screen", "press UISubmit", "wait 0.5", "screen" }
 			.Concat(Move("UIHorizontal", 1)).Concat(Move("UIVertical", -1)).Concat(Move("UIVertical", -1))
-			.Concat(new[] { "press UISubmit", "wait 0.5" })
+			.Concat(new[] { "press UISubmit", "wait 0.5", "press UICancel", "wait 0.5", "screen", "press UISubmit", "wait 0.5" })
 			.Concat(Move("UIHorizontal", 1)).Concat(Move("UIHorizontal", 1))
 			.Concat(new[] { "screen", "press UISubmit", "wait 0.5" })
 			.Concat(Move("UIVertical", 1)).Concat(Move("UIVertical", 1))
@@ -50,6 +50,8 @@ public class CampaignTests {
 		Assert.Contains("CampaignMenu/Loadout/FighterChooser/Name: F-1 Falcon", output);
 		Assert.Contains("CampaignMenu/Loadout/FighterChooser/Stats: 100 | 6000 | 30 | 0.25", output);
 		Assert.Contains("CampaignMenu/Loadout/FighterChooser/Name: A-2 Hawk", output);
+		// The screen after the cancel: the slot's chooser is closed.
+		Assert.DoesNotContain("ItemChooser", output.Split("CampaignMenu/Cash:")[3]);
 		Assert.Contains("CampaignMenu/Loadout/Slots/ItemChooser/Name: BMB Iron bomb", output);
 
 		using (JsonDocument options = JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav")))) {
