@@ -511,7 +511,7 @@ public class Chooser : MonoBehaviour
 	
 	public void Clear()
 	{
-		// Destroy is deferred to the end of the frame. Until then, old visuals still sit under the
+		// Destroy is deferred until the update loop ends. Until then, old visuals still sit under the
 		// pivot and can be matched by name.
 		foreach(Transform t in pivot)
 		{

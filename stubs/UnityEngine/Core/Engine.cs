@@ -110,7 +110,8 @@ namespace UnityEngine {
 		}
 
 		/// <summary>One frame of 1/60 s: input, fixed steps, Start, Update, Invoke, coroutines,
-		/// Updated, LateUpdate, OnGUI, end-of-frame coroutines, pending Destroy, pending scene load.</summary>
+		/// Updated, LateUpdate, pending Destroy (as Unity: after the update loop, before rendering),
+		/// OnGUI, end-of-frame coroutines, the Destroys those asked for, pending scene load.</summary>
 		public static void Step() {
 			Time.BeginFrame(FrameSeconds);
 			Input.NewFrame();
@@ -133,6 +134,7 @@ namespace UnityEngine {
 			Coroutines.ResumeUpdate();
 			RaiseEvent(Updated);
 			foreach (Component c in Snapshot()) if (c.hooks.LateUpdate != null && Ticks(c)) Call(c, c.hooks.LateUpdate);
+			ProcessDestroys();
 			foreach (Component c in Snapshot()) if (c.hooks.OnGUI != null && Ticks(c)) Call(c, c.hooks.OnGUI);
 			Coroutines.phase = Coroutines.Phase.EndOfFrame;
 			Coroutines.ResumeEndOfFrame();

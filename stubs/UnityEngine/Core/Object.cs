@@ -1,5 +1,5 @@
 // UnityEngine.Object: the base of everything the engine owns. A destroyed object compares equal
-// to null (and converts to false), as in Unity; Destroy takes effect at the end of the frame.
+// to null (and converts to false), as in Unity; Destroy takes effect after the frame's update loop.
 using System;
 using System.Collections.Generic;
 
@@ -70,7 +70,7 @@ namespace UnityEngine {
 		public static implicit operator bool(Object o) { return IsAlive(o); }
 
 		// ---- Destroy ----
-		/// <summary>Destroys the object at the end of the frame (or after t seconds of scaled time).</summary>
+		/// <summary>Destroys the object after the frame's update loop (or after t seconds of scaled time).</summary>
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) {
 			if (!IsAlive(obj)) return;
