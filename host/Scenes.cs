@@ -869,9 +869,10 @@ static class Scenes {
 			GameObject slot = Obj("slot_" + (i + 1), slotController.root);
 			slot.transform.localPosition = new Vector3(0, -i, 0);
 			slot.AddComponent<GUITemplate>();
-			Mesh("shortName", slot.transform);
-			Mesh("upgradeLevel", slot.transform);
+			// The labels sit under the graphics, which an empty slot hides.
 			GameObject graphics = Obj("graphics", slot.transform);
+			Mesh("shortName", graphics.transform);
+			Mesh("upgradeLevel", graphics.transform);
 			Blank("mesh", graphics.transform);
 			string index = i.ToString();
 			slot.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("ActivateSlotChooser", index));

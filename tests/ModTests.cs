@@ -56,7 +56,7 @@ public class ModTests {
 		Write(dir, "Save/PlayerPermanentProgress.sav", "{\"tutorialComplete\":true}");
 
 		// The skin slot's list: Empty, the two built-in skins, then the pack's; submit equips it.
-		string[] skinList = new[] { "screen", "click CampaignMenu/Loadout/Slots/controls/slot_6/shortName", "wait 0.5" }.Concat(Right(3)).Concat(new[] { "screen", "press UISubmit", "wait 0.5" }).ToArray();
+		string[] skinList = new[] { "screen", "click CampaignMenu/Loadout/Slots/controls/slot_6/graphics/shortName", "wait 0.5" }.Concat(Right(3)).Concat(new[] { "screen", "press UISubmit", "wait 0.5" }).ToArray();
 		string on = HostRun.Run(dir, ToHangar(skinList));
 		Assert.Contains("Successfully loaded aero: Box", on);
 		Assert.Contains("Successfully loaded skin: skin_Red Fox", on);
@@ -67,7 +67,7 @@ public class ModTests {
 		// skin list, and equipping it saves it in the aircraft's loadout.
 		Assert.Contains("FighterChooser/Name: BX Box", on);
 		Assert.Contains("FighterChooser/Stats: 160 | 4500 | 20 | 0.2", on);
-		Assert.Contains("Slots/controls/slot_6/shortName: Red Fox", on);
+		Assert.Contains("Slots/controls/slot_6/graphics/shortName: Red Fox", on);
 		Assert.Contains("Slots/ItemChooser/Name: Red Fox", on);
 		Assert.Contains("skin_Red Fox", File.ReadAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav")));
 		Assert.DoesNotMatch(@"\[Exception\](?!.*NotImplemented)", on);

@@ -37,7 +37,7 @@ public class WorkshopTests {
 		Assert.Contains("CampaignMenu/Aerolab/Cost: " + Scrap + "250", output);
 		Assert.Contains("CampaignMenu/Aerolab/Scrap: Current: " + Scrap + "400", output);
 		Assert.Contains("CampaignMenu/Main/Controls/Aerolab: Aerolab", output);
-		Assert.Contains("CampaignMenu/Loadout/Slots/controls/slot_1/upgradeLevel: Mk 2", output);
+		Assert.Contains("CampaignMenu/Loadout/Slots/controls/slot_1/graphics/upgradeLevel: Mk 2", output);
 		string progress = File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav"));
 		Assert.Contains("\"cash\":250", progress);
 		Assert.Contains("\"Cannon\":2", progress);
