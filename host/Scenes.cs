@@ -909,7 +909,7 @@ static class Scenes {
 		stages.mechaAudio = boss.AddComponent<AudioSource>();
 		stages.roar = Clip("roar");
 		stages.roarPissed = Clip("roar_pissed");
-		stages.mechaShroud = BossPart("Shroud", boss.transform, new Vector3(0, 25, 0), 200, 50);
+		stages.mechaShroud = BossPart("Shroud", "SHR", boss.transform, new Vector3(0, 25, 0), 200, 50);
 
 		GameObject mecha = Obj("Mecha", boss.transform);
 		stages.mechaRoot = mecha.transform;
@@ -933,18 +933,20 @@ static class Scenes {
 		Transform cannon = BossTurret(Obj("Cannon", torso).transform, gun);
 		stages.mechaAI = cannon.GetComponent<AITower>();
 		stages.mechaArms = new[] {
-			BossPart("ArmLeft", cannon, new Vector3(-3, -4, 10), 100, 5),
-			BossPart("ArmRight", cannon, new Vector3(3, -4, 10), 100, 5),
+			BossPart("ArmLeft", "ARM", cannon, new Vector3(-3, -4, 10), 100, 5),
+			BossPart("ArmRight", "ARM", cannon, new Vector3(3, -4, 10), 100, 5),
 		};
 		foreach (Destroyable arm in stages.mechaArms) BossTurret(arm.transform, gun);
-		stages.mechaCore = BossPart("Core", torso, Vector3.zero, 200, 40);
-		stages.flakTurretDestroyable = BossPart("Flak", torso, new Vector3(0, -10, -15), 150, 6);
+		stages.mechaCore = BossPart("Core", "COR", torso, Vector3.zero, 200, 40);
+		stages.flakTurretDestroyable = BossPart("Flak", "FLK", torso, new Vector3(0, -10, -15), 150, 6);
 		stages.flakTurretAI = BossTurret(stages.flakTurretDestroyable.transform, gun).GetComponent<AITower>();
 	}
 
-	/// <summary>A part of the boss the player shoots: its hit points and the sphere they hit.</summary>
-	static Destroyable BossPart(string name, Transform parent, Vector3 position, int hitPoints, float radius) {
+	/// <summary>A part of the boss the player shoots: the short name its kill counts under, its
+	/// hit points and the sphere they hit.</summary>
+	static Destroyable BossPart(string name, string shortName, Transform parent, Vector3 position, int hitPoints, float radius) {
 		GameObject go = Blank(name, parent);
+		go.AddComponent<Description>().shortName = shortName;
 		go.transform.localPosition = position;
 		go.AddComponent<SphereCollider>().radius = radius;
 		Destroyable part = go.AddComponent<Destroyable>();

@@ -36,7 +36,7 @@ public class EndBossTests {
 		string output = HostRun.Run(dir, fight.Concat(new[] { "screen", "wait 30", "screen", "press UISubmit", "wait 2", "scene" }).ToArray());
 		string[] screens = output.Split("Credits/CreditsText:");
 		Assert.DoesNotContain("EndgameStats", screens[1]);
-		Assert.Contains("Credits/EndgameStats/Kills: 3 x TWR | 2 x MiG", screens[2]);
+		Assert.Contains("Credits/EndgameStats/Kills: 3 x TWR | 2 x MiG | 1 x SHR", screens[2]);
 		Assert.Contains("scene 2 title", screens[2]);
 		Assert.False(File.Exists(Path.Combine(dir, "Save", "PlayerProgress_1.sav")));
 		CampaignTests.NothingElseThrows(output);
