@@ -5,13 +5,9 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 public class CampaignTests {
-	/// <summary>Weapon.Fire (issue 12) still throws; nothing else may.</summary>
-	static readonly string[] pending = { "Weapon.Fire" };
-
+	/// <summary>No exception anywhere in the log.</summary>
 	internal static void NothingElseThrows(string output) {
-		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
-			Assert.Contains(m.Groups[1].Value, pending);
-		}
+		Assert.DoesNotContain("[Exception]", output);
 	}
 
 	/// <summary>A folder past the language menu and the tutorial, with island <paramref name="island"/>
