@@ -872,9 +872,10 @@ static class Scenes {
 			GameObject slot = Obj("slot_" + (i + 1), slotController.root);
 			slot.transform.localPosition = new Vector3(0, -i, 0);
 			slot.AddComponent<GUITemplate>();
-			Mesh("shortName", slot.transform);
-			Mesh("upgradeLevel", slot.transform);
+			// The labels sit under the graphics, which an empty slot hides.
 			GameObject graphics = Obj("graphics", slot.transform);
+			Mesh("shortName", graphics.transform);
+			Mesh("upgradeLevel", graphics.transform);
 			Blank("mesh", graphics.transform);
 			string index = i.ToString();
 			slot.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("ActivateSlotChooser", index));
@@ -885,10 +886,11 @@ static class Scenes {
 		Obj("bar_avionics", slots.loadoutInfo.transform);
 		Obj("bar_payload", slots.loadoutInfo.transform);
 
-		// The slot's item chooser: its submit equips the chosen item.
+		// The slot's item chooser: its submit equips the chosen item, its cancel closes it.
 		Chooser items = ItemChooser<Chooser>("ItemChooser", slotsObject.transform);
 		items.label_weaponStats = Mesh("WeaponStats", items.transform);
 		items.gameObject.AddComponent<Button>().onClick.AddListener(() => slots.SendMessage("AssignItemToSlot"));
+		items.gameObject.AddComponent<CancelTrigger>().onCancel = () => slots.SendMessage("OnGUICancel");
 		slots.selectedSlotChooser = items;
 
 		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
@@ -910,7 +912,7 @@ static class Scenes {
 		stages.mechaAudio = boss.AddComponent<AudioSource>();
 		stages.roar = Clip("roar");
 		stages.roarPissed = Clip("roar_pissed");
-		stages.mechaShroud = BossPart("Shroud", boss.transform, new Vector3(0, 25, 0), 200, 50);
+		stages.mechaShroud = BossPart("Shroud", "SHR", boss.transform, new Vector3(0, 25, 0), 200, 50);
 
 		GameObject mecha = Obj("Mecha", boss.transform);
 		stages.mechaRoot = mecha.transform;
@@ -934,18 +936,20 @@ static class Scenes {
 		Transform cannon = BossTurret(Obj("Cannon", torso).transform, gun);
 		stages.mechaAI = cannon.GetComponent<AITower>();
 		stages.mechaArms = new[] {
-			BossPart("ArmLeft", cannon, new Vector3(-3, -4, 10), 100, 5),
-			BossPart("ArmRight", cannon, new Vector3(3, -4, 10), 100, 5),
+			BossPart("ArmLeft", "ARM", cannon, new Vector3(-3, -4, 10), 100, 5),
+			BossPart("ArmRight", "ARM", cannon, new Vector3(3, -4, 10), 100, 5),
 		};
 		foreach (Destroyable arm in stages.mechaArms) BossTurret(arm.transform, gun);
-		stages.mechaCore = BossPart("Core", torso, Vector3.zero, 200, 40);
-		stages.flakTurretDestroyable = BossPart("Flak", torso, new Vector3(0, -10, -15), 150, 6);
+		stages.mechaCore = BossPart("Core", "COR", torso, Vector3.zero, 200, 40);
+		stages.flakTurretDestroyable = BossPart("Flak", "FLK", torso, new Vector3(0, -10, -15), 150, 6);
 		stages.flakTurretAI = BossTurret(stages.flakTurretDestroyable.transform, gun).GetComponent<AITower>();
 	}
 
-	/// <summary>A part of the boss the player shoots: its hit points and the sphere they hit.</summary>
-	static Destroyable BossPart(string name, Transform parent, Vector3 position, int hitPoints, float radius) {
+	/// <summary>A part of the boss the player shoots: the short name its kill counts under, its
+	/// hit points and the sphere they hit.</summary>
+	static Destroyable BossPart(string name, string shortName, Transform parent, Vector3 position, int hitPoints, float radius) {
 		GameObject go = Blank(name, parent);
+		go.AddComponent<Description>().shortName = shortName;
 		go.transform.localPosition = position;
 		go.AddComponent<SphereCollider>().radius = radius;
 		Destroyable part = go.AddComponent<Destroyable>();
@@ -1052,9 +1056,11 @@ static class Scenes {
 }
 
 /// <summary>The scene's cancel event on a menu (an EventTrigger's Cancel entry): what
-/// MenuController.Cancel reaches through ExecuteEvents.</summary>
+/// MenuController.Cancel reaches through ExecuteEvents, and a chooser's OnGUICancel message.</summary>
 class CancelTrigger : MonoBehaviour, ICancelHandler {
 	public System.Action onCancel;
 
 	public void OnCancel(BaseEventData eventData) { onCancel(); }
+
+	void OnGUICancel() { onCancel(); }
 }

@@ -5,13 +5,9 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 public class CampaignTests {
-	/// <summary>Weapon.Fire (issue 12) still throws; nothing else may.</summary>
-	static readonly string[] pending = { "Weapon.Fire" };
-
+	/// <summary>No exception anywhere in the log.</summary>
 	internal static void NothingElseThrows(string output) {
-		foreach (Match m in Regex.Matches(output, @"\[Exception\][^\n]*\n\s+at ([\w.]+)")) {
-			Assert.Contains(m.Groups[1].Value, pending);
-		}
+		Assert.DoesNotContain("[Exception]", output);
 	}
 
 	/// <summary>A folder past the language menu and the tutorial, with island <paramref name="island"/>
@@ -36,7 +32,7 @@ public class CampaignTests {
 		string dir = Folder(1, 42);
 		string[] commands = new[] { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "scene", "screen", "press UISubmit", "wait 0.5", "screen" }
 			.Concat(Move("UIHorizontal", 1)).Concat(Move("UIVertical", -1)).Concat(Move("UIVertical", -1))
-			.Concat(new[] { "press UISubmit", "wait 0.5" })
+			.Concat(new[] { "press UISubmit", "wait 0.5", "press UICancel", "wait 0.5", "screen", "press UISubmit", "wait 0.5" })
 			.Concat(Move("UIHorizontal", 1)).Concat(Move("UIHorizontal", 1))
 			.Concat(new[] { "screen", "press UISubmit", "wait 0.5" })
 			.Concat(Move("UIVertical", 1)).Concat(Move("UIVertical", 1))
@@ -50,6 +46,8 @@ public class CampaignTests {
 		Assert.Contains("CampaignMenu/Loadout/FighterChooser/Name: F-1 Falcon", output);
 		Assert.Contains("CampaignMenu/Loadout/FighterChooser/Stats: 100 | 6000 | 30 | 0.25", output);
 		Assert.Contains("CampaignMenu/Loadout/FighterChooser/Name: A-2 Hawk", output);
+		// The screen after the cancel: the slot's chooser is closed.
+		Assert.DoesNotContain("ItemChooser", output.Split("CampaignMenu/Cash:")[3]);
 		Assert.Contains("CampaignMenu/Loadout/Slots/ItemChooser/Name: BMB Iron bomb", output);
 
 		using (JsonDocument options = JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav")))) {
