@@ -162,6 +162,7 @@ static class Assets {
 			go.AddComponent<AirfoilFX>();
 			go.AddComponent<Fighter>().deathFX = DeathFX;
 			go.AddComponent<LockOn>();
+			go.AddComponent<NetworkView>();
 			HealthBarOf(go);
 			Describe(go, shortName, fullName);
 			LoadoutChassis chassis = go.AddComponent<LoadoutChassis>();

@@ -482,6 +482,11 @@ static class Scenes {
 		GameObject directorObject = Obj("Director");
 		Director director = directorObject.AddComponent<Director>();
 		directorObject.AddComponent<AchievementTracker>();
+		// The network prototype: a launch spawns the peer's aircraft through the Server, whose seed RPC
+		// reaches the Client through the same NetworkView.
+		directorObject.AddComponent<NetworkView>();
+		directorObject.AddComponent<Server>();
+		directorObject.AddComponent<Client>();
 		director.freeFlight = hangar;
 		GameObject white = Obj("WhiteIn", directorObject.transform, false);
 		white.AddComponent<Image>();

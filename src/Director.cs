@@ -362,7 +362,7 @@ public class Director : MonoBehaviour
 	{
 		// The players slot is playerNumber - 1, so player numbers are 1-based and at most 4, the
 		// size set in AwakeContinued.
-		players[controls.playerNumber-1] = fighter;
+		if (controls != null) players[controls.playerNumber-1] = fighter;
 		fighter.gameObject.name = "Player";
 		fighter.gameObject.tag = "Player";
 		fighter.launching = true;
