@@ -46,11 +46,11 @@ public class GameHost {
 			Engine.Step();
 			break;
 		case "hold":
-			Rewired.HostInput.Hold(arg, Player(words, 2));
+			if (!HoldKey(arg, true)) Rewired.HostInput.Hold(arg, Player(words, 2));
 			Engine.Step();
 			break;
 		case "release":
-			Rewired.HostInput.Release(arg, Player(words, 2));
+			if (!HoldKey(arg, false)) Rewired.HostInput.Release(arg, Player(words, 2));
 			Engine.Step();
 			break;
 		case "axis":
@@ -86,7 +86,11 @@ public class GameHost {
 			foreach (string text in Screen()) output.WriteLine(text);
 			break;
 		case "scene":
-			output.WriteLine("scene " + Application.loadedLevel + " " + Application.loadedLevelName);
+			if (arg != null) {
+				Application.LoadLevel(arg);
+				Engine.Step();
+			}
+			else output.WriteLine("scene " + Application.loadedLevel + " " + Application.loadedLevelName);
 			break;
 		case "quit":
 			Quit = true;
@@ -96,6 +100,14 @@ public class GameHost {
 			break;
 		}
 		if (Engine.QuitRequested) Quit = true;
+	}
+
+	/// <summary>A Unity key that is no Rewired action: down in every frame from hold to release.</summary>
+	static bool HoldKey(string name, bool down) {
+		KeyCode key;
+		if (Rewired.HostInput.IsAction(name) || !Enum.TryParse(name, true, out key)) return false;
+		Engine.HoldKey(key, down);
+		return true;
 	}
 
 	static int Player(string[] words, int index) {

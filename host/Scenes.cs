@@ -26,6 +26,8 @@ static class Scenes {
 		Engine.RegisterScene(40, "gym_music", GymMusic);
 		// The test level (Ctrl+Alt+` on the title).
 		Engine.RegisterScene(41, "gym", Gym);
+		// The mod previewer, which a modder opens by name.
+		Engine.RegisterScene(42, "mod_previewer", ModPreviewer);
 		// GameSettings.FatalError's stop: the build's last scene, only a camera.
 		Engine.RegisterScene(99, "fatalerror", Camera);
 	}
@@ -831,22 +833,7 @@ static class Scenes {
 		list.moveSound = Clip("move");
 		list.chooserHighlight = Obj("Highlight", loadout.transform).transform;
 
-		GameObject fighterObject = Obj("FighterChooser", loadout.transform);
-		fighterObject.AddComponent<AudioSource>();
-		FighterChooser fighters = fighterObject.AddComponent<FighterChooser>();
-		fighters.controls = controls;
-		fighters.menuList = list;
-		fighters.moveSound = Clip("move");
-		fighters.pivot = Obj("Pivot", fighterObject.transform).transform;
-		fighters.arrows = new Transform[0];
-		fighters.label_name = Mesh("Name", fighterObject.transform);
-		fighters.label_desc = Mesh("Description", fighterObject.transform);
-		fighters.label_stats = Mesh("Stats", fighterObject.transform);
-		fighters.label_chassisStats = Mesh("ChassisStats", fighterObject.transform);
-		fighters.bar_durability = Obj("bar_durability", fighterObject.transform).transform;
-		fighters.bar_speed = Obj("bar_speed", fighterObject.transform).transform;
-		fighters.bar_maneuver = Obj("bar_maneuver", fighterObject.transform).transform;
-		fighters.bar_acceleration = Obj("bar_acceleration", fighterObject.transform).transform;
+		FighterChooser fighters = Fighters(loadout.transform, controls, list);
 
 		GameObject slotsObject = Obj("Slots", loadout.transform);
 		slotsObject.AddComponent<AudioSource>();
@@ -893,7 +880,44 @@ static class Scenes {
 		items.gameObject.AddComponent<CancelTrigger>().onCancel = () => slots.SendMessage("OnGUICancel");
 		slots.selectedSlotChooser = items;
 
-		list.choosers = new[] { fighterObject.transform, slotsObject.transform };
+		list.choosers = new[] { fighters.transform, slotsObject.transform };
+	}
+
+	/// <summary>The hangar's aircraft chooser: its model root (Pivot) and its texts and bars, on its
+	/// own object unless a panel is given.</summary>
+	static FighterChooser Fighters(Transform parent, FlightController controls, MenuList list, Transform panel = null) {
+		GameObject fighterObject = Obj("FighterChooser", parent);
+		Transform texts = panel != null ? panel : fighterObject.transform;
+		fighterObject.AddComponent<AudioSource>();
+		FighterChooser fighters = fighterObject.AddComponent<FighterChooser>();
+		fighters.controls = controls;
+		fighters.menuList = list;
+		fighters.moveSound = Clip("move");
+		fighters.pivot = Obj("Pivot", fighterObject.transform).transform;
+		fighters.arrows = new Transform[0];
+		fighters.label_name = Mesh("Name", texts);
+		fighters.label_desc = Mesh("Description", texts);
+		fighters.label_stats = Mesh("Stats", texts);
+		fighters.label_chassisStats = Mesh("ChassisStats", texts);
+		fighters.bar_durability = Obj("bar_durability", texts).transform;
+		fighters.bar_speed = Obj("bar_speed", texts).transform;
+		fighters.bar_maneuver = Obj("bar_maneuver", texts).transform;
+		fighters.bar_acceleration = Obj("bar_acceleration", texts).transform;
+		return fighters;
+	}
+
+	/// <summary>42 "mod_previewer", the scene a modder opens to look at their aircraft: the hangar's
+	/// aircraft chooser with its texts in a panel, and the ModPreviewerControls that turn its model
+	/// root, hide the panel and reload the mods.</summary>
+	static void ModPreviewer() {
+		Camera();
+		Teams();
+		GameObject root = Obj("ModPreviewer");
+		Transform panel = Obj("Panel", root.transform).transform;
+		ModPreviewerControls previewer = root.AddComponent<ModPreviewerControls>();
+		previewer.fighterChooser = Fighters(root.transform, null, null, panel);
+		previewer.aeroGraphics = previewer.fighterChooser.pivot;
+		previewer.chooserGraphics = panel;
 	}
 
 	/// <summary>8 "island_4_endboss" (and the campaign at its islands): no sites (the carrier stays at

@@ -661,7 +661,7 @@ public class GameSettings : ScriptableObject {
             modSkins.Clear();
             modWeapons.Clear();
             modMissions.Clear();
-            modAeros.AddRange(ModLoader.LoadAeros(ModLoader.modRootDir, baseAeroPrefab));
+            OnModAerosLoaded(ModLoader.LoadAeros(ModLoader.modRootDir, baseAeroPrefab));
 			modSkins.AddRange(ModLoader.LoadSkins(ModLoader.modRootDir, baseSkinPrefab));
 			modMissions.AddRange(ModLoader.LoadMissions(ModLoader.modRootDir));
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
@@ -21,6 +22,19 @@ static class HostRun {
 		return dir;
 	}
 
+	/// <summary>The lines of the commands, each command taken when the host reads its first line.</summary>
+	sealed class Lines : TextReader {
+		readonly IEnumerator<string> commands;
+		StringReader current = new StringReader("");
+		public Lines(IEnumerator<string> commands) { this.commands = commands; }
+
+		public override string ReadLine() {
+			string line;
+			while ((line = current.ReadLine()) == null && commands.MoveNext()) current = new StringReader(commands.Current);
+			return line;
+		}
+	}
+
 	/// <summary>Starts the host in <paramref name="dir"/>, runs the commands and returns what it printed.</summary>
 	public static string Run(string dir, params string[] commands) {
 		return Run(dir, null, commands);
@@ -33,13 +47,19 @@ static class HostRun {
 
 	/// <summary>As Run, with <paramref name="gamepads"/> gamepads plugged in from the start.</summary>
 	public static string Run(string dir, Action<Assembly> then, int gamepads, params string[] commands) {
+		return Run(dir, then, gamepads, (IEnumerable<string>)commands);
+	}
+
+	/// <summary>As Run, with each command taken as the host reads it, so that what the sequence does
+	/// between two commands (e.g. writing a file) happens at that point of the run.</summary>
+	public static string Run(string dir, Action<Assembly> then, int gamepads, IEnumerable<string> commands) {
 		Fresh context = new Fresh();
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
 		try {
 			Assembly host = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 			MethodInfo run = host.GetType("Program").GetMethod("Run");
-			run.Invoke(null, new object[] { dir, new StringReader(string.Join("\n", commands)), output, gamepads });
+			run.Invoke(null, new object[] { dir, new Lines(commands.GetEnumerator()), output, gamepads });
 			if (then != null) then(context.LoadFromAssemblyName(new AssemblyName("Game")));
 		} finally {
 			Console.SetOut(console);

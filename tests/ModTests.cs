@@ -9,7 +9,7 @@ public class ModTests {
 	const string WhitePng = "iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAD0lEQVR4nGP4jwQYiOMAANuQL9FuRbCyAAAAAElFTkSuQmCC";
 	const string HumOgg = "T2dnUwACAAAAAAAAAAABAAAAAAAAAAAAAAABHQF2b3JiaXMAAAAAASJWAAAAAAAAAAAAAAAAAAAAT2dnUwAEIlYAAAAAAAABAAAAAQAAAAAAAAAA";
 
-	static void Write(string dir, string path, string text) {
+	internal static void Write(string dir, string path, string text) {
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, path)));
 		File.WriteAllText(Path.Combine(dir, path), text);
 	}
@@ -19,7 +19,19 @@ public class ModTests {
 		File.WriteAllBytes(Path.Combine(dir, path), Convert.FromBase64String(base64));
 	}
 
-	static string[] Right(int times) {
+	/// <summary>A pack's aircraft as the mod tool exports it: the root, its graphics (the pack's cube)
+	/// and a hardpoint, with its engine sound and the pack's skin; the stats come from the template.</summary>
+	internal static void WriteAircraft(string dir, string pack, string shortName, string fullName) {
+		WriteBytes(dir, pack + "Audio/hum.ogg", HumOgg);
+		Write(dir, pack + "Meshes/cube.obj", "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 0 0 1\nv 1 0 1\nv 1 1 1\nv 0 1 1\nf 1 2 3 4\nf 5 8 7 6\nf 1 5 6 2\nf 2 6 7 3\nf 3 7 8 4\nf 5 1 4 8\n");
+		string node = ",\"position\":[0,0,0],\"rotation\":[0,0,0],\"scale\":[1,1,1]}";
+		Write(dir, pack + "Aeros/" + fullName + ".aero.json", "{\"shortName\":\"" + shortName + "\",\"fullName\":\"" + fullName + "\",\"templateName\":\"Hawk\",\"skinName\":\"skin_Red Fox\",\"engineAudio\":\"hum.ogg\",\"transforms\":{"
+			+ "\"0\":{\"name\":\"" + fullName + "\",\"id\":0},"
+			+ "\"1\":{\"name\":\"graphics\",\"id\":1,\"parentID\":0,\"meshName\":\"cube\"" + node + ","
+			+ "\"2\":{\"name\":\"primary\",\"id\":2,\"parentID\":0" + node + "}}");
+	}
+
+	internal static string[] Right(int times) {
 		string[] move = new string[times * 4];
 		for (int i = 0; i < move.Length; i += 4) {
 			move[i] = "axis UIHorizontal 1";
@@ -41,14 +53,7 @@ public class ModTests {
 		string pack = "Mod/Pack/";
 		WriteBytes(dir, pack + "Skins/Red_Fox.png", RedPng);
 		WriteBytes(dir, pack + "Skins/Red_Fox_DECAL.png", WhitePng);
-		WriteBytes(dir, pack + "Audio/hum.ogg", HumOgg);
-		Write(dir, pack + "Meshes/cube.obj", "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 0 0 1\nv 1 0 1\nv 1 1 1\nv 0 1 1\nf 1 2 3 4\nf 5 8 7 6\nf 1 5 6 2\nf 2 6 7 3\nf 3 7 8 4\nf 5 1 4 8\n");
-		// Exported as the mod tool writes a craft: the root, its graphics and a hardpoint; the stats come from the template.
-		string node = ",\"position\":[0,0,0],\"rotation\":[0,0,0],\"scale\":[1,1,1]}";
-		Write(dir, pack + "Aeros/Box.aero.json", "{\"shortName\":\"BX\",\"fullName\":\"Box\",\"templateName\":\"Hawk\",\"skinName\":\"skin_Red Fox\",\"engineAudio\":\"hum.ogg\",\"transforms\":{"
-			+ "\"0\":{\"name\":\"Box\",\"id\":0},"
-			+ "\"1\":{\"name\":\"graphics\",\"id\":1,\"parentID\":0,\"meshName\":\"cube\"" + node + ","
-			+ "\"2\":{\"name\":\"primary\",\"id\":2,\"parentID\":0" + node + "}}");
+		WriteAircraft(dir, pack, "BX", "Box");
 		Write(dir, pack + "Missions/Strike.mission.json", "{\"name\":\"Strike\",\"site\":{\"worldName\":\"Rock\",\"environmentName\":\"Dusk\"}}");
 		Write(dir, pack + "Environments/Dusk/environment.json", "{}");
 

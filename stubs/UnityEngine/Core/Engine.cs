@@ -78,6 +78,8 @@ namespace UnityEngine {
 
 		// ---- input feeding ----
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
+		/// <summary>Holds a key down (Input.GetKey true every frame) until it is released.</summary>
+		public static void HoldKey(KeyCode key, bool down) { Input.HoldKey(key, down); }
 		public static void PressMouseButton(int button) { Input.PressKey(KeyCode.Mouse0 + button); }
 		/// <summary>Moves the pointer by pixels; the mouse axes read the move in the next frame.</summary>
 		public static void MoveMouse(float dx, float dy) { Input.MoveMouse(dx, dy); }

@@ -2,12 +2,13 @@
 // exactly that frame; GetKeyDown/GetMouseButtonDown then too), and the mouse's moves: the pointer
 // (from the screen's centre) and, for that frame, the "mouse x"/"mouse y" axes in pixels. Other
 // axes read what the host set by name (kept until set again), else 0: the host feeds the game's
-// input through Rewired.
+// input through Rewired. A held key stays down until the host releases it.
 using System.Collections.Generic;
 
 namespace UnityEngine {
 	public static class Input {
 		static readonly HashSet<KeyCode> pressOnce = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> current = new HashSet<KeyCode>();
 		static HashSet<KeyCode> previous = new HashSet<KeyCode>();
 		static Vector2 moveOnce, move;
@@ -15,6 +16,7 @@ namespace UnityEngine {
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		internal static void PressKey(KeyCode key) { pressOnce.Add(key); }
+		internal static void HoldKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
 		internal static void SetAxis(string name, float value) { axes[name] = value; }
 
 		internal static void MoveMouse(float dx, float dy) {
@@ -26,6 +28,7 @@ namespace UnityEngine {
 		internal static void NewFrame() {
 			previous = current;
 			current = new HashSet<KeyCode>(pressOnce);
+			current.UnionWith(held);
 			pressOnce.Clear();
 			move = moveOnce;
 			moveOnce = Vector2.zero;
