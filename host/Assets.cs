@@ -26,8 +26,9 @@ static class Assets {
 			gs.promptCanvasPrefab = PromptPrefab();
 			gs.rewiredManagerPrefab = Engine.BuildPrefab("RewiredInputManager", go => go.AddComponent<InputManager>());
 			gs.aeroDodgePrefab = AeroDodge();
+			// An item's levels are keyed under its prefab's name, as the booth menu's presets write them.
 			GameObject gun = Weapon("Gun", "GUN", "Cannon", AircraftSlot.PrimaryWeapon, 0, 1, true, Bullet("Shell", 20, 15000, 1500),
-				go => Levels(go.AddComponent<WeaponUpgrader>(), "Cannon", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
+				go => Levels(go.AddComponent<WeaponUpgrader>(), "Gun", 100, 250).upgradeStats = new List<WeaponData> { new WeaponData { damage = 5, range = 100 }, new WeaponData { damage = 10, range = 200 } });
 			GameObject missile = Weapon("Missile", "MSL", "Homing missile", AircraftSlot.SecondaryWeapon, 2, 1, false, Bullet("MissileBody", 150, 10000, 3000, GuidanceAspect.Air));
 			GameObject bomb = Weapon("Bomb", "BMB", "Iron bomb", AircraftSlot.SecondaryWeapon, 4, 0, false, Bullet("BombBody", 400, 0, 0));
 			gs.startingWeaponPrefabs = new List<GameObject> { gun, missile, bomb };
@@ -37,9 +38,8 @@ static class Assets {
 			// A boom shakes the camera within 100 units.
 			DeathFX.boomPrefab.AddComponent<LocalScreenShake>().radius = 100f;
 			gs.startingAeros = new List<GameObject> {
-				// Its levels are keyed under an airframe name that has a mod alias (SkyRogueModLoader.templateNameAliases), so they are stored under the alias.
 				Aero("Falcon", "F-1", "Falcon", 100, 6000, 30, 0.25f, 4, 2,
-					go => Levels(go.AddComponent<AeroUpgrader>(), "Aeroplane_rogue", 150, 300).aeroUpgradeStats = new List<AeroData> { new AeroData { hitPoints = 20, maxThrust = 500 }, new AeroData { hitPoints = 30, maxThrust = 500 } }),
+					go => Levels(go.AddComponent<AeroUpgrader>(), "Falcon", 150, 300).aeroUpgradeStats = new List<AeroData> { new AeroData { hitPoints = 20, maxThrust = 500 }, new AeroData { hitPoints = 30, maxThrust = 500 } }),
 				Aero("Hawk", "A-2", "Hawk", 160, 4500, 20, 0.2f, 8, 3),
 			};
 			foreach (GameObject aero in gs.startingAeros) Engine.RegisterResource("Aeroplane/" + aero.name, aero);

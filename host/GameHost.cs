@@ -142,7 +142,7 @@ public class GameHost {
 	}
 
 	/// <summary>What a scene's UI message (UIButtonMessage) sends: the object with that path gets
-	/// METHOD, with the argument if one is given.</summary>
+	/// METHOD, with the argument if one is given, in the type the method takes.</summary>
 	void Message(string[] words) {
 		GameObject target = null;
 		foreach (GameObject go in Engine.AllGameObjects(false)) {
@@ -155,9 +155,19 @@ public class GameHost {
 			output.WriteLine("nothing to message: " + string.Join(" ", words, 1, words.Length - 1));
 			return;
 		}
-		if (words.Length > 3) target.SendMessage(words[2], words[3]);
+		if (words.Length > 3) target.SendMessage(words[2], Argument(target, words[2], words[3]));
 		else target.SendMessage(words[2]);
 		Engine.Step();
+	}
+
+	/// <summary>The argument in the type that the target's METHOD takes (a bool, a number or a string).</summary>
+	static object Argument(GameObject target, string method, string arg) {
+		foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>()) {
+			foreach (System.Reflection.MethodInfo m in script.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)) {
+				if (m.Name == method && m.GetParameters().Length == 1) return Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture);
+			}
+		}
+		return arg;
 	}
 
 	/// <summary>The pointer drags the handle of the slider with that path or label to the value.</summary>

@@ -210,8 +210,13 @@ static class Scenes {
 		BoothMenu boothMenu = booth.AddComponent<BoothMenu>();
 		boothMenu.titleMenu = title;
 		boothMenu.boothOnlyStuff = new Transform[0];
-		boothMenu.loadouts = new Loadout[0];
+		// The presets' aircraft, from the build's prefabs: gun and missiles, bombs, rockets, the Swift.
+		List<GameObject> weapons = settings.startingWeaponPrefabs, skins = settings.startingSkinPrefabs;
+		boothMenu.loadouts = new[] { new Loadout(settings.defaultLoadout), BoothLoadout(settings.startingAeros[1], weapons[0], weapons[2], skins[1]),
+			new Loadout(Assets.TutorialLoadout), BoothLoadout(Resources.Load<GameObject>("Aeroplane/Swift"), weapons[0], weapons[1], skins[0]) };
 		boothMenu.environments = new EnvironmentSettings[0];
+		System.Action[] presets = { boothMenu.Play_Blue, boothMenu.Play_Arid, boothMenu.Play_Snow, boothMenu.Play_Shmup, boothMenu.Play_Carrier, boothMenu.Play_Main };
+		foreach (System.Action play in presets) Label(play.Method.Name, booth.GetComponent<MenuController>().root, play.Method.Name).gameObject.AddComponent<Button>().onClick.AddListener(() => play());
 
 		MenuController customMissions = CustomMissions(title, canvas.transform, mainMenu);
 		title.customMissionButton.onClick.AddListener(() => title.OpenSubmenu(customMissions));
@@ -260,6 +265,15 @@ static class Scenes {
 		environments.controller = go.GetComponent<MenuController>();
 		environments.buttonList = list;
 		return environments.controller;
+	}
+
+	/// <summary>A booth preset's aircraft with a primary weapon, a second weapon and a skin.</summary>
+	static Loadout BoothLoadout(GameObject aero, GameObject primary, GameObject weapon2, GameObject skin) {
+		Loadout loadout = new Loadout { aeroPrefab = aero };
+		loadout.slotPrefabs[(int)LoadoutSlots.Primary] = primary;
+		loadout.slotPrefabs[(int)LoadoutSlots.Weapon2] = weapon2;
+		loadout.slotPrefabs[(int)LoadoutSlots.Skin] = skin;
+		return loadout;
 	}
 
 	static Button MainEntry(string key, MenuController menu) {

@@ -40,9 +40,8 @@ public class WorkshopTests {
 		Assert.Contains("CampaignMenu/Loadout/Slots/controls/slot_1/graphics/upgradeLevel: Mk 2", output);
 		string progress = File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav"));
 		Assert.Contains("\"cash\":250", progress);
-		Assert.Contains("\"Cannon\":2", progress);
-		// The Falcon's level is stored under its key's alias.
-		Assert.Contains("\"Aeroplane_aerowing\":2", progress);
+		Assert.Contains("\"Gun\":2", progress);
+		Assert.Contains("\"Falcon\":2", progress);
 
 		Assert.Contains("Gun upgraded: damage 25, range 1600, speed 15000, rate 0.1", output);
 		Assert.Contains("HUD/Telemetry/weapon_upgrade: Mk 2", output);
@@ -60,7 +59,7 @@ public class WorkshopTests {
 		Assert.DoesNotContain("Upgraded", output);
 		string progress = File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav"));
 		Assert.Contains("\"cash\":50", progress);
-		Assert.DoesNotContain("\"Cannon\":2", progress);
+		Assert.DoesNotContain("\"Gun\":2", progress);
 		CampaignTests.NothingElseThrows(output);
 	}
 }
