@@ -131,7 +131,7 @@ public class BoothMenu : MonoBehaviour
 
 
         titleMenu.EnableMainMenu(true);
-        SendMessage("OnGUIFocusEnd");
+        SendMessage("OnGUILoseFocus");
         gameObject.SetActive(false);
         
     }

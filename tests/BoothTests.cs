@@ -26,4 +26,18 @@ public class BoothTests {
 		Assert.Contains("HUD/Telemetry/weapon_upgrade: Mk 2", output);
 		CampaignTests.NothingElseThrows(output);
 	}
+
+	/// <summary>M in the booth menu: back to the main menu, which has the focus, with island 1 saved.</summary>
+	[Fact]
+	public void MLeavesTheBoothForTheMainMenu() {
+		string dir = HostRun.NewFolder();
+		Directory.CreateDirectory(Path.Combine(dir, "Save"));
+		File.WriteAllText(Path.Combine(dir, "Save", "GameOptions.sav"), "{\"language\":\"en\"}");
+		string output = HostRun.Run(dir, "message Title EnableBoothMenu true", "wait 0.5", "key M", "wait 0.5", "screen");
+
+		Assert.Contains("Title/MainMenu/Controls/title_campaign: Campaign", output);
+		Assert.DoesNotContain("Title/BoothMenu", output);
+		Assert.Contains("\"islandNum\":1", File.ReadAllText(Path.Combine(dir, "Save", "PlayerProgress_1.sav")));
+		Assert.DoesNotContain("[Error]", output);
+	}
 }
