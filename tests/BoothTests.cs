@@ -7,8 +7,7 @@ public class BoothTests {
 	[Fact]
 	public void BluePresetReachesItsIslandWithItsSavesAndUpgrades() {
 		string dir = HostRun.NewFolder();
-		Directory.CreateDirectory(Path.Combine(dir, "Save"));
-		File.WriteAllText(Path.Combine(dir, "Save", "GameOptions.sav"), "{\"language\":\"en\"}");
+		ModTests.Write(dir, "Save/GameOptions.sav", "{\"language\":\"en\"}");
 		bool stalling = true;
 		string output = HostRun.Run(dir, game => stalling = !(bool)game.GetType("GameSettings").GetField("disableStalling").GetValue(null),
 			"message Title EnableBoothMenu true", "wait 0.5", "screen", "click Play_Blue", "wait 1.1", "scene",
@@ -31,8 +30,7 @@ public class BoothTests {
 	[Fact]
 	public void MLeavesTheBoothForTheMainMenu() {
 		string dir = HostRun.NewFolder();
-		Directory.CreateDirectory(Path.Combine(dir, "Save"));
-		File.WriteAllText(Path.Combine(dir, "Save", "GameOptions.sav"), "{\"language\":\"en\"}");
+		ModTests.Write(dir, "Save/GameOptions.sav", "{\"language\":\"en\"}");
 		string output = HostRun.Run(dir, "message Title EnableBoothMenu true", "wait 0.5", "key M", "wait 0.5", "screen");
 
 		Assert.Contains("Title/MainMenu/Controls/title_campaign: Campaign", output);
