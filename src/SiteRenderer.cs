@@ -410,13 +410,15 @@ public class SiteRenderer : MonoBehaviour
         List<Vector3> patrolSpots = Utils.CopyList(validSpots);
         for (int i = 0; i < patrolSpots.Count; i++)
         {
-            Vector2 patrol = new Vector2(patrolSpots[i].x, patrolSpots[i].z);
+            Vector3 world = Overworld.HexToWorldPosition(patrolSpots[i], overworld.chunkSize);
+            Vector2 patrol = new Vector2(world.x, world.z);
             Vector2 playerStart = new Vector2(playerStartRoot.position.x, playerStartRoot.position.z);
             
             if (Vector2.Distance(patrol, playerStart) <= 1000)
             {
-                Vector2 newLocation = patrol + new Vector2(0, 5f);
-                Debug.Log("Moving patrol zone that's too close to the player: " + patrol.ToString() + " --> " + newLocation.ToString());
+                Vector3 newLocation = patrolSpots[i];
+                newLocation.z = Mathf.Min(newLocation.z + 5f, continentGenerator.grid.GetLength(1) - 1);
+                Debug.Log("Moving patrol zone that's too close to the player: " + patrolSpots[i].ToString() + " --> " + newLocation.ToString());
                 patrolSpots[i] = newLocation;
             }
         }
@@ -533,7 +535,7 @@ public class SiteRenderer : MonoBehaviour
             if (destroyable != null)
                 destroyable.team = data.team;
 
-            if (data.isMissionObjective)
+            if (data.isMissionObjective && destroyable != null)
             {
                 destroyable.gameObject.AddComponent<CommandCenter>();
             }
@@ -805,7 +807,7 @@ public class SiteRenderer : MonoBehaviour
 
     void SurroundSite(float[,] grid, List<Vector3> gridSpots, List<GameObject> prefabs, int numSecondaries, SiteGenerator.SpotFitness fitness)
     {
-        if (numSecondaries <= 0)
+        if (numSecondaries <= 0 || prefabs.Count == 0)
             return;
 
         int remaining = numSecondaries;
@@ -872,7 +874,7 @@ public class SiteRenderer : MonoBehaviour
                     GameObject prefab = prefabs[UnityEngine.Random.Range(0, prefabs.Count)];
                     // When the list starts with the first defence prefab, the terrain under the
                     // neighbour picks land or sea defence instead of a random entry.
-                    if (prefabs[0] == defensePrefabs[0])
+                    if (defensePrefabs.Length > 0 && prefabs[0] == defensePrefabs[0])
                     {
                         prefab = ChooseDefense(neighbour, grid);
                     }
@@ -883,10 +885,11 @@ public class SiteRenderer : MonoBehaviour
                 }
                 else
                 {
-                    // A neighbour that fails the fitness test or is occupied lowers the budget.
-                    // With five requested and two rejected, at most three attempts remain after
-                    // those rejections.
+                    // A neighbour that fails the fitness test or is occupied lowers the budget
+                    // instead of counting as a pass, so it costs one attempt. With five requested
+                    // and two rejected, three attempts remain after those rejections.
                     numSecondaries--;
+                    i--;
                 }
 
                 offsetIndex++;
