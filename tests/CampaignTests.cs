@@ -61,8 +61,8 @@ public class CampaignTests {
 		NothingElseThrows(output);
 	}
 
-	static string Sites(int seed) {
-		string output = HostRun.Run(Folder(1, seed), "key LeftControl LeftAlt Alpha1", "wait 0.5", "scene");
+	static string Sites(int seed, int count = 2) {
+		string output = HostRun.Run(Folder(1, seed, count: count), "key LeftControl LeftAlt Alpha1", "wait 0.5", "scene");
 		Assert.Contains("scene 4 island_1_blue", output);
 		Assert.Contains("Continent generated: seed " + seed, output);
 		NothingElseThrows(output);
@@ -82,6 +82,12 @@ public class CampaignTests {
 		int named = int.Parse(Regex.Match(later, @"objective: (\d+)x HQ").Groups[1].Value);
 		Assert.Equal(14, named);
 		Assert.Equal(named, Regex.Matches(later, "Site spawned: CommandCenter at").Count);
+
+		// More HQs than the command rows hold (30, endless island 28's mission): those that fit
+		// stand, and the rest of the island is still placed after them.
+		string crowded = Sites(42, 30);
+		Assert.InRange(Regex.Matches(crowded, "CommandCenter at").Count, 15, 29);
+		Assert.Contains("Airbase at", crowded.Substring(crowded.LastIndexOf("CommandCenter at")));
 	}
 
 	[Fact]
