@@ -5,8 +5,8 @@ public class Mission_destroy : TutorialMissionScript
 {
 
 	/// <summary>
-	/// Entries are never removed, so Update completes only when no command centers with a
-	/// Destroyable were found.
+	/// Destroyed entries are dropped in Update, so the task completes once every command center
+	/// found at its start is gone.
 	/// </summary>
 	private List<Destroyable> ccDestroyables = new List<Destroyable>();
 
@@ -33,7 +33,7 @@ public class Mission_destroy : TutorialMissionScript
 	// Update is called once per frame
 	void Update () 
 	{
-		// With any entry in the list, this check stays false.
+		ccDestroyables.RemoveAll(d => d == null);
 		if (ccDestroyables.Count == 0)
 		{
 			OnTaskCompleted();
