@@ -24,11 +24,11 @@ public class EnvironmentSettings : ScriptableObject
     	}
       else
       {
-        // The fallback builds a ScriptableObject with new instead of CreateInstance, and loads
+        // The fallback builds a ScriptableObject through CreateInstance, and loads
         // each texture from disk inside the environment's folder, which names it. Mod folder
         // paths come with or without a trailing separator.
         environmentPath = environmentPath.TrimEnd('/', '\\') + "/";
-        EnvironmentSettings newSettings = new EnvironmentSettings();
+        EnvironmentSettings newSettings = ScriptableObject.CreateInstance<EnvironmentSettings>();
         newSettings.name = Path.GetFileName(Path.GetDirectoryName(environmentPath));
         newSettings.environmentPalette = Utils.LoadTextureFromFile(environmentPath + EnvironmentSettingsData.environmentPalette);
         newSettings.groundPalette = Utils.LoadTextureFromFile(environmentPath + EnvironmentSettingsData.groundPalette);

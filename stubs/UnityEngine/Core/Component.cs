@@ -80,6 +80,13 @@ namespace UnityEngine {
 	public class ScriptableObject : Object {
 		internal bool awoken;
 		internal Engine.Hooks hooks;
+
+		/// <summary>A new instance, awoken as Unity wakes one made this way.</summary>
+		public static T CreateInstance<T>() where T : ScriptableObject {
+			T so = (T)Engine.CreateInstance(typeof(T));
+			Engine.AwakeScriptable(so);
+			return so;
+		}
 	}
 
 	/// <summary>The searches behind GetComponent(s)InChildren/InParent.</summary>
