@@ -279,11 +279,11 @@ public class Director : MonoBehaviour
 				List<Destroyable> detected = playerFighter.GetDetected (GuidanceAspect.Both);
 				if (detected.Count > 0)
 				{
+					dangerEndCooldown = 0f;
 					if (!isDanger)
 					{
 						isDanger = true;
 						Jukebox.Instance.OnDangerBegin();
-						dangerEndCooldown = 0f;
 					}
 				}
 				else if (isDanger && dangerEndCooldown <= 0)
@@ -575,10 +575,11 @@ public class Director : MonoBehaviour
 			displayText = "-= mission 0 =-";
 		}
 		
-		// The intro text is printed only on the tween texts of players who have a fighter.
+		// The intro text is printed on the tween texts of every player in the game. It starts at
+		// player 1's launch, so later players may have no fighter yet.
 		for (int i = 0; i < tweenTexts.Length; i++)
 		{
-			if (players[i] != null)
+			if (i < GameSettings.playerCount)
 			{
 				tweenTexts[i].Print(displayText, 3);
 
@@ -854,7 +855,7 @@ public class Director : MonoBehaviour
 			return;
         }
 
-        Debug.Log("KILL: " + deathEvent.owner.name + " destroyed " + deathEvent.victim.name);
+        Debug.Log("KILL: " + (deathEvent.owner != null ? deathEvent.owner.name : "---") + " destroyed " + deathEvent.victim.name);
 
         var playerFighter = GetPlayer(deathEvent.owner);
 		if (playerFighter != null)
@@ -1062,10 +1063,11 @@ public class Director : MonoBehaviour
 			// The count-up adds `step` points per tick until the points earned this life are used
 			// up. The first step is a fifth of the next threshold and later steps are an eighth of
 			// it, never below 1. For example, with a threshold of 400 the first tick adds 80 and
-			// each later tick adds 50. Overshoot on the last tick is possible because the step is
-			// not clamped to the points left.
-			for (int countPoints = 0; countPoints < pointsToCount; countPoints += step)
+			// each later tick adds 50. The last tick adds only the points left.
+			for (int countPoints = 0; countPoints < pointsToCount; )
 			{
+				step = Mathf.Min(step, pointsToCount - countPoints);
+				countPoints += step;
 				levelTechPoints += step;
 				nextLevelPoints = skyroguePlayer.GetTechPointsForLevel(level+1);
 				step = Mathf.Max(1, nextLevelPoints / 8);
