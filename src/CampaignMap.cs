@@ -30,7 +30,7 @@ public class CampaignMap : MonoBehaviour
 
                 pos += new Vector3(j2 * size, 0, i * size);
 
-                Vector2 pratio = Random.insideUnitCircle;
+                Vector2 pratio = Random.insideUnitCircle * perturbation;
 
                 pos.x += pratio.x;
                 pos.z += pratio.y;

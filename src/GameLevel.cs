@@ -19,8 +19,7 @@ public class GameLevel : MonoBehaviour
 	private string sceneNameAfterLoad;
 
 	/// <summary>
-	/// Static so the guard holds across instances; note the index overload never sets it before
-	/// starting a load.
+	/// Static so the guard holds across instances.
 	/// </summary>
 	private	static bool loading = false;
 
@@ -51,6 +50,8 @@ public class GameLevel : MonoBehaviour
 	{
 		if (loading)
 			return;
+
+		loading = true;
 
 		if( _instance == null ) {
 			SpawnInstance();

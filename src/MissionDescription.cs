@@ -104,9 +104,9 @@ public class MissionDescription {
         EnemyDescription chosen = enemies[Random.Range(0, enemies.Count)];
         mission.targetDescriptionName = chosen.name;
         // Harder targets come in smaller numbers. Difficulty 5 against target difficulty 2 gives
-        // 2. A target harder than the mission gives 0, and a target difficulty of 0 divides by
-        // zero.
-        mission.targetCount = Mathf.FloorToInt((float)difficulty / chosen.difficulty);
+        // 2. A target harder than the mission still gives 1, and a target difficulty of 0 divides
+        // by zero.
+        mission.targetCount = Mathf.Max(1, Mathf.FloorToInt((float)difficulty / chosen.difficulty));
         
         
         // Return our well crafted mission data

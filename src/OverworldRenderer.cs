@@ -90,8 +90,8 @@ public class OverworldRenderer : MonoBehaviour {
             pos = focus.position;
         }
 
-        //transform to world position
-        Vector3 pos2 = overworld.scenery.TransformPoint(pos);
+        //transform to the scenery's local position, where the grid lies
+        Vector3 pos2 = overworld.scenery.InverseTransformPoint(pos);
         // Flooring means a redraw check only runs when the focus crosses a whole world unit, not
         // every frame.
         pos2.x = Mathf.Floor(pos2.x);
