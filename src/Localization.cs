@@ -88,8 +88,9 @@ public static class Localization {
         foreach (string code in codes)
         {
             Dictionary<string, string> languageData = LoadLanguage(code);
-            // Throws if a language file fails to load or has no language_name entry.
-            string languageName = languageData["language_name"];
+            // A language file that fails to load is listed by its code. Throws if a loaded file has
+            // no language_name entry.
+            string languageName = languageData != null ? languageData["language_name"] : code;
             languageNames.Add(languageName);
         }
 
@@ -171,7 +172,7 @@ public static class Localization {
 	}
 	
 	public static bool ContainsKeyInCurrentLanguage(string key) {
-		return data.ContainsKey(key);
+		return data != null && data.ContainsKey(key);
 	}
 	
 	public static string Get(string key) {

@@ -112,5 +112,14 @@ public class ModTests {
 		Assert.Contains("title_custom_mission: Custom Mission", off);
 		Assert.Contains("title_campaign: Campaign", off);
 		Assert.DoesNotContain("[Exception]", off);
+
+		// A mod language file that does not parse is listed by its code, and choosing it shows English.
+		string broken = HostRun.NewFolder();
+		Write(broken, "Mod/Pack/Localization/pt.localization.json", "{ not json");
+		string menu = HostRun.Run(broken, "screen", "click pt", "wait 1", "key Space", "wait 1", "screen");
+		Assert.Contains("LanguageButton_0/Text: English", menu);
+		Assert.Contains("LanguageButton_4/Text: pt", menu);
+		Assert.Contains("title_campaign: Campaign", menu);
+		Assert.DoesNotContain("[Exception]", menu);
 	}
 }
