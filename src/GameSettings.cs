@@ -160,13 +160,15 @@ public class GameSettings : ScriptableObject {
 	public delegate void InitCompleted();
 
 	/// <summary>
-	/// Order matters: options is reset before InitGame, which replaces it from file, and Init then
-	/// reads options.mods and options.lockMouse. InitGame returns early once initialized, so a
-	/// second Awake only reruns Init.
+	/// Order matters: options is reset before the first InitGame, which replaces it from file, and
+	/// Init then reads options.mods and options.lockMouse. InitGame returns early once initialized,
+	/// so a second Awake keeps the loaded options and only reruns Init.
 	/// </summary>
 	public void Awake() {
 		singleton = this;
-		options = new GameOptions();
+		if (!initialized) {
+			options = new GameOptions();
+		}
 
 		InitGame();
 		Init();
