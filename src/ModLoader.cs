@@ -336,9 +336,12 @@ public class ModLoader
 
                 foreach (string missionFile in missionFiles)
                 {
-                    // LoadMission can return null, which would throw here. Unlike LoadModPack,
-                    // this loop does not check for it.
+                    // LoadMission can return null; as in LoadModPack, that file is skipped.
                     MissionData m = LoadMission(missionFile);
+                    if (m == null)
+                    {
+                        continue;
+                    }
                     m.site.fullPath = modWorldsDir + m.site.worldName + "/";
                     if (!string.IsNullOrEmpty(m.site.environmentName))
                     {
@@ -747,6 +750,7 @@ public class ModLoader
         // handler throws.
         loadedBundles.Add(www.assetBundle);
         onLoaded(www.assetBundle, contents);
+        www.Dispose();
         // Bundles load one at a time. Each finished coroutine pulls the next path, so two bundles
         // never load at once through this chain.
         if (assetBundleLoadQueue.Count == 0)
