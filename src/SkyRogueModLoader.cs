@@ -201,9 +201,9 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 		CustomWeapon customWeapon = weapon.GetComponent<CustomWeapon>();
 		List<GameObject> spawned = new List<GameObject>();
 		
-		// With no Weapon component the returned list is empty, and the caller then exports nothing
-		// for this asset.
-		if (weaponComponent != null) {
+		// With no Weapon component or no bullet prefab the returned list is empty, and the caller
+		// then exports nothing for this asset.
+		if (weaponComponent != null && customWeapon.bulletPrefab != null) {
 
 			//need to load the bullet, too!!! or set it to the default bullet...
 			List<GameObject> bulletSpawned = LoadBulletCustomPrefab(customWeapon.bulletPrefab);
@@ -247,7 +247,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 
 		//handle nested bullets if they exist.
 		Weapon weapon = bullet.GetComponent<Weapon>();
-		if (weapon != null) {
+		if (weapon != null && weapon.bulletPrefab != null) {
 			// A bullet whose weapon fires its own prefab is pointed back at its own copy, which
 			// ends the recursion for self-referencing bullets.
 			if (weapon.bulletPrefab == customPrefab) {
