@@ -23,8 +23,8 @@ public class SkyRoguePlayer : MonoBehaviour  {
 	
 	/// <summary>
 	/// Builds one entry per tech plus one, with curve[0] always 0. Arithmetic with amount 10 gives
-	/// 0, 10, 20 and so on. The other branch doubles the previous entry, so starting from 0 every
-	/// entry stays 0.
+	/// 0, 10, 20 and so on. The other branch doubles the previous entry, starting from the amount,
+	/// so 10 gives 0, 10, 20, 40 and so on.
 	/// </summary>
 	private int[] GenerateTechLevelCurve() {
 		int maxlevel = Tech.GetAllTechs().Count + 1;
@@ -37,7 +37,7 @@ public class SkyRoguePlayer : MonoBehaviour  {
 				progressiveAmount = curve[i] + techLevelProgressionAmount;
 			}
 			else {
-				progressiveAmount = curve[i] * 2;
+				progressiveAmount = Mathf.Max(curve[i] * 2, techLevelProgressionAmount);
 			}
 		}
 		return curve;
@@ -353,8 +353,8 @@ public class SkyRoguePlayer : MonoBehaviour  {
 	}
 
 	/// <summary>
-	/// Returns -1 when techPoints is below curve[0], which is 0. Returns the curve length when
-	/// techPoints reaches or passes the last entry, one more than the highest valid index.
+	/// Returns -1 when techPoints is below curve[0], which is 0. Returns the last index when
+	/// techPoints reaches or passes the last entry.
 	/// </summary>
 	public int GetLevel(int techPoints) {
 		//find the highest level with the given amount of tech points
@@ -364,6 +364,6 @@ public class SkyRoguePlayer : MonoBehaviour  {
 			}
 		}
 
-		return techLevelCurve.Length;
+		return techLevelCurve.Length - 1;
 	}
 }
