@@ -60,10 +60,13 @@ namespace SerializedData{
 				return false;
 			}
 			
-			// The write and close run outside the try, so a failure there escapes without a return
-			// value.
-			writer.WriteLine(text);
-			writer.Close();
+			// A failure while writing is not caught, so it escapes without a return value; the
+			// finally still closes the file.
+			try{
+				writer.WriteLine(text);
+			}finally{
+				writer.Close();
+			}
 			Debug.Log ("Wrote to "+path);
 			return true;
 		}
@@ -177,8 +180,11 @@ namespace SerializedData{
                     return;
                 }
 
-                writer.WriteLine(jsonString);
-                writer.Close();
+                try {
+                    writer.WriteLine(jsonString);
+                } finally {
+                    writer.Close();
+                }
                 Debug.Log("Wrote to " + path);
 
                 // Runs on the background thread, so the callback must not touch Unity objects that
@@ -191,8 +197,11 @@ namespace SerializedData{
             var bytes = tex.EncodeToPNG();
             var file = File.Open(GetSavePath() + saveAs, FileMode.Create);
             var binary = new BinaryWriter(file);
-            binary.Write(bytes);
-            file.Close();
+            try {
+                binary.Write(bytes);
+            } finally {
+                file.Close();
+            }
         }
 
         public static Texture2D LoadTextureFromFile(string savedImageName) {
