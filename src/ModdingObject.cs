@@ -111,7 +111,7 @@ public class TransformProxy
         }
 
         // Material
-        if (input.GetComponent<Renderer>() != null)
+        if (input.GetComponent<Renderer>() != null && input.GetComponent<Renderer>().sharedMaterial != null)
         {
             // Only the first shared material's name is kept; extra materials on the renderer are
             // not recorded.

@@ -60,7 +60,7 @@ public class PlayerSettings : BaseData
 
     public GameObject GetAeroPrefab()
     {
-        if (loadouts.ContainsKey(currentLoadoutName))
+        if (!string.IsNullOrEmpty(currentLoadoutName) && loadouts.ContainsKey(currentLoadoutName))
         {
             //This uses the "friendly name" of the loadout, which always corresponds to an AirFoil.
             return Resources.Load("Aeroplane/" + currentLoadoutName) as GameObject;

@@ -74,6 +74,9 @@ public class SaveGameWriter_XBOX {
 		}
 		else {
 			Debug.Log( "Loading Game Failed" );
+			if( m_onLoadCompleteEvent != null ) {
+				m_onLoadCompleteEvent( null );
+			}
 		}
 	}
 }
