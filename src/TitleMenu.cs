@@ -236,6 +236,7 @@ public class TitleMenu : MonoBehaviour, ITopLevelMenu
         else
         {
             GameSettings.playerCount = 1;
+            GameSettings.multiplayerMethod = MultiplayerMethod.None;
         }
 
         // When selecting campaign, clear the custom mission, if any, so that the campaign is loaded.

@@ -42,11 +42,13 @@ public class SplitscreenTests {
 	}
 
 	/// <summary>PvP (no title entry: the title's BeginGame gets the mode as a UI message would):
-	/// player 1's gun downs player 2, on the other team, who relaunches from their spawn point.</summary>
+	/// player 1's gun downs player 2, on the other team, who relaunches from their spawn point.
+	/// Back at the title, a campaign is single-player: player 2's pause does nothing.</summary>
 	[Fact]
-	public void PvPKillByTheOtherTeamAndTheVictimRelaunches() {
+	public void PvPKillByTheOtherTeamAndTheVictimRelaunchesThenACampaignIsSinglePlayer() {
 		string output = HostRun.Run(CampaignTests.Folder(1), null, 1, "message Title BeginGame PvP_Splitscreen", "wait 1.5", "scene",
-			"hold Fire", "wait 12", "screen");
+			"hold Fire", "wait 12", "screen", "release Fire",
+			"scene title", "wait 0.5", "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "scene", "press Pause 1", "wait 0.2", "screen");
 
 		Assert.Contains("scene 10 island_pvp", output);
 		// Credited to player 1 only as a kill on another team.
@@ -55,6 +57,9 @@ public class SplitscreenTests {
 		string after = output.Substring(output.IndexOf("kill count"));
 		Assert.Contains("Airbase Carrier: launching Player at (0.0, 224.0, 150.0)", after);
 		Assert.Contains("Player2/HUD/Telemetry/aero_name: F-1", after);
+		string campaign = output.Substring(output.IndexOf("scene 3 campaign"));
+		Assert.Contains("CampaignMenu/Main/Controls/Hangar: Hangar", campaign);
+		Assert.DoesNotContain("Director/Paused/Title: Paused", campaign);
 		CampaignTests.NothingElseThrows(output);
 	}
 }
