@@ -43,6 +43,9 @@ public class MenuList : MonoBehaviour {
 
 	public void NextChooser(int direction) {
 		int next = chooserIndex+direction;
+	  // Entries that DisableEmptyChoosers turned off are stepped over.
+	  while(next >= 0 && next < choosers.Length && !choosers[next].gameObject.activeSelf)
+	    next += direction;
 	  // Targets outside the array are ignored, with no wrap-around.
 	  if(next < 0 || next >= choosers.Length)
 	    return;
@@ -51,10 +54,11 @@ public class MenuList : MonoBehaviour {
 		chooserIndex = next;
 		
 		// Pan camera up?
+		// One row per index, counting the rows stepped over.
 		if(chooserIndex > oldIndex) {
-		  MoveCamera(1);
+		  MoveCamera(chooserIndex - oldIndex);
 		} else if(chooserIndex < oldIndex) {
-		  MoveCamera(-1);
+		  MoveCamera(chooserIndex - oldIndex);
 		}
 	
 	  SelectChoice(chooserIndex);
