@@ -60,6 +60,10 @@ public class GUISlotAssigner: MonoBehaviour
 			GameObject prefab = loadout.slotPrefabs[i];
 			// Slot children are named from 1, so list index 0 maps to "slot_1".
 			Transform slot = transform.Find("controls/slot_" + (i + 1));
+			// An empty skin slot shows the default skin, as in SetupVisuals.
+			if(i == 5 && prefab == null) {
+				prefab = defaultSkin;
+			}
 			if(slot != null) {
 				SetupVisuals(slot, prefab);
 			}
@@ -77,7 +81,9 @@ public class GUISlotAssigner: MonoBehaviour
 				pNumber = fighterChooser.controls.playerNumber;
 			} else if(fighterChooser.parentMenu != null){
 				campagneMenu = fighterChooser.parentMenu.GetComponent<CampaignMenu>();
-				pNumber = campagneMenu.playerNumber;
+				if(campagneMenu != null) {
+					pNumber = campagneMenu.playerNumber;
+				}
 			}
 			// Loadouts are stored per player and per fighter prefab name, so renaming a prefab
 			// loses its saved loadout.
