@@ -378,7 +378,7 @@ public class Chooser : MonoBehaviour
 				// Move pivot
 				Hashtable moveArgs = new Hashtable();
 
-				moveArgs.Add("position", dest * transform.localScale.x);
+				moveArgs.Add("position", dest);
 
 				moveArgs.Add("islocal", true);
 				moveArgs.Add("time", 1.0f);
@@ -443,7 +443,10 @@ public class Chooser : MonoBehaviour
 					label_weaponStats.text = weapon.GetStats(-1);
 					// This appends to the loadout label, so it has to run after that label is
 					// written above.
-					label_loadoutStats.text += "\n"+weapon.GetGuidanceStats();
+					if (label_loadoutStats != null)
+					{
+						label_loadoutStats.text += "\n"+weapon.GetGuidanceStats();
+					}
 
 				}
 				else
