@@ -57,6 +57,7 @@ public class ListSelector : MonoBehaviour {
       
       if(input == MenuAction.Cancel) {
         currentValueIndex = lastIndex;
+        UpdateGUI();
         Close();
       }
     }
