@@ -124,8 +124,9 @@ public class LoadoutChooser : MonoBehaviour
             if (currentDist < dist)
             {
                 // menu directions/menuStick and potentialControl direction match?
-                if (menuStick.x != 0 && Mathf.Sign(directionVector.x) == Mathf.Sign(menuStick.x)
-                || menuStick.y != 0 && Mathf.Sign(directionVector.y) == Mathf.Sign(menuStick.y))
+                // A zero offset lies neither way (Sign(0) is 1).
+                if (menuStick.x != 0 && directionVector.x != 0 && Mathf.Sign(directionVector.x) == Mathf.Sign(menuStick.x)
+                || menuStick.y != 0 && directionVector.y != 0 && Mathf.Sign(directionVector.y) == Mathf.Sign(menuStick.y))
                 {
                     dist = currentDist;
                     setControlTo = potentialControl;

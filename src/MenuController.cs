@@ -222,7 +222,7 @@ public class MenuController : MonoBehaviour
 				float sqrMagnitude = offset.sqrMagnitude;
 				// Picks the nearest child on the pressed side; children under 0.1 units away are
 				// skipped as overlapping the current control.
-				if (sqrMagnitude > minSqrDistance && sqrMagnitude < closestSqrDistance && ((menuStick.x != 0f && Mathf.Sign(offset.x) == Mathf.Sign(menuStick.x)) || (menuStick.y != 0f && Mathf.Sign(offset.y) == Mathf.Sign(menuStick.y))))
+				if (sqrMagnitude > minSqrDistance && sqrMagnitude < closestSqrDistance && ((menuStick.x != 0f && offset.x != 0f && Mathf.Sign(offset.x) == Mathf.Sign(menuStick.x)) || (menuStick.y != 0f && offset.y != 0f && Mathf.Sign(offset.y) == Mathf.Sign(menuStick.y))))
 				{
 					closestSqrDistance = sqrMagnitude;
 					closest = child;
