@@ -164,8 +164,9 @@ public class FighterChooser : Chooser
 	{
 		var fighter = pivot.Find (currentIndex.ToString());
 		iTween.Stop(fighter.gameObject);
-		// Stops the tween and undoes the 1.5 lift so the showcase model sits back at rest.
-		fighter.Translate(fighter.transform.up * (-1.5f), Space.World);
+		// Stops the tween and puts the showcase model back at rest, in its slot as SelectChoice
+		// does, whether or not it was lifted (QuickStart launches without the lift).
+		fighter.position = pivot.position + (Vector3.right*currentIndex*spacing);
 
 		PlayerSettings s = GameSettings.GetSettings(this.controls.playerNumber);
 		var l = s.GetCurrentLoadout();

@@ -58,6 +58,7 @@ public class TechChooser : Chooser {
         GameObject prefab = choicePrefabs[index];
         if(prefab == null) {
             Debug.LogError("Null prefab in the workshop.");
+            return;
         }
 
         // For weapons, the bullet prefab is used to look up the Bullet, GuidedMissile and Fighter
