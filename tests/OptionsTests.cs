@@ -46,11 +46,14 @@ public class OptionsTests {
 			Assert.Equal("fr", options.RootElement.GetProperty("language").GetString());
 		}
 
-		string second = HostRun.Run(dir, OpenOptions().Append("screen").ToArray());
+		// Then the language changed and cancelled: the selector shows the kept value again.
+		string second = HostRun.Run(dir, OpenOptions().Append("screen").Concat(Repeat(20, Down)).Append("press UISubmit").Concat(Right)
+			.Concat(new[] { "press UICancel", "wait 0.2", "screen" }).ToArray());
 		Assert.Contains("OptionsMenu/Controls/invert_x: invert_x [x]", second);
 		Assert.Contains("OptionsMenu/Controls/invert_y: invert_y [x]", second);
 		Assert.Contains("OptionsMenu/Controls/music_volume: music_volume [0.7]", second);
 		Assert.Contains("OptionsMenu/Controls/language/Value: fr", second);
+		Assert.Contains("OptionsMenu/Controls/language/Value: fr", second.Substring(second.LastIndexOf("OptionsMenu/Controls/invert_x")));
 	}
 
 	[Fact]
