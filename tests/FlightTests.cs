@@ -8,8 +8,12 @@ public class FlightTests {
 	internal static readonly string[] launch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
 
 	static string Fly(params string[] commands) {
+		return Fly(null, commands);
+	}
+
+	static string Fly(System.Action<System.Reflection.Assembly> then, params string[] commands) {
 		string dir = CampaignTests.Folder(1, 42);
-		string output = HostRun.Run(dir, launch.Concat(commands).ToArray());
+		string output = HostRun.Run(dir, then, launch.Concat(commands).ToArray());
 		Assert.Contains("Airbase Carrier: launching Player", output);
 		return output;
 	}
@@ -36,6 +40,22 @@ public class FlightTests {
 		Assert.True(speed[1] > speed[0] + 10, string.Join(",", speed));
 		Assert.True(altitude[1] > altitude[0] + 50, string.Join(",", altitude));
 		Assert.NotEqual(heading[0], heading[1]);
+		NothingThrows(output);
+	}
+
+	/// <summary>The wingman command F1 shows the dialog box, which slides in and out; shown twice,
+	/// it ends where it began.</summary>
+	[Fact]
+	public void TheDialogBoxShownTwiceEndsWhereItBegan() {
+		string box = null;
+		string output = Fly(game => {
+			object director = game.GetType("Director").GetProperty("Instance").GetValue(null);
+			object transform = director.GetType().GetProperty("transform").GetValue(director);
+			object found = transform.GetType().GetMethod("Find", new[] { typeof(string) }).Invoke(transform, new object[] { "DialogBox/Box" });
+			box = found.GetType().GetProperty("localPosition").GetValue(found).ToString();
+		}, "key F1", "wait 1", "screen", "wait 2", "key F1", "wait 3");
+		Assert.Contains("Director/DialogBox/Box/Text: PORKINS: I got yer wing, boss.", output);
+		Assert.Equal("(0.0, 0.0, 0.0)", box);
 		NothingThrows(output);
 	}
 
