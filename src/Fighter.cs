@@ -494,22 +494,23 @@ public class Fighter : MonoBehaviour
 
 		var detect = GetDetected(aspect, searchRange);
 
-		if((this.targets != null) && (detect != null) && (detect.Count != this.targets.Count)) {
+		if((this.targets != null) && (detect != null) && !System.Linq.Enumerable.SequenceEqual(detect, this.targets)) {
 			this.targets.Clear ();
 			targetIndex = 0;
 			for (int i = 0; i < detect.Count; i++) {
 				Destroyable d = detect[i];
 
-				// Skips the current guided target, dead entries and teammates. The air/ground kind
-				// must match groundOnly.
-				if (guidedTarget != d.transform && d.currentHitPoints > 0 && this.destroyable.team != d.team) {
+				// Skips dead entries and teammates. The air/ground kind must match groundOnly. The
+				// current guided target is kept in the list, so it matches the detected one, but is
+				// never picked as the nearest.
+				if (d.currentHitPoints > 0 && this.destroyable.team != d.team) {
 					if((!groundOnly && d.isAirTarget) || (groundOnly && !d.isAirTarget)) {
 						float d2 = (d.transform.position - this.transform.position).sqrMagnitude;
 
 						if (d2 > r2)
 							continue;
 
-						if (d2 < mindot) {
+						if (d2 < mindot && guidedTarget != d.transform) {
 							mindot = d2;
 							maxt = d.transform;
 						}
@@ -615,7 +616,6 @@ public class Fighter : MonoBehaviour
 		// Otherwise the previous list is returned as is, for any aspect or range.
 		if((gt != null) && (this.detected != null) && (gt.Count != this.detected.Count)) {
 			this.detected.Clear ();
-			targetIndex = 0;
 			for (int i = 0; i < gt.Count; i++) {
 				Destroyable d = gt[i];
 

@@ -28,7 +28,15 @@ public class IslandFlowTests {
 	/// <summary>The title's debug key into the first island's scene, which launches at once.</summary>
 	const string Launch = "key LeftControl LeftAlt Alpha1";
 	/// <summary>Title → campaign → hangar → launch; 7 s later the player has the controls.</summary>
-	static readonly string[] hangarLaunch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
+	internal static readonly string[] hangarLaunch = { "press UISubmit", "wait 1.5", "press UISubmit", "wait 2", "press UISubmit", "wait 0.5", "press UISubmit", "wait 0.5", "press UISubmit", "wait 7" };
+
+	/// <summary>The folder with the rocket pod researched and the Falcon armed with the gun and
+	/// <paramref name="weapons"/> (by default the rocket pod alone) in the slots after it.</summary>
+	internal static string WithRockets(string dir, string weapons = "\\\"Rockets\\\",null,null") {
+		File.WriteAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true,\"techNames\":[\"Rockets\"],\"itemNames\":{\"Rockets\":1}}");
+		File.WriteAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav"), "{\"currentLoadoutName\":\"Falcon\",\"loadouts\":{\"Falcon\":\"{\\\"aeroName\\\":\\\"Falcon\\\",\\\"slotPrefabNames\\\":[\\\"Gun\\\"," + weapons + ",null,\\\"Skin_Grey\\\",null]}\"}}");
+		return dir;
+	}
 
 	static string[] Move(string axis, int value) {
 		return new[] { "axis " + axis + " " + value, "wait 0.1", "axis " + axis + " 0", "wait 0.1" };
@@ -88,9 +96,7 @@ public class IslandFlowTests {
 	/// one command centre is the eleventh of fourteen. The landing then ends the island.</summary>
 	[Fact]
 	public void CommandCentreDownALandingEndsTheIslandIntoTheDebriefingAndTheNextIsland() {
-		string dir = Folder(10, 1);
-		File.WriteAllText(Path.Combine(dir, "Save", "PlayerPermanentProgress.sav"), "{\"tutorialComplete\":true,\"techNames\":[\"Rockets\"],\"itemNames\":{\"Rockets\":1}}");
-		File.WriteAllText(Path.Combine(dir, "Save", "PlayerOptions_1.sav"), "{\"currentLoadoutName\":\"Falcon\",\"loadouts\":{\"Falcon\":\"{\\\"aeroName\\\":\\\"Falcon\\\",\\\"slotPrefabNames\\\":[\\\"Gun\\\",\\\"Rockets\\\",null,null,null,\\\"Skin_Grey\\\",null]}\"}}");
+		string dir = WithRockets(Folder(10, 1));
 		// God Mode (the cheat menu) keeps the island's enemies from ending the flight.
 		string[] commands = hangarLaunch.Concat(new[] { "key F10", "click God Mode", "key F10", "axis Throttle -1", "axis Yaw 1", "press Weapon2", "wait 0.1" })
 			.Concat(Enumerable.Repeat(new[] { "press Target", "wait 0.2", "key LeftControl K" }, 14).SelectMany(c => c))

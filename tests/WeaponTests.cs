@@ -50,6 +50,36 @@ public class WeaponTests {
 		Assert.Contains("Bandit down! : EnemyFighter", after);
 	}
 
+	/// <summary>With the rocket pod (ground targets) on island 10 of seed 1, in god mode, the player
+	/// circles by the island, where 17 ground targets stay in radar range. Target, pressed again and
+	/// again, steps through them: the 18th press comes round to the HQ, which Ctrl+K destroys. More
+	/// targets come into range while the player holds one; Target then goes on stepping through the
+	/// new list (it no longer swaps between the two nearest), and its 52nd press is an airbase.</summary>
+	[Fact]
+	public void TargetStepsThroughTheGroundTargetsInRange() {
+		string[] commands = IslandFlowTests.hangarLaunch.Concat(new[] { "key F10", "click God Mode", "key F10", "axis Yaw 1", "press Weapon2", "wait 4.6" })
+			.Concat(Enumerable.Repeat(new[] { "press Target", "wait 0.1" }, 18).SelectMany(c => c)).Concat(new[] { "key LeftControl K", "wait 0.1" })
+			.Concat(Enumerable.Repeat(new[] { "press Target", "wait 0.1" }, 52).SelectMany(c => c)).Concat(new[] { "key LeftControl K", "wait 0.1" }).ToArray();
+		string output = HostRun.Run(IslandFlowTests.WithRockets(CampaignTests.Folder(10, 1)), commands);
+		string[] kills = Regex.Matches(output, "KILL: Player destroyed (.*)").Select(m => m.Groups[1].Value).ToArray();
+		Assert.Equal(new[] { "CommandCenter", "Airbase" }, kills);
+		CampaignTests.NothingElseThrows(output);
+	}
+
+	/// <summary>With the missile and the rocket pod (ground targets) on the Falcon, in god mode:
+	/// 11.4 s after the weapons are live, Target with the missile holds a fighter; switching to the
+	/// rockets swaps it for a ground target, though six of each are in range then, and Ctrl+K
+	/// destroys that one.</summary>
+	[Fact]
+	public void SwitchingToTheRocketsSwapsAHeldFighterForAGroundTarget() {
+		string dir = IslandFlowTests.WithRockets(CampaignTests.Folder(1, 42), "\\\"Missile\\\",\\\"Rockets\\\",null");
+		string output = HostRun.Run(dir, IslandFlowTests.hangarLaunch.Concat(new[] { "key F10", "click God Mode", "key F10", "press Weapon2", "wait 11.4",
+			"press Target", "wait 0.1", "press Weapon3", "wait 0.1", "screen", "key LeftControl K", "wait 0.1" }).ToArray());
+		Assert.Contains("HUD/Telemetry/weapon_shortName: RKT", output);
+		Assert.Contains("KILL: Player destroyed turret", output);
+		CampaignTests.NothingElseThrows(output);
+	}
+
 	[Fact]
 	public void ABombsBlastDestroysTheTurretItFallsBesideNotTheOneBeyondItsRadius() {
 		string dir = CampaignTests.Folder(1, 42);
