@@ -29,6 +29,11 @@ public class LockOn : MonoBehaviour
 	{
 		if (!active)
 		{
+			// A lock in progress ends with its messages, as when the target leaves the cone.
+			if (this.isLockingOn)
+			{
+				this.LockOnEnd(this.fighter.guidedTarget);
+			}
 			this.Reset();
 		}
 		if (this != null)
@@ -53,6 +58,10 @@ public class LockOn : MonoBehaviour
 	{
 		if (targetDestroyable == null || this.lockonVector == Vector3.zero || !GuidedMissile.CanGuide(weaponInfo, targetDestroyable, base.transform, base.transform))
 		{
+			if (this.isLockingOn)
+			{
+				this.LockOnEnd(targetDestroyable != null ? targetDestroyable.transform : null);
+			}
 			this.Reset();
 			return;
 		}

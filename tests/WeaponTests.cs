@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -16,6 +17,13 @@ public class WeaponTests {
 	static readonly string[] aimAtTurret = { "axis Yaw -1", "wait 0.07", "axis Yaw 0", "axis Pitch -1", "wait 0.05", "axis Pitch 0" };
 
 	static readonly string[] pullUp = { "axis Pitch 1", "wait 1", "axis Pitch 0", "wait 1" };
+
+	/// <summary>In God Mode (the cheat menu) the player flies north past the island's radar range, where
+	/// its fighters give up the chase, and eases off till one of them, flying on, has passed him
+	/// high on the right. Target picks it, a turn to the right brings it into the missile's cone
+	/// and the lock completes.</summary>
+	static readonly string[] lockOnAFighter = { "key F10", "click God Mode", "key F10", "wait 30", "axis Throttle -1", "wait 17",
+		"axis Throttle 1", "press Weapon2", "press Target", "axis Yaw 1", "wait 2", "axis Yaw 0", "wait 0.7" };
 
 	static string Run(string dir, params string[] commands) {
 		string output = HostRun.Run(dir, launch.Concat(commands).ToArray());
@@ -38,16 +46,26 @@ public class WeaponTests {
 
 	[Fact]
 	public void TargetLocksAnEnemyFighterAndTheMissileFliesToItAndDowns() {
-		// In God Mode (the cheat menu) the player flies north past the island's radar range, where
-		// its fighters give up the chase, and eases off till one of them, flying on, has passed him
-		// high on the right. Target picks it, a turn to the right brings it into the missile's cone
-		// and the lock completes; the missile fired then runs it down from behind.
-		string output = Run(CampaignTests.Folder(1, 42), "key F10", "click God Mode", "key F10", "wait 30", "axis Throttle -1", "wait 17",
-			"axis Throttle 1", "press Weapon2", "press Target", "axis Yaw 1", "wait 2", "axis Yaw 0", "wait 0.7", "screen", "press Fire", "wait 8");
+		// The missile fired once the lock completes runs the fighter down from behind.
+		string output = Run(CampaignTests.Folder(1, 42), lockOnAFighter.Concat(new[] { "screen", "press Fire", "wait 8" }).ToArray());
 		Assert.Contains("HUD/Telemetry/weapon_shortName: MSL", output);
 		string after = output.Substring(output.LastIndexOf("HUD/Telemetry/weapon_shortName"));
 		Assert.Contains("KILL: Player destroyed EnemyFighter", after);
 		Assert.Contains("Bandit down! : EnemyFighter", after);
+	}
+
+	/// <summary>Switching to the gun once the lock on the fighter completes ends the lock on the HUD
+	/// too: its marker is put away, not left up for the next lock to show at once.</summary>
+	[Fact]
+	public void SwitchingToTheGunEndsTheLockOnTheHud() {
+		bool markerUp = true;
+		HostRun.Run(CampaignTests.Folder(1, 42), game => {
+			System.Type hud = game.GetType("Telemetry");
+			object telemetry = hud.BaseType.Assembly.GetType("UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(System.Type) }).Invoke(null, new object[] { hud });
+			dynamic reticle = hud.GetField("lockonReticle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(telemetry);
+			markerUp = reticle.transform.GetChild(0).gameObject.activeSelf;
+		}, launch.Concat(lockOnAFighter).Concat(new[] { "press Weapon1", "wait 0.1" }).ToArray());
+		Assert.False(markerUp);
 	}
 
 	/// <summary>With the rocket pod (ground targets) on island 10 of seed 1, in god mode, the player
