@@ -149,7 +149,9 @@ public class MechaMover : MonoBehaviour
 		}
 		Vector3 normalized = (this.combatTarget.position - this.centerPoint.position).normalized;
 		float angle = Vector3.Angle(this.centerPoint.forward, normalized);
-		// A charge needs the target within chargeCone degrees and the mech above minAltitude.
+		// A charge needs the target within chargeCone degrees and the mech above minAltitude,
+		// checked again at every step.
+		this.canCharge = false;
 		if (angle <= this.chargeCone && this.transform.position.y > this.minAltitude)
 		{
 			Ray ray = new Ray(this.centerPoint.position, this.centerPoint.forward);
@@ -164,8 +166,6 @@ public class MechaMover : MonoBehaviour
 			}
 			else
 			{
-				// canCharge is never reset, so after one clear check later charges depend only on
-				// the delay.
 				this.canCharge = true;
 			}
 		}

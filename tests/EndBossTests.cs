@@ -30,6 +30,20 @@ public class EndBossTests {
 		CampaignTests.NothingElseThrows(output);
 	}
 
+	/// <summary>The gun let go 5 s into the last stretch spares the core: after its first charge the
+	/// boss turns back to the player before it charges again (not on the timer alone, with the player
+	/// out of its cone), and that charge rams the player down.</summary>
+	[Fact]
+	public void TheBossChargesAgainOnlyOnceItFacesThePlayer() {
+		string[] spared = fight.Take(fight.Length - 1).Concat(new[] { "wait 5", "release Gun", "wait 16" }).ToArray();
+		string output = HostRun.Run(Folder(), spared);
+		string[] charges = output.Split("Endboss charges at Player");
+		Assert.Equal(3, charges.Length);
+		Assert.Contains("Player Died", charges[2]);
+		Assert.DoesNotContain("Boss stage: Win", output);
+		CampaignTests.NothingElseThrows(output);
+	}
+
 	[Fact]
 	public void AfterTheSongTheStatsShowTheRunsKillsAndSubmitResetsProgressForTheTitle() {
 		string dir = Folder();
