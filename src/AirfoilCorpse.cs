@@ -95,7 +95,7 @@ public class AirfoilCorpse : MonoBehaviour {
 		if (rigidbody.isKinematic) {
 			// Kinematic wrecks fall at five times gravity as a fixed velocity, without
 			// acceleration.
-			transform.Translate (Physics.gravity * 5 * Time.fixedDeltaTime);
+			transform.Translate (Physics.gravity * 5 * Time.fixedDeltaTime, Space.World);
 		} else {
 			rigidbody.drag = 0.1f;
 		}

@@ -21,9 +21,13 @@ public class BayDoors : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// Closed means both doors are back at z 0 or one step past it, as signed angles: the left at or
+	/// above 0 (0 to 180), the right at or below 0 (180 to 360).
+	/// </summary>
 	public bool isClosed {
 		get {
-			return leftDoor.rotation.eulerAngles.z >= 0 && rightDoor.rotation.eulerAngles.z <= 359;
+			return Mathf.DeltaAngle(0, leftDoor.rotation.eulerAngles.z) >= 0 && Mathf.DeltaAngle(0, rightDoor.rotation.eulerAngles.z) <= 0;
 		}
 	}
 	

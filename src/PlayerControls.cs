@@ -101,7 +101,7 @@ public class PlayerControls : MonoBehaviour {
         // being skipped after RemoveAt.
         for (int i = 0; i < this.blipObjects.Count; i++)
         {
-            if (this.blipObjects[i].GetComponent<CommandCenter>() == null)
+            if (this.blipObjects[i] == null || this.blipObjects[i].GetComponent<CommandCenter>() == null)
             {
                 this.blipObjects.RemoveAt(i);
                 i--;

@@ -267,8 +267,9 @@ public class Telemetry : MonoBehaviour {
 		}
 
 		// The locking enemy was destroyed without sending an end event, so the warning count is
-		// stepped down here instead.
-		if(currentEnemyLock == null && lockOnCount > 0) {
+		// stepped down here instead. An end event clears currentEnemyLock itself, so only a
+		// destroyed one (null to Unity, not by reference) is counted here, once.
+		if(!ReferenceEquals(currentEnemyLock, null) && currentEnemyLock == null && lockOnCount > 0) {
 			OnLockOnAlertEnded(null);
 		}
 
