@@ -71,6 +71,9 @@ public class LaserBullet : MonoBehaviour {
 			// its own forward axis.
 			Vector3 lengthVector = Vector3.forward * hitInfo.distance;
 			beamLine.SetPosition(1, lengthVector);
+		} else {
+			// A miss gives the beam its full range again.
+			beamLine.SetPosition(1, Vector3.forward * bullet.range);
 		}
 	}
 }

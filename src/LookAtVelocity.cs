@@ -4,11 +4,14 @@ using UnityEngine;
 public class LookAtVelocity : MonoBehaviour
 {
 	/// <summary>
-	/// A zero velocity gives LookRotation a zero vector, which Unity reports as an error and
-	/// ignores.
+	/// A zero velocity would give LookRotation a zero vector, which Unity reports and answers with
+	/// the identity, so the rotation is left as it is then.
 	/// </summary>
 	private void FixedUpdate()
 	{
-		base.transform.rotation = Quaternion.LookRotation(base.GetComponent<Rigidbody>().velocity, Vector3.up);
+		if (base.GetComponent<Rigidbody>().velocity != Vector3.zero)
+		{
+			base.transform.rotation = Quaternion.LookRotation(base.GetComponent<Rigidbody>().velocity, Vector3.up);
+		}
 	}
 }

@@ -257,7 +257,10 @@ public class WeaponsController : MonoBehaviour
 		{
 			return;
 		}
-		weaponWheel.gameObject.SetActive(true);
+		if(weaponWheel != null)
+		{
+			weaponWheel.gameObject.SetActive(true);
+		}
 	}
 
 	void OnSwitchWeaponEnd()
@@ -268,9 +271,9 @@ public class WeaponsController : MonoBehaviour
 		}
 
 		// The wheel's slots 0-4 map onto -1..3, and -1 means "cycle to the next valid group".
-		SwitchToWeapon(weaponWheel.activeSlot-1); // -1 to map 0-4 onto -1-3.
 		if(weaponWheel != null)
 		{
+			SwitchToWeapon(weaponWheel.activeSlot-1); // -1 to map 0-4 onto -1-3.
 			weaponWheel.gameObject.SetActive(false);
 		}
 	}
