@@ -33,7 +33,7 @@ public class BoomSpawner : MonoBehaviour {
 			}
 			// Points are local to this transform, so they follow its position, rotation and scale.
 			pos = transform.TransformPoint( pos );
-			GameObject obj = Object.Instantiate (prefab, pos, Quaternion.identity) as GameObject;
+			GameObject obj = Object.Instantiate (prefab, pos, Quaternion.identity);
 			if (attachBooms) {
 				obj.transform.SetParent( transform );
 			}

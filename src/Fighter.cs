@@ -119,7 +119,7 @@ public class Fighter : MonoBehaviour
 			var ado = Instantiate(
 				GameSettings.Instance.aeroDodgePrefab,
 				transform.position, transform.rotation
-			) as GameObject;
+			);
 			ado.name = "aerododge";
 			ado.transform.SetParent(transform);
 			var gra = PrefabUtils.GetGraphicsRoot(ado);
@@ -262,20 +262,20 @@ public class Fighter : MonoBehaviour
 		// camera moved to fly-by.
 		if (gameObject.CompareTag ("Player")) {
 			// Disable controls
-			FlightController controls = GetComponent<FlightController>() as FlightController;
+			FlightController controls = GetComponent<FlightController>();
 			if (controls != null) {
 				controls.SendMessage ("OnPlayerIsLanding");
 				controls.enabled = false;
 			}
 			
-			WeaponsController weaps = GetComponent<WeaponsController>() as WeaponsController;
+			WeaponsController weaps = GetComponent<WeaponsController>();
 			if (weaps != null) {
 				weaps.enabled = false;
 			}
 			
 			destroyable.enabled = false;
 			
-			controls = GetComponentInChildren<FlightController>() as FlightController;
+			controls = GetComponentInChildren<FlightController>();
 			
 			// Change camera state to landmode
 			if (controls != null) {
@@ -306,19 +306,19 @@ public class Fighter : MonoBehaviour
 		airfoil.enabled = false;
 		body.useGravity = false;
 		body.isKinematic = true;
-		AIFlyer ai = GetComponentInChildren<AIFlyer>() as AIFlyer;
+		AIFlyer ai = GetComponentInChildren<AIFlyer>();
 		if (ai != null) {
 			ai.enabled = false;
 		}
 
-		var controls = GetComponentInChildren<FlightController>() as FlightController;
+		var controls = GetComponentInChildren<FlightController>();
 		if (controls != null) {
 			FlightCamera cam = controls.flightCamera;
 			controls.enabled = false;
 			cam.SwitchCameraMode (EFlightCameraMode.FlyBy);
 			cam.SetLaunchPosition (transform);
 		}
-		var weaps = GetComponentInChildren<WeaponsController>() as WeaponsController;
+		var weaps = GetComponentInChildren<WeaponsController>();
 		if (weaps != null) {
 			weaps.enabled = false;
 		}
@@ -359,12 +359,12 @@ public class Fighter : MonoBehaviour
 	void OnEndLaunch()
 	{
 		// Resume ai
-		AIFlyer ai = GetComponentInChildren<AIFlyer>() as AIFlyer;
+		AIFlyer ai = GetComponentInChildren<AIFlyer>();
 		if (ai != null) {
 			ai.enabled = true;
 		}
 		
-		var controls = GetComponentInChildren<FlightController>() as FlightController;
+		var controls = GetComponentInChildren<FlightController>();
 		if (controls != null) {
 			controls.enabled = true;
 			EFlightCameraMode mode = EFlightCameraMode.Chase;
@@ -376,7 +376,7 @@ public class Fighter : MonoBehaviour
 			controls.flightCamera.SwitchCameraMode (mode);
 		}
 		
-		var weaps = GetComponentInChildren<WeaponsController>() as WeaponsController;
+		var weaps = GetComponentInChildren<WeaponsController>();
 		if (weaps != null) {
 			weaps.enabled = true;
 		}
@@ -432,7 +432,7 @@ public class Fighter : MonoBehaviour
 		if (upgrader != null) {
 			int lvl = upgrader.GetUpgradeLevel();
 			if (lvl > 1) {
-				d += upgrader.GetUpgradeData(1, lvl) as AeroData;
+				d += upgrader.GetUpgradeData(1, lvl);
 			}
 		}
 		return d;

@@ -70,7 +70,7 @@ public class Minimap : MonoBehaviour
                         pos.x += mapScale * overworld.chunkSize.x / 2f;
                     }
 
-                    GameObject cell = Instantiate(chunkPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject cell = Instantiate(chunkPrefab, Vector3.zero, Quaternion.identity);
                     cell.name = string.Format("({0},{1})", x, y);
                     cell.layer = LayerMask.NameToLayer("GUI");
                     cell.transform.parent = this.transform;

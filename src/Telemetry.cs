@@ -293,7 +293,7 @@ public class Telemetry : MonoBehaviour {
 
 		// UpdateBar clamps this to 0..1. For example, 30 of 120 hit points gives a bar scale of
 		// 0.25.
-		float hpPercent = (float)destroyable.currentHitPoints / (float)destroyable.hitPoints;
+		float hpPercent = (float)destroyable.currentHitPoints / destroyable.hitPoints;
 		UpdateBar(hitpoints, hpPercent);
 
 		if(fighter.currentWeaponInfo != null && fighter.currentWeaponInfo.isValid) {
@@ -701,7 +701,7 @@ public class Telemetry : MonoBehaviour {
 	Dictionary<GameObject, GameObject> incomingDetected;
 
 	GameObject SpawnArrow(GameObject arrowPrefab, Transform newParent) {
-		GameObject newObject = Instantiate(arrowPrefab, newParent.position, newParent.rotation) as GameObject;
+		GameObject newObject = Instantiate(arrowPrefab, newParent.position, newParent.rotation);
 		newObject.transform.parent = newParent;
 		return newObject;
 	}
@@ -833,7 +833,7 @@ public class Telemetry : MonoBehaviour {
 		if(newWeaponInfo.targetConePrefab != null) {
 			// The old cone is destroyed before its replacement takes its parent and the field.
 			Destroy(cone.gameObject);
-			GameObject newConePrefab = Instantiate(newWeaponInfo.targetConePrefab, cone.parent.position, cone.parent.rotation) as GameObject;
+			GameObject newConePrefab = Instantiate(newWeaponInfo.targetConePrefab, cone.parent.position, cone.parent.rotation);
 			newConePrefab.transform.parent = cone.parent;
 			cone = newConePrefab.transform;
 			cone.Translate(0,0,distance);
