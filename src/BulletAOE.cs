@@ -25,7 +25,7 @@ public class BulletAOE : MonoBehaviour {
 
     void OnBulletBoom()
     {
-        GameObject aoeObj = CreateAOE();
+        CreateAOE();
     }
 
     GameObject CreateAOE()

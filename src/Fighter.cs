@@ -408,8 +408,6 @@ public class Fighter : MonoBehaviour
 
 	public string GetWorkshopStats()
 	{
-		AeroData data = GetUpgradedData();
-
 		return GetStats(true);
 	}
 

@@ -125,9 +125,8 @@ public class MechaMover : MonoBehaviour
 		if (this.combatTarget != null)
 		{
 			Vector3 normalized = (this.combatTarget.position - this.centerPoint.position).normalized;
-			Vector3 up = Vector3.up;
 			float maxDegreesDelta = this.rotateSpeed * Time.fixedDeltaTime;
-			Quaternion targetRotation = Quaternion.LookRotation(normalized, up);
+			Quaternion targetRotation = Quaternion.LookRotation(normalized, Vector3.up);
 			// Rotates from the centre point's orientation, not this transform's, so any offset
 			// between them is absorbed each step.
 			this.transform.rotation = Quaternion.RotateTowards(this.centerPoint.rotation, targetRotation, maxDegreesDelta);

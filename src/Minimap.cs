@@ -78,8 +78,7 @@ public class Minimap : MonoBehaviour
                     cell.transform.localScale = Vector3.one * mapScale;
                     cell.transform.Rotate(90, 0, 0);
 
-                    string biome = "grass";
-                    biome = overworld.GetBiomeAt(x, y);
+                    string biome = overworld.GetBiomeAt(x, y);
 
                     PaletteTexture.Instance.SetUVsToColor(cell, overworld.blockTypeColorMap[biome]);
                 }

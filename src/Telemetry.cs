@@ -776,7 +776,6 @@ public class Telemetry : MonoBehaviour {
 		// on.
 		float cross = (diffe.x * planarCam.y) - (diffe.y * planarCam.x);
 		float sign = Mathf.Sign(cross);
-		Vector2 dotMe = planarCam - diffe;
 		float angle = Vector2.Angle(planarCam, diffe);
 
 		// Angle is scaled so that 90 degrees reaches the compass edge. For example, 45 gives x =

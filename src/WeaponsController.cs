@@ -233,8 +233,7 @@ public class WeaponsController : MonoBehaviour
 		}
 
 		// In doomy controls, the Special button does nothing.
-		bool car_mode = doomStyleControls;
-		if(player.GetButton("Special") && !car_mode)
+		if(player.GetButton("Special") && !doomStyleControls)
 		{
 			specialMount.BroadcastMessage("Fire", SendMessageOptions.DontRequireReceiver);
 		}
