@@ -93,13 +93,13 @@ public class LockOn : MonoBehaviour
 				{
 					// lockOnSpeed is in degrees per second and is converted to radians per step,
 					// e.g. 90 deg/s at 0.02 s gives about 0.031 rad.
-					float maxRadiansDelta = Time.fixedDeltaTime * (weaponInfo.lockOnSpeed * 0.0174532924f);
+					float maxRadiansDelta = Time.fixedDeltaTime * (weaponInfo.lockOnSpeed * Mathf.Deg2Rad);
 					this.lockonVector = Vector3.RotateTowards(this.lockonVector, toTarget, maxRadiansDelta, float.PositiveInfinity);
 				}
 				Debug.DrawLine(base.transform.position, base.transform.position + this.lockonVector, Color.red);
 				// Uses the angle measured before this step's rotation, so the lock completes one
 				// step after the vector reaches the target.
-				if (!this.isLockedOn && (lockonAngle <= 0.5f || GameSettings.instantLockOn))
+				if (!this.isLockedOn && (lockonAngle <= minLockOnAngle || GameSettings.instantLockOn))
 				{
 					this.isLockedOn = true;
 					this.lockonVector = toTarget;
