@@ -24,15 +24,15 @@ public class AutoHeal : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Holds the fixedTime of the last damage, despite its name.
+	/// The fixedTime of the last damage.
 	/// </summary>
-	private float timeSinceLastDamage;
+	private float lastDamageTime;
 	private float healPoints;
 
 	void FixedUpdate() {
 		heal = true;
 		if (airfoil.recentMotion > motionThreshhold) heal = false;
-		else if (Time.fixedTime - timeSinceLastDamage < lastDamageThreshhold)
+		else if (Time.fixedTime - lastDamageTime < lastDamageThreshhold)
 			heal = false;
 
 		if (heal) {
@@ -49,7 +49,7 @@ public class AutoHeal : MonoBehaviour {
 
 	void OnDamaged(DamageEvent d) {
 		// Zero or negative damage does not reset the heal delay.
-		if (d.damage > 0) timeSinceLastDamage = Time.fixedTime;
+		if (d.damage > 0) lastDamageTime = Time.fixedTime;
 	}
 	#endregion
 

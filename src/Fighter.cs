@@ -483,7 +483,7 @@ public class Fighter : MonoBehaviour
 		}
 		float r2 = Mathf.Pow (searchRange, 2.0f);
 
-		float mindot = Mathf.Infinity;
+		float mind2 = Mathf.Infinity;
 		Transform maxt = null;
 
 		var aspect = GuidanceAspect.Air;
@@ -508,8 +508,8 @@ public class Fighter : MonoBehaviour
 						if (d2 > r2)
 							continue;
 
-						if (d2 < mindot && guidedTarget != d.transform) {
-							mindot = d2;
+						if (d2 < mind2 && guidedTarget != d.transform) {
+							mind2 = d2;
 							maxt = d.transform;
 						}
 
@@ -548,7 +548,7 @@ public class Fighter : MonoBehaviour
 		float closeRadius_2 = Mathf.Pow(200.0f,2.0f);
 		float maxAngle = 60f;
 
-		float mindot = Mathf.Infinity;
+		float minAngle = Mathf.Infinity;
 		float close = Mathf.Infinity;
 		Transform maxt = null;
 		Transform close_t = null;
@@ -570,8 +570,8 @@ public class Fighter : MonoBehaviour
 					close_t = d.transform;
 				}
 
-				if ( ang < maxAngle && ang < mindot) {
-					mindot = ang;
+				if ( ang < maxAngle && ang < minAngle) {
+					minAngle = ang;
 					maxt = d.transform;
 				}
 			}

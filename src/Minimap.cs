@@ -42,14 +42,14 @@ public class Minimap : MonoBehaviour
         if (continent.grid == null) {
             yield return null;
         }
-        int centerx = args[0];
-        int centery = args[1];
+        int startx = args[0];
+        int starty = args[1];
         int sizex = args[2];
         int sizey = args[3];
 
-        for (int y = centery; y < (centery + sizey); y++)
+        for (int y = starty; y < (starty + sizey); y++)
         {
-            for (int x = centerx; x < (centerx + sizex); x++)
+            for (int x = startx; x < (startx + sizex); x++)
             {
                 // Cells outside the grid are skipped, so a window that hangs off the edge draws
                 // only the part that overlaps.

@@ -832,9 +832,9 @@ public class Telemetry : MonoBehaviour {
 		if(newWeaponInfo.targetConePrefab != null) {
 			// The old cone is destroyed before its replacement takes its parent and the field.
 			Destroy(cone.gameObject);
-			GameObject newConePrefab = Instantiate(newWeaponInfo.targetConePrefab, cone.parent.position, cone.parent.rotation);
-			newConePrefab.transform.parent = cone.parent;
-			cone = newConePrefab.transform;
+			GameObject newCone = Instantiate(newWeaponInfo.targetConePrefab, cone.parent.position, cone.parent.rotation);
+			newCone.transform.parent = cone.parent;
+			cone = newCone.transform;
 			cone.Translate(0,0,distance);
 
 		} else {
