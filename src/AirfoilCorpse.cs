@@ -75,8 +75,8 @@ public class AirfoilCorpse : MonoBehaviour {
 
 		AeroUpgrader upgrader = GetComponent<AeroUpgrader> ();
 		if (upgrader != null) Destroy (upgrader);
-		Fighter tf = GetComponent<Fighter> ();
-		if (tf != null) Destroy (tf);
+		Fighter fighter = GetComponent<Fighter> ();
+		if (fighter != null) Destroy (fighter);
 
 		deathFX.AddFX (transform);
 

@@ -846,17 +846,17 @@ public class Telemetry : MonoBehaviour {
 			}
 		}
 
-		Transform overlust = cone.GetChild(0);
-		if(overlust != null && newWeaponInfo.outerTargetConeTexture != null) {
-			overlust.gameObject.SetActive(true);
+		Transform overlay = cone.GetChild(0);
+		if(overlay != null && newWeaponInfo.outerTargetConeTexture != null) {
+			overlay.gameObject.SetActive(true);
 			float offset = distance - innerRange;
 			// The offset is 9000 - 100 = 8900, so the overlay scale is 2 * (100/9000), about
 			// 0.022, placed 8900 back toward the viewer.
-			overlust.transform.localScale = Vector3.one*2 * (1 - (offset / distance));
-			overlust.transform.localPosition = new Vector3(0, 0,-offset);
-			overlust.GetComponent<Renderer>().material.mainTexture = newWeaponInfo.outerTargetConeTexture;
+			overlay.transform.localScale = Vector3.one*2 * (1 - (offset / distance));
+			overlay.transform.localPosition = new Vector3(0, 0,-offset);
+			overlay.GetComponent<Renderer>().material.mainTexture = newWeaponInfo.outerTargetConeTexture;
 		} else {
-			overlust.gameObject.SetActive(false);
+			overlay.gameObject.SetActive(false);
 		}
 		// Half-width is tan(angle) * 9000. For example, 5 degrees gives about 787. Anything under
 		// 300 is raised to 300 so narrow cones stay visible.
