@@ -42,14 +42,14 @@ public class Minimap : MonoBehaviour
         if (continent.grid == null) {
             yield return null;
         }
-        int centerx = args[0];
-        int centery = args[1];
+        int startx = args[0];
+        int starty = args[1];
         int sizex = args[2];
         int sizey = args[3];
 
-        for (int y = centery; y < (centery + sizey); y++)
+        for (int y = starty; y < (starty + sizey); y++)
         {
-            for (int x = centerx; x < (centerx + sizex); x++)
+            for (int x = startx; x < (startx + sizex); x++)
             {
                 // Cells outside the grid are skipped, so a window that hangs off the edge draws
                 // only the part that overlaps.
@@ -70,7 +70,7 @@ public class Minimap : MonoBehaviour
                         pos.x += mapScale * overworld.chunkSize.x / 2f;
                     }
 
-                    GameObject cell = Instantiate(chunkPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject cell = Instantiate(chunkPrefab, Vector3.zero, Quaternion.identity);
                     cell.name = string.Format("({0},{1})", x, y);
                     cell.layer = LayerMask.NameToLayer("GUI");
                     cell.transform.parent = this.transform;
@@ -78,8 +78,7 @@ public class Minimap : MonoBehaviour
                     cell.transform.localScale = Vector3.one * mapScale;
                     cell.transform.Rotate(90, 0, 0);
 
-                    string biome = "grass";
-                    biome = overworld.GetBiomeAt(x, y);
+                    string biome = overworld.GetBiomeAt(x, y);
 
                     PaletteTexture.Instance.SetUVsToColor(cell, overworld.blockTypeColorMap[biome]);
                 }

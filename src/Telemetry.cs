@@ -293,7 +293,7 @@ public class Telemetry : MonoBehaviour {
 
 		// UpdateBar clamps this to 0..1. For example, 30 of 120 hit points gives a bar scale of
 		// 0.25.
-		float hpPercent = (float)destroyable.currentHitPoints / (float)destroyable.hitPoints;
+		float hpPercent = (float)destroyable.currentHitPoints / destroyable.hitPoints;
 		UpdateBar(hitpoints, hpPercent);
 
 		if(fighter.currentWeaponInfo != null && fighter.currentWeaponInfo.isValid) {
@@ -701,7 +701,7 @@ public class Telemetry : MonoBehaviour {
 	Dictionary<GameObject, GameObject> incomingDetected;
 
 	GameObject SpawnArrow(GameObject arrowPrefab, Transform newParent) {
-		GameObject newObject = Instantiate(arrowPrefab, newParent.position, newParent.rotation) as GameObject;
+		GameObject newObject = Instantiate(arrowPrefab, newParent.position, newParent.rotation);
 		newObject.transform.parent = newParent;
 		return newObject;
 	}
@@ -776,7 +776,6 @@ public class Telemetry : MonoBehaviour {
 		// on.
 		float cross = (diffe.x * planarCam.y) - (diffe.y * planarCam.x);
 		float sign = Mathf.Sign(cross);
-		Vector2 dotMe = planarCam - diffe;
 		float angle = Vector2.Angle(planarCam, diffe);
 
 		// Angle is scaled so that 90 degrees reaches the compass edge. For example, 45 gives x =
@@ -833,9 +832,9 @@ public class Telemetry : MonoBehaviour {
 		if(newWeaponInfo.targetConePrefab != null) {
 			// The old cone is destroyed before its replacement takes its parent and the field.
 			Destroy(cone.gameObject);
-			GameObject newConePrefab = Instantiate(newWeaponInfo.targetConePrefab, cone.parent.position, cone.parent.rotation) as GameObject;
-			newConePrefab.transform.parent = cone.parent;
-			cone = newConePrefab.transform;
+			GameObject newCone = Instantiate(newWeaponInfo.targetConePrefab, cone.parent.position, cone.parent.rotation);
+			newCone.transform.parent = cone.parent;
+			cone = newCone.transform;
 			cone.Translate(0,0,distance);
 
 		} else {
@@ -847,17 +846,17 @@ public class Telemetry : MonoBehaviour {
 			}
 		}
 
-		Transform overlust = cone.GetChild(0);
-		if(overlust != null && newWeaponInfo.outerTargetConeTexture != null) {
-			overlust.gameObject.SetActive(true);
+		Transform overlay = cone.GetChild(0);
+		if(overlay != null && newWeaponInfo.outerTargetConeTexture != null) {
+			overlay.gameObject.SetActive(true);
 			float offset = distance - innerRange;
 			// The offset is 9000 - 100 = 8900, so the overlay scale is 2 * (100/9000), about
 			// 0.022, placed 8900 back toward the viewer.
-			overlust.transform.localScale = Vector3.one*2 * (1 - (offset / distance));
-			overlust.transform.localPosition = new Vector3(0, 0,-offset);
-			overlust.GetComponent<Renderer>().material.mainTexture = newWeaponInfo.outerTargetConeTexture;
+			overlay.transform.localScale = Vector3.one*2 * (1 - (offset / distance));
+			overlay.transform.localPosition = new Vector3(0, 0,-offset);
+			overlay.GetComponent<Renderer>().material.mainTexture = newWeaponInfo.outerTargetConeTexture;
 		} else {
-			overlust.gameObject.SetActive(false);
+			overlay.gameObject.SetActive(false);
 		}
 		// Half-width is tan(angle) * 9000. For example, 5 degrees gives about 787. Anything under
 		// 300 is raised to 300 so narrow cones stay visible.
