@@ -36,7 +36,7 @@ public class CampaignMap : MonoBehaviour
                 pos.z += pratio.y;
                 
 
-                GameObject obj = (GameObject)Instantiate(islandPrefab, pos, Quaternion.identity);
+                GameObject obj = Instantiate(islandPrefab, pos, Quaternion.identity);
                 obj.transform.parent = t;
             }
         }

@@ -63,7 +63,7 @@ public class CreditsSequence : MonoBehaviour
 				Loadout l = playerSettings.GetCurrentLoadout();
 				
 				Transform graphics = fighterGraphics[i];
-				GameObject fighter = (GameObject) Instantiate(l.aeroPrefab, graphics.position, graphics.rotation);
+				GameObject fighter = Instantiate(l.aeroPrefab, graphics.position, graphics.rotation);
 				Airfoil ps = fighter.GetComponent<Airfoil>();
 				players[i] = ps;
 				ps.throttle = 1f;

@@ -42,7 +42,7 @@ public class GameLevel : MonoBehaviour
 	private static void SpawnInstance()
 	{
 		GameObject prefab = GameSettings.Instance.gameLevelPrefab;
-		GameObject instance = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject instance = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		instance.name = "GameLevel";
 	}
 

@@ -56,7 +56,7 @@ public class MissionDirector : MonoBehaviour
 	/// </summary>
 	public IEnumerator OnTaskCompleted(MonoBehaviour missionScript)
 	{
-		Debug.Log("MISSION: task " + ((int)currentTaskIndex).ToString() + " completed! : " + missionScript.ToString());
+		Debug.Log("MISSION: task " + currentTaskIndex.ToString() + " completed! : " + missionScript.ToString());
 
 		// Give a moment for the last line of text to be read
 		yield return new WaitForSeconds(taskInterimTime);

@@ -177,7 +177,7 @@ public class OverworldRenderer : MonoBehaviour {
                     // Grid values from 0 to 1 map to heights from 1 up to maxElevation.
                     float realElevation = Mathf.Lerp(1, overworld.maxElevation, grid[x, y]);
                     Vector3 pos = overworld.HexToWorldPosition(new Vector3(x, realElevation, y));
-                    GameObject chunk = Instantiate(overworld.chunkPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject chunk = Instantiate(overworld.chunkPrefab, Vector3.zero, Quaternion.identity);
 
                     chunk.name = string.Format("({0},{1})",x,y);
                     chunk.transform.parent = overworld.scenery;
@@ -230,7 +230,7 @@ public class OverworldRenderer : MonoBehaviour {
         combine[meshfilters.Length].mesh = terrainMesh;
         combine[meshfilters.Length].transform = terrain.localToWorldMatrix;
 
-        Mesh newMesh = Instantiate(terrainMesh) as Mesh;
+        Mesh newMesh = Instantiate(terrainMesh);
         newMesh.CombineMeshes(combine);
         // The old mesh is destroyed only after combining, because CombineMeshes still reads it.
         DestroyImmediate(terrainMesh);

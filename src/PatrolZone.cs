@@ -95,7 +95,7 @@ public class PatrolZone : MonoBehaviour
     {
         PatrolZone zone = null;
         // Returns null when no zone has a free slot; the origin argument is not used.
-        List<PatrolZone> availableZones = FindObjectsOfType<PatrolZone>().Cast<PatrolZone>().Where(z => z.isAvailable).ToList();
+        List<PatrolZone> availableZones = FindObjectsOfType<PatrolZone>().Where(z => z.isAvailable).ToList();
 
 
         if (availableZones.Count > 0)

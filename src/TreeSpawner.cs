@@ -45,7 +45,7 @@ public class TreeSpawner : MonoBehaviour
 
             var t = Random.Range(0, prefabs.Length);
             var prefab = prefabs[t];
-            var newTree = Instantiate(prefab, pos, rot) as GameObject;
+            var newTree = Instantiate(prefab, pos, rot);
 
             // Agents move, so those stay non-static.
             if (newTree.GetComponent<UnityEngine.AI.NavMeshAgent>() != null)

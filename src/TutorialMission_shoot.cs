@@ -16,7 +16,7 @@ public class TutorialMission_shoot : TutorialMissionScript
 
         // The drone spawns 100 up and 400 ahead on the world axes from the player, whichever way
         // the player faces.
-        GameObject droneObj = Instantiate(targetDronePrefab, player.transform.position + new Vector3(0,100,400), Quaternion.identity) as GameObject;
+        GameObject droneObj = Instantiate(targetDronePrefab, player.transform.position + new Vector3(0,100,400), Quaternion.identity);
         targetDrone = droneObj.GetComponent<Fighter>();
 	}
 	

@@ -28,7 +28,7 @@ public class TutorialMission_target : TutorialMissionScript
 
 		for (int n = 0; n < positions.Length; n ++)
 		{
-            GameObject droneObj = Instantiate(targetDronePrefab, player.transform.position + positions[n], Quaternion.identity) as GameObject;
+            GameObject droneObj = Instantiate(targetDronePrefab, player.transform.position + positions[n], Quaternion.identity);
             Fighter f = droneObj.GetComponent<Fighter>();
 
             drones.Add(f);
