@@ -7,7 +7,7 @@ public class TutorialMissionScript : MonoBehaviour
 	MissionDirector mission;
 	TweenText tweenText;
 
-    protected Rewired.Player ho;
+    protected Rewired.Player rewiredPlayer;
 
     //This prevents the tutorial from booting if you have 0 saved progress, since a bunch
     //of this garbage runs in Awake.
@@ -19,7 +19,7 @@ public class TutorialMissionScript : MonoBehaviour
 
     void Start()
     {
-        ho = Rewired.ReInput.players.GetPlayer(0);
+        rewiredPlayer = Rewired.ReInput.players.GetPlayer(0);
     }
 
 	void OnSetMission(MissionDirector newMission)

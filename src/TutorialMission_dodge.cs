@@ -15,11 +15,11 @@ public class TutorialMission_dodge : TutorialMissionScript
 	{
         //See if the player shifted right or left while dodging
         Vector2 stick = controller.GetCurrentStick();
-        if (ho.GetButtonDown("Dodge"))
+        if (rewiredPlayer.GetButtonDown("Dodge"))
         {
             // Needs a nonzero stick or yaw on the same frame that Dodge is pressed; a dodge with
             // both at zero does not count.
-            if (stick.x != 0 || ho.GetAxis("Yaw") != 0)
+            if (stick.x != 0 || rewiredPlayer.GetAxis("Yaw") != 0)
             {
                 OnTaskCompleted();
             }

@@ -11,7 +11,7 @@ public class TutorialMission_focus : TutorialMissionScript
 	
 	void Update () 
 	{
-		if (ho.GetButtonDown("TrackTarget"))
+		if (rewiredPlayer.GetButtonDown("TrackTarget"))
 		{
 			trackPressed++;
 		}

@@ -11,7 +11,7 @@ public class TutorialMission_look : TutorialMissionScript
         //Rewired make this a little easier by just putting it all in one place
 
         //Check Right Stick
-        Vector2 curRightStick = ho.GetAxis2D("LookHorizontal", "LookVertical");
+        Vector2 curRightStick = rewiredPlayer.GetAxis2D("LookHorizontal", "LookVertical");
         // Stick travel counts only while the stick is off center, so returning to center adds no
         // travel.
         if (curRightStick != Vector2.zero)

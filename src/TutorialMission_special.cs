@@ -11,7 +11,7 @@ public class TutorialMission_special : TutorialMissionScript
 	
 	void Update () 
 	{
-		if (ho.GetButtonDown("Special"))
+		if (rewiredPlayer.GetButtonDown("Special"))
 		{
 			pressed++;
 		}

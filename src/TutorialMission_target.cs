@@ -39,7 +39,7 @@ public class TutorialMission_target : TutorialMissionScript
 	void Update () 
 	{
 		// Pressing Target completes the task even if nothing gets locked.
-		if (ho.GetButtonDown("Target"))
+		if (rewiredPlayer.GetButtonDown("Target"))
 		{
 			OnTaskCompleted();
 		}
