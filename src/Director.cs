@@ -111,7 +111,7 @@ public class Director : MonoBehaviour
 	private void AwakeContinued()
 	{
 		targets = new List<Destroyable>();
-		players = new Fighter[4];
+		players = new Fighter[GameSettings.maxPlayers];
         rewiredPlayer = Rewired.ReInput.players.GetPlayer(0);
 
 		if (GameSettings.playerCount > 1)
@@ -437,7 +437,7 @@ public class Director : MonoBehaviour
 		
 		// All co-op players share team 1. In PvP splitscreen each player is on their own team,
 		// numbered after the player.
-		var fighterTeam = 1;
+		var fighterTeam = DamageSource.PlayerTeam;
 		if (GameSettings.gameMode == GameMode.PvP_Splitscreen)
 		{
 			fighterTeam = controls.playerNumber;

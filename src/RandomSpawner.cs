@@ -50,7 +50,7 @@ public class RandomSpawner : MonoBehaviour {
         if (d != null)
         {
             // Every spawn joins team 2.
-            d.team = 2;
+            d.team = DamageSource.EnemyTeam;
         }
 
         // The spawner removes itself after one spawn.

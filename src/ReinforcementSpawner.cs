@@ -9,7 +9,7 @@ public class ReinforcementSpawner : MonoBehaviour {
 	public int threatLevel;
 	public int threatScore;
 
-	public int team = 2;
+	public int team = DamageSource.EnemyTeam;
 
 	public float spawnRange = 1400f;
 	public float altitude = 1300f;

@@ -59,7 +59,7 @@ public class SiteRenderer : MonoBehaviour
     private bool[,] occupied;
 
     private EnemyDescription commandDescription;
-    private int enemyTeam = 2;
+    private int enemyTeam = DamageSource.EnemyTeam;
 
     [HideInInspector]
     public List<EnemyDescription> currentEnemies;

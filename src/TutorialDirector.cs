@@ -96,7 +96,7 @@ public class TutorialDirector : MonoBehaviour
     void HideCommandCenter()
     {
         commandCenter = FindObjectOfType<CommandCenter>();
-        commandCenter.GetComponent<Destroyable>().team = 1;
+        commandCenter.GetComponent<Destroyable>().team = DamageSource.PlayerTeam;
         commandCenter.gameObject.SetActive(false);
     }
 

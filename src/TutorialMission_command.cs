@@ -19,7 +19,7 @@ public class TutorialMission_command : TutorialMissionScript
 			cc.transform.parent.gameObject.SetActive(true);
 
 			ccDestroyable = cc.GetComponent<Destroyable>();
-			ccDestroyable.team = 2;
+			ccDestroyable.team = DamageSource.EnemyTeam;
 		} else {
 			OnTaskCompleted();
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TutorialMission_drones : TutorialMissionScript 
 {
-	int playerTeam = 1;
+	int playerTeam = DamageSource.PlayerTeam;
 
 	protected override void OnTaskBegin()
 	{
