@@ -64,9 +64,9 @@ public class CreditsSequence : MonoBehaviour
 				
 				Transform graphics = fighterGraphics[i];
 				GameObject fighter = Instantiate(l.aeroPrefab, graphics.position, graphics.rotation);
-				Airfoil ps = fighter.GetComponent<Airfoil>();
-				players[i] = ps;
-				ps.throttle = 1f;
+				Airfoil airfoil = fighter.GetComponent<Airfoil>();
+				players[i] = airfoil;
+				airfoil.throttle = 1f;
 				fighter.GetComponent<Rigidbody>().AddForce(0,0,9000);
 				
 				// dirty a_a

@@ -124,16 +124,16 @@ public class MeshLoader {
         if (boneWeights != null && boneWeights.Length == vertCount)
         {
             bw.Write((int)EntryType.MeshBoneWeights);
-            foreach (BoneWeight bw1 in boneWeights)
+            foreach (BoneWeight boneWeight in boneWeights)
             {
-                bw.Write(bw1.boneIndex0);
-                bw.Write(bw1.weight0);
-                bw.Write(bw1.boneIndex1);
-                bw.Write(bw1.weight1);
-                bw.Write(bw1.boneIndex2);
-                bw.Write(bw1.weight2);
-                bw.Write(bw1.boneIndex3);
-                bw.Write(bw1.weight3);
+                bw.Write(boneWeight.boneIndex0);
+                bw.Write(boneWeight.weight0);
+                bw.Write(boneWeight.boneIndex1);
+                bw.Write(boneWeight.weight1);
+                bw.Write(boneWeight.boneIndex2);
+                bw.Write(boneWeight.weight2);
+                bw.Write(boneWeight.boneIndex3);
+                bw.Write(boneWeight.weight3);
             }
         }
 
