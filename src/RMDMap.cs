@@ -33,8 +33,7 @@ public class RMDMap {
 
     public Vector3[] generateMap()
     {
-       List<Vector3>  l = RMDFunction(primaryPoints, totalIterations);
-       return l.ToArray();
+        return RMDFunction(primaryPoints, totalIterations).ToArray();
     }
 
     /// <summary>
@@ -98,13 +97,6 @@ public class RMDMap {
         List<Vector3> list2 = RMDFunction(subPoints2, iterations);
         List<Vector3> list3 = RMDFunction(subPoints3, iterations);
         List<Vector3> list4 = RMDFunction(subPoints4, iterations);
-
-        var allLists = new List<List<Vector3>>(new List<Vector3>[] { 
-			list1,
-			list2,
-			list3,
-			list4
-		});
 
         var finalList = new List<Vector3>();
         finalList.AddRange(list1);
