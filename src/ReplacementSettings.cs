@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SerializedData;
-using Surfaces;
 using UnityEngine;
 
 public class ReplacementSettings : BaseData
