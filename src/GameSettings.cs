@@ -787,7 +787,7 @@ public class GameSettings : ScriptableObject {
 				// Skipped, unsubscribed packs leave the bar short of 1.
 				yield return new WaitForEndOfFrame();
 				++i1;
-				float progress = (float)i1 / (float)modPackDirectories.Count;
+				float progress = (float)i1 / modPackDirectories.Count;
 				progressBar.value = progress;
 			}
 			i1 = 0;

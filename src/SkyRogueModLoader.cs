@@ -111,7 +111,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 		
 		// Works on a scene instance rather than on the bundle asset, so the components added below
 		// do not touch the loaded asset itself.
-		GameObject aero = (GameObject)GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
+		GameObject aero = GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
 		aero.name = customPrefab.name;
 
 		//add custom components
@@ -188,7 +188,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 		
 		DateTime time = DateTime.Now;
 		
-		GameObject weapon = (GameObject)GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
+		GameObject weapon = GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
 		weapon.name = customPrefab.name;
 
 		//add custom components
@@ -232,7 +232,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 			Debug.LogError("Tried to load null bullet prefab!");
 		}
 
-		GameObject bullet = (GameObject)GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
+		GameObject bullet = GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
 		bullet.name = customPrefab.name;
 		
 		//add custom components

@@ -240,14 +240,14 @@ namespace SerializedData{
 		}
 
         public static Vector3 ConvertFakeVector3(int[] vec) {
-            return new Vector3((float)vec[0], (float)vec[1], (float)vec[2]);
+            return new Vector3(vec[0], vec[1], vec[2]);
         }
 
         /// <summary>
         /// A stored pair is x and z; y is always set to 0.
         /// </summary>
         public static Vector3 ConvertFakeVector2(int[] vec) {
-            return new Vector3((float)vec[0], 0f, (float)vec[1]);
+            return new Vector3(vec[0], 0f, vec[1]);
         }
 
         public static int[] StoreFakeVector2(Vector3 vec) {
