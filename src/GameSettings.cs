@@ -235,9 +235,8 @@ public class GameSettings : ScriptableObject {
 	public PlayerSettings[] PlayerSettingsDatas {
 		get {
 			if (_playerSettings == null || _playerSettings.Length == 0) {
-				int numPlayers = maxPlayers;
-				_playerSettings = new PlayerSettings[numPlayers];
-				for (int i = 1; i <= numPlayers; i++) {
+				_playerSettings = new PlayerSettings[maxPlayers];
+				for (int i = 1; i <= maxPlayers; i++) {
 					PlayerSettings settings = null;
 					try {
 						settings = PlayerSettings.Load<PlayerSettings>(i);
@@ -494,8 +493,7 @@ public class GameSettings : ScriptableObject {
         else if (levelName == "island_3_snow") {
             textAsset = islandNamesFilePerBiome[2];
         }
-        string[] islandNames = textAsset.text.Split('\n');
-        return islandNames;
+        return textAsset.text.Split('\n');
 	}
 
 	/// <summary>
@@ -906,9 +904,8 @@ public class GameSettings : ScriptableObject {
 	public void SaveGame() {
 		// Player i+1 is saved from slot i; only the first playerCount players are saved.
 		for (int i = 0; i < playerCount; i++) {
-			int index = i + 1;
 			if (PlayerDatas[i] != null) {
-				PlayerDatas[i].Save(index);
+				PlayerDatas[i].Save(i + 1);
 			}
 		}
 

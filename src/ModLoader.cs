@@ -196,8 +196,7 @@ public class ModLoader
         GameObject gameObject = new GameObject();
         gameObject.name = "ModLoader";
         GameObject.DontDestroyOnLoad(gameObject);
-        HackMenuPlayer temp = gameObject.AddComponent<HackMenuPlayer>();
-        coroutineHost = temp;
+        coroutineHost = gameObject.AddComponent<HackMenuPlayer>();
     }
 
     public static GameObject LoadSkinFile(string modRoot,string path, string[] decalPaths, GameObject basePrefab)

@@ -121,8 +121,7 @@ public class PlayerPermanentProgress : BaseData
 
                 if (item != null)
                 {
-                    string itemName = t.prefab.name;
-                    ret.Add(itemName);
+                    ret.Add(t.prefab.name);
                 }
             }
             return ret;

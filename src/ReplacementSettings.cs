@@ -24,8 +24,7 @@ public class ReplacementSettings : BaseData
 	public GameObject GetPrefab(string aeroName) {
 		if (aeros.ContainsKey(aeroName)) {
 			string moddedName = aeros[aeroName];
-			var go = GameSettings.Instance.modAeros.Find(x => x.name == moddedName);
-			return go;
+			return GameSettings.Instance.modAeros.Find(x => x.name == moddedName);
 		}
 		return null;
 	}

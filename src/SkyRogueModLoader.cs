@@ -167,7 +167,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 		spawner.weaponGroups[4].root = aero.transform.Find("special");
 
 		// add lockon ability to Player
-		LockOn lockOn = aero.AddComponent<LockOn>();
+		aero.AddComponent<LockOn>();
 
 		TimeSpan loadTime = DateTime.Now - time;
 
@@ -180,8 +180,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 
 	public static List<GameObject> LoadCustomPrefabAndDependencies(GameObject customPrefab) {
 		
-		List<GameObject> ret = new List<GameObject>();
-		return ret;
+		return new List<GameObject>();
 	}
 
 	public static List<GameObject> LoadWeaponCustomPrefab(GameObject customPrefab) {
