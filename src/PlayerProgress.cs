@@ -111,12 +111,12 @@ public class PlayerProgress : BaseData
     public float GetCampaignProgress()
     {
         // Reaches 1.0 at island 13 and goes above 1 after that in Endless mode.
-        return this.islandNum / 13.0f;
+        return (float)islandNum / GameSettings.maxIsland;
     }
 
     public string GenerateIslandName()
     {
-        if (GameSettings.gameMode != GameMode.Endless && islandNum >= 13) {
+        if (GameSettings.gameMode != GameMode.Endless && islandNum >= GameSettings.maxIsland) {
             // Past the last island outside Endless mode the name is shown as "???" in place of a
             // random pick.
             return string.Format(Localization.Get("x_island"), "???");

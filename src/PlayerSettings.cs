@@ -72,8 +72,8 @@ public class PlayerSettings : BaseData
     {
         Loadout lo = GetCurrentLoadout();
         // Slot 5 holds the skin, so loadouts with fewer than six slots have none.
-        if (lo != null && lo.slotPrefabs.Count >= 6)
-            return (lo.slotPrefabs[5]);
+        if (lo != null && lo.slotPrefabs.Count > (int)LoadoutSlots.Skin)
+            return lo.slotPrefabs[(int)LoadoutSlots.Skin];
         return null;
     }
 
