@@ -745,7 +745,7 @@ public class GameSettings : ScriptableObject {
 				Debug.Log(msg);
 			}
 
-			int i1 = 0;
+			int packsDone = 0;
 			foreach (string modPackRoot in modPackDirectories) {
 				string modPackShortName = ModLoader.GetGameRelativePath(modPackRoot);
 				
@@ -784,11 +784,11 @@ public class GameSettings : ScriptableObject {
 				// Waits one frame per pack so the status text and progress bar can redraw.
 				// Skipped, unsubscribed packs leave the bar short of 1.
 				yield return new WaitForEndOfFrame();
-				++i1;
-				float progress = (float)i1 / modPackDirectories.Count;
+				++packsDone;
+				float progress = (float)packsDone / modPackDirectories.Count;
 				progressBar.value = progress;
 			}
-			i1 = 0;
+			packsDone = 0;
 
 			try {
 				replacementSettings = ReplacementSettings.Load<ReplacementSettings>();

@@ -767,15 +767,15 @@ public class ModLoader
         where T:Component
         where Y:Component
     {
-        T enginectrl = aero.GetComponent<T>();
-        if(enginectrl!=null)
+        T customComponent = aero.GetComponent<T>();
+        if(customComponent!=null)
         {
             Y com = aero.AddComponent<Y>();
             // Shared fields are copied before the old component is destroyed. Destroy is deferred,
             // so both components are present for the rest of the frame.
-            Utils.CopySharedFields(enginectrl, com);
+            Utils.CopySharedFields(customComponent, com);
             (com as MonoBehaviour).enabled=true;
-            GameObject.Destroy(enginectrl);            
+            GameObject.Destroy(customComponent);            
         }
         else if(requireComponent)
         {
