@@ -111,7 +111,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 		
 		// Works on a scene instance rather than on the bundle asset, so the components added below
 		// do not touch the loaded asset itself.
-		GameObject aero = (GameObject)GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
+		GameObject aero = GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
 		aero.name = customPrefab.name;
 
 		//add custom components
@@ -167,7 +167,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 		spawner.weaponGroups[4].root = aero.transform.Find("special");
 
 		// add lockon ability to Player
-		LockOn lockOn = aero.AddComponent<LockOn>();
+		aero.AddComponent<LockOn>();
 
 		TimeSpan loadTime = DateTime.Now - time;
 
@@ -180,15 +180,14 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 
 	public static List<GameObject> LoadCustomPrefabAndDependencies(GameObject customPrefab) {
 		
-		List<GameObject> ret = new List<GameObject>();
-		return ret;
+		return new List<GameObject>();
 	}
 
 	public static List<GameObject> LoadWeaponCustomPrefab(GameObject customPrefab) {
 		
 		DateTime time = DateTime.Now;
 		
-		GameObject weapon = (GameObject)GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
+		GameObject weapon = GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
 		weapon.name = customPrefab.name;
 
 		//add custom components
@@ -232,7 +231,7 @@ public static readonly Dictionary<string, string> templateNameAliases = new Dict
 			Debug.LogError("Tried to load null bullet prefab!");
 		}
 
-		GameObject bullet = (GameObject)GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
+		GameObject bullet = GameObject.Instantiate(customPrefab, Vector3.zero, Quaternion.identity);
 		bullet.name = customPrefab.name;
 		
 		//add custom components
