@@ -19,12 +19,10 @@ public class EnvironmentMenu :MonoBehaviour {
 	  	  	  
 	  // Create GUI elements
 	  for(int i = 0; i < environments.Count; i ++) {
-	    Hashtable rowHash;
 	    Hashtable row = new Hashtable();
 			row.Add("Text", environments[i].name);
-		  rowHash = row;
 	    
-	    table.Add(rowHash);
+	    table.Add(row);
 	  }
 
 	  buttonList.OnUpdateGUI(table);

@@ -27,12 +27,10 @@ public class LanguageMenu :MonoBehaviour {
 	  
 	  // Create GUI elements
 	  for(int i = 0; i < names.Count; i ++) {
-	    Hashtable rowHash;
 	    Hashtable row = new Hashtable();
 			row.Add("Text", names[i]);
-		  rowHash = row;
 	    
-	    table.Add(rowHash);
+	    table.Add(row);
 	  }
 
 	  buttonList.OnUpdateGUI(table);

@@ -69,8 +69,6 @@ public class TweenText : MonoBehaviour
 
     IEnumerator doTween(Transform display, float time)
     {
-        Vector3 originalPos = display.position;
-
         // Two thirds in, one third out: a time of 3 gives about 2 seconds in and 1 second out.
         float textInTime = time * 0.666f;
         float textOutTime = time * 0.333f;
