@@ -58,8 +58,8 @@ public class MenuController : MonoBehaviour
 			else if (this.findMethod == MenuController.MenuControllerFindMethod.NextMenuControlComponent)
 			{
 				// Requires every control to carry NextMenuControl in this mode.
-				NextMenuControl component = this.currentControl.GetComponent<NextMenuControl>();
-				nextControl = component.GetNextControl(menuAction);
+				NextMenuControl nextMenuControl = this.currentControl.GetComponent<NextMenuControl>();
+				nextControl = nextMenuControl.GetNextControl(menuAction);
 			}
 			else
 			{
@@ -107,17 +107,17 @@ public class MenuController : MonoBehaviour
 		if (this.currentControl != null)
 		{
 			// Left and right also nudge a slider under the current control by 0.1 each press.
-			Slider componentInChildren = this.currentControl.GetComponentInChildren<Slider>();
-			if (componentInChildren != null)
+			Slider slider = this.currentControl.GetComponentInChildren<Slider>();
+			if (slider != null)
 			{
 				float step = 0.1f;
 				if (menuAction == MenuAction.Right)
 				{
-					componentInChildren.value += step;
+					slider.value += step;
 				}
 				if (menuAction == MenuAction.Left)
 				{
-					componentInChildren.value -= step;
+					slider.value -= step;
 				}
 			}
 		}
@@ -131,12 +131,12 @@ public class MenuController : MonoBehaviour
 			this.scroller.CenterToItem(nextControl.GetComponent<RectTransform>());
 		}
 		// Keeps the marker's own depth so only x and y follow the control.
-		Vector3 b = new Vector3(nextControl.position.x, nextControl.position.y, this.selected.position.z);
-		b = this.selected.parent.InverseTransformPoint(b);
+		Vector3 markerPosition = new Vector3(nextControl.position.x, nextControl.position.y, this.selected.position.z);
+		markerPosition = this.selected.parent.InverseTransformPoint(markerPosition);
 		iTween.MoveTo(this.selected.gameObject, iTween.Hash(new object[]
 		{
 			"position",
-			b,
+			markerPosition,
 			"time",
 			0.05f,
 			"islocal",
@@ -189,24 +189,24 @@ public class MenuController : MonoBehaviour
 
 	public Transform FindNextControl(MenuAction action, Transform currentControl, Transform controlRoot)
 	{
-		Vector2 zero = Vector2.zero;
+		Vector2 menuStick = Vector2.zero;
 		if (action == MenuAction.Up)
 		{
-			zero.y = 1f;
+			menuStick.y = 1f;
 		}
 		else if (action == MenuAction.Down)
 		{
-			zero.y = -1f;
+			menuStick.y = -1f;
 		}
 		else if (action == MenuAction.Right)
 		{
-			zero.x = 1f;
+			menuStick.x = 1f;
 		}
 		else if (action == MenuAction.Left)
 		{
-			zero.x = -1f;
+			menuStick.x = -1f;
 		}
-		return this.FindNextControl(zero, currentControl, controlRoot);
+		return this.FindNextControl(menuStick, currentControl, controlRoot);
 	}
 
 	public Transform FindNextControl(Vector2 menuStick, Transform currentControl, Transform controlRoot)
