@@ -131,10 +131,10 @@ public class Splitscreen : MonoBehaviour {
         var offsetVector = Vector3.right * 10;
         
         //dirty approach
-        GameObject original = (GameObject)Instantiate(baseRoot.gameObject, 
+        GameObject clone = (GameObject)Instantiate(baseRoot.gameObject, 
                                                    baseRoot.position + offsetVector,
                                                    baseRoot.rotation);
-        return original.GetComponent<Camera>();
+        return clone.GetComponent<Camera>();
     }
     
     //clone the base flight camera with specific input controllers and GUI camera

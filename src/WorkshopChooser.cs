@@ -342,10 +342,10 @@ public class WorkshopChooser : Chooser
 			menus[i].UpdateGUI();
 		}
 
-		GUISlotAssigner[] missionAssigners = FindObjectsOfType<GUISlotAssigner>();
-		for(int i=0; i<missionAssigners.Length; i++)
+		GUISlotAssigner[] slotAssigners = FindObjectsOfType<GUISlotAssigner>();
+		for(int i=0; i<slotAssigners.Length; i++)
 		{
-			missionAssigners[i].RefreshSlotVisuals();
+			slotAssigners[i].RefreshSlotVisuals();
 		}
 	}
 }
