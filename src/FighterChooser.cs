@@ -209,7 +209,7 @@ public class FighterChooser : Chooser
 		o.transform.localScale = Vector3.one;
 		
 		// Apply the team material
-		TeamSettings.Instance.SetTeamMaterial(fighterGraphics.gameObject, 1);
+		TeamSettings.Instance.SetTeamMaterial(fighterGraphics.gameObject, DamageSource.PlayerTeam);
 
 		return o;
 	}

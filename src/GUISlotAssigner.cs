@@ -61,7 +61,7 @@ public class GUISlotAssigner: MonoBehaviour
 			// Slot children are named from 1, so list index 0 maps to "slot_1".
 			Transform slot = transform.Find("controls/slot_" + (i + 1));
 			// An empty skin slot shows the default skin, as in SetupVisuals.
-			if(i == 5 && prefab == null) {
+			if(i == (int)LoadoutSlots.Skin && prefab == null) {
 				prefab = defaultSkin;
 			}
 			if(slot != null) {
@@ -100,7 +100,7 @@ public class GUISlotAssigner: MonoBehaviour
 					GameObject newSkin = ModLoader.GetPrefab(chassis.defaultSkinName);
 					if(newSkin != null) {
 						// Index 5 is treated as the skin slot here and in SetupVisuals.
-						loadout.slotPrefabs[5] = newSkin;
+						loadout.slotPrefabs[(int)LoadoutSlots.Skin] = newSkin;
 					}
 				}
 				// Clears slots from the last one backwards until the default loadout fits the
@@ -246,7 +246,7 @@ public class GUISlotAssigner: MonoBehaviour
 		
 			prefab = loadout.slotPrefabs[i];
 			// An empty skin slot still shows the default skin instead of hiding the graphics.
-			if(i == 5 && prefab == null) {
+			if(i == (int)LoadoutSlots.Skin && prefab == null) {
 				prefab = defaultSkin;
 			}
 
