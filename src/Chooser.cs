@@ -277,7 +277,7 @@ public class Chooser : MonoBehaviour
 		Transform prefabGraphics = PrefabUtils.GetGraphicsRoot(prefab, graphicsLocation);
 		// Instantiate a copy.  These wont be destroyed.
 		GameObject prefabGraphicsGO = prefabGraphics.gameObject;
-		GameObject visual = (GameObject)Instantiate(prefabGraphicsGO,
+		GameObject visual = Instantiate(prefabGraphicsGO,
 			pivot.position, pivot.rotation);
 		// SelectChoice finds the visual by this name and parses it back with int.Parse, so it must
 		// stay the plain index.
@@ -319,7 +319,7 @@ public class Chooser : MonoBehaviour
 		if (visualLabelPrefab != null
 			&& upgradeLevel > 1)
 		{
-			GameObject vis = (GameObject)GameObject.Instantiate(visualLabelPrefab, visual.transform.position, Quaternion.identity);
+			GameObject vis = GameObject.Instantiate(visualLabelPrefab, visual.transform.position, Quaternion.identity);
 			vis.transform.SetParent(pivot);
 			Utils.SetLayerRecursively(vis, LayerMask.NameToLayer("GUI"));
 			// The label prefab must have a TextMesh on its first child.

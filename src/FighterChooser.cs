@@ -110,10 +110,10 @@ public class FighterChooser : Chooser
 
 		// Update showcase
 		if (o != null) {
-			var f = o.GetComponent<Fighter>() as Fighter;
+			var f = o.GetComponent<Fighter>();
 			var chassis = o.GetComponent<LoadoutChassis>();
-			var craft = o.GetComponent<Airfoil>() as Airfoil;
-			var des = o.GetComponent<Destroyable>() as Destroyable;
+			var craft = o.GetComponent<Airfoil>();
+			var des = o.GetComponent<Destroyable>();
 			label_stats.text = f.GetStats(false);
 
 			if (label_chassisStats != null) {
@@ -203,7 +203,7 @@ public class FighterChooser : Chooser
 		}
 		
 		Transform graphics = PrefabUtils.GetGraphicsRoot(fighterPrefab, "graphics");
-		GameObject o = Instantiate (graphics.gameObject, fighterGraphics.position, fighterGraphics.rotation) as GameObject;
+		GameObject o = Instantiate (graphics.gameObject, fighterGraphics.position, fighterGraphics.rotation);
 		PrefabUtils.PrepareVisualPrefab(o);
 		o.transform.parent = fighterGraphics;
 		o.transform.localScale = Vector3.one;

@@ -28,7 +28,7 @@ public class GUIAudio : MonoBehaviour {
 
     static void SpawnInstance() {
         GameObject prefab = GameSettings.Instance.guiAudioPrefab;
-        GameObject a = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject a = Instantiate(prefab, Vector3.zero, Quaternion.identity);
         a.name = "GUIAudio";
     }
 

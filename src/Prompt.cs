@@ -33,7 +33,7 @@ public class Prompt : MonoBehaviour {
     /// <returns>The prompt.</returns>
     public static Prompt Print(string message, string title = "") {
         GameObject promptCanvasPrefab = GameSettings.Instance.promptCanvasPrefab;
-        GameObject newCanvas = (GameObject)UnityEngine.Object.Instantiate(promptCanvasPrefab, Vector3.zero, Quaternion.identity);
+        GameObject newCanvas = UnityEngine.Object.Instantiate(promptCanvasPrefab, Vector3.zero, Quaternion.identity);
         Prompt prompt = newCanvas.GetComponent<Prompt>();
         currentPromptTemplate = newCanvas.GetComponent<GUITemplate>();
         

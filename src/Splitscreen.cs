@@ -131,7 +131,7 @@ public class Splitscreen : MonoBehaviour {
         var offsetVector = Vector3.right * 10;
         
         //dirty approach
-        GameObject clone = (GameObject)Instantiate(baseRoot.gameObject, 
+        GameObject clone = Instantiate(baseRoot.gameObject, 
                                                    baseRoot.position + offsetVector,
                                                    baseRoot.rotation);
         return clone.GetComponent<Camera>();
@@ -156,7 +156,7 @@ public class Splitscreen : MonoBehaviour {
     
     private GameObject CloneCamera(Transform baseRoot, int playerNum) {
 
-        GameObject c = (GameObject)Instantiate(baseRoot.gameObject, 
+        GameObject c = Instantiate(baseRoot.gameObject, 
                                             baseRoot.position,
                                             baseRoot.rotation);
         // The player number is appended, so a holder named "Cam" becomes "Cam_2".
