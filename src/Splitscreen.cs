@@ -131,10 +131,10 @@ public class Splitscreen : MonoBehaviour {
         var offsetVector = Vector3.right * 10;
         
         //dirty approach
-        GameObject original = (GameObject)Instantiate(baseRoot.gameObject, 
+        GameObject clone = Instantiate(baseRoot.gameObject, 
                                                    baseRoot.position + offsetVector,
                                                    baseRoot.rotation);
-        return original.GetComponent<Camera>();
+        return clone.GetComponent<Camera>();
     }
     
     //clone the base flight camera with specific input controllers and GUI camera
@@ -156,7 +156,7 @@ public class Splitscreen : MonoBehaviour {
     
     private GameObject CloneCamera(Transform baseRoot, int playerNum) {
 
-        GameObject c = (GameObject)Instantiate(baseRoot.gameObject, 
+        GameObject c = Instantiate(baseRoot.gameObject, 
                                             baseRoot.position,
                                             baseRoot.rotation);
         // The player number is appended, so a holder named "Cam" becomes "Cam_2".
